@@ -1,0 +1,9 @@
+using UnityEngine;
+using FENVIBEX.Common;
+
+namespace FENVIBEX.MoM
+{
+	public class MoM_StandaloneMovieLinks : FENVIBEX.Common.StandaloneMovieLinks
+	{
+	}
+}
