@@ -524,7 +524,7 @@ public class GameController : SingletonBehaviour<GameController>
 			
 		case GamePhase.Mythos:
 			// A mythos error leaves the game in Mythos with no round change and no event.
-			if ( Actions.ExecuteMythosEvents.DidErrorOccur() )
+			if ( FENVIBEX.MoM.Actions.ExecuteMythosEvents.DidErrorOccur() )
 			{
 				return;
 			}

@@ -7,6 +7,7 @@ using System;
 [Flags]
 public enum ItemTraits
 {
+    NONE = 0,
     Weapon = (1 << 0),
     HeavyWeapon = (1 << 1),
     BladedWeapon = (1 << 2),

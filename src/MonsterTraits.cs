@@ -7,6 +7,8 @@ using System;
 [Flags]
 public enum MonsterTraits
 {
+    None = 0,
+    NONE = 0,
     Humanoid = (1 << 0),
     Beast = (1 << 1),
     Incorporeal = (1 << 2),

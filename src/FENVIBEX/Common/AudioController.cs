@@ -38,7 +38,7 @@ namespace FENVIBEX.Common
 				return;
 
 			// None is skipped before its description is parsed as a number.
-			if (id == SoundID.None)
+			if (id == SoundID.Invalid)
 				return;
 			
 			if (s_instance != null && IsEnabled)

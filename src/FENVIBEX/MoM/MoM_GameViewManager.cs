@@ -281,11 +281,11 @@ namespace FENVIBEX.MoM
             // Any phase other than Mythos uses the investigator-phase text.
             string messageKey = (GameController.CurrentPhase == GamePhase.Mythos ? "END_MYTHOS_PHASE" : "END_INVESTIGATOR_PHASE");
             MessageViewManager.ShowConfirmCancel(
-                message:      new LocalizationPacket { Key = messageKey },
-                localization: new ConfirmCancelLocalization(new LocalizationPacket { Key = "UI_CONFIRM" }, new LocalizationPacket { Key = "UI_CANCEL" }),
-                popupStyle:   popupStyle,
+                messageLocalization: new LocalizationPacket { Key = messageKey },
+                popupLocalization: new ConfirmCancelLocalization(new LocalizationPacket { Key = "UI_CONFIRM" }, new LocalizationPacket { Key = "UI_CANCEL" }),
+                style:        popupStyle,
                 placement:    popupPlacement,
-                callback:     OnPhaseProgressDecision);
+                decisionCallback: OnPhaseProgressDecision);
         }
 
         #endregion
@@ -342,7 +342,7 @@ namespace FENVIBEX.MoM
                 MoM_MasterMessageCache.AddMessage(GameData.Round, messageKey);
                 MoM_MasterMessageCache.AddMessage(GameData.Round, "UI_CONFIRM");
 
-                GameController.EndCurrentPhase(manualEnd: true);
+                GameController.EndCurrentPhase(autosave: true);
             }
         }
 

@@ -126,7 +126,7 @@ namespace FENVIBEX.MoM
                     GameController.EndGame(false, LoseScenarioCutscene);
                     break;
                 case ConfirmationType.QuitScenario:
-                    GameController.QuitToTitlescreen(restart: true);
+                    GameController.QuitToTitlescreen(save: true);
                     break;
                 case ConfirmationType.FireConfirmation:
                     // Only this case closes the menu; the others leave the scene through

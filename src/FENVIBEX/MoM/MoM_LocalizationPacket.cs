@@ -351,7 +351,7 @@ namespace FENVIBEX.MoM
           MonsterModel randomMonster = MoM_MonsterManager.GetRandomMonster(insert.IncludeMonsterTraits, insert.ExcludeMonsterTraits);
           if ((UnityEngine.Object) randomMonster != (UnityEngine.Object) null)
           {
-            MoM_NodeMonster monster = MoM_MonsterManager.SpawnMonsterOnSpawnPoint(insert.MonsterSpawnPoint, randomMonster, (MoM_MapTile) null);
+            MoM_NodeMonster monster = MoM_MonsterManager.SpawnMonsterOnSpawnPoint(insert.MonsterSpawnPoint, randomMonster, (string) null);
             // The spawned monster becomes the message source only when a spawn point is set.
             if ((UnityEngine.Object) insert.MonsterSpawnPoint != (UnityEngine.Object) null)
               altMessageSource = monster.gameObject;

@@ -18,6 +18,7 @@ namespace FENVIBEX.MoM.Actions
         TotalThreat,
         UnspentThreat,
         ActivatingMonsterCount,
+        TurnCount = Round,
     }
 
 }

@@ -1,0 +1,78 @@
+// Stand-in for the engine's PlayerPrefs (UnityEngine): key/value settings kept in <persistentDataPath>/PlayerPrefs.json.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class PlayerPrefs
+	{
+		sealed class Store
+		{
+			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
+			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
+			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
+		}
+
+		static Store s_Store;
+
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+		static Store Data
+		{
+			get
+			{
+				if (s_Store == null)
+				{
+					string path = FilePath;
+					s_Store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) ?? new Store() : new Store();
+				}
+				return s_Store;
+			}
+		}
+
+		internal static void Reload() { s_Store = null; }
+
+		public static void Save()
+		{
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, new JsonSerializerOptions { WriteIndented = true }));
+		}
+
+		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
+
+		public static void DeleteKey(string key)
+		{
+			Data.ints.Remove(key);
+			Data.floats.Remove(key);
+			Data.strings.Remove(key);
+			Save();
+		}
+
+		public static void DeleteAll()
+		{
+			s_Store = new Store();
+			Save();
+		}
+
+		static void Put<T>(Dictionary<string, T> table, string key, T value)
+		{
+			Data.ints.Remove(key);
+			Data.floats.Remove(key);
+			Data.strings.Remove(key);
+			table[key] = value;
+			Save();
+		}
+
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
+		public static void SetInt(string key, int value) { Put(Data.ints, key, value); }
+
+		public static float GetFloat(string key) { return GetFloat(key, 0f); }
+		public static float GetFloat(string key, float defaultValue) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
+		public static void SetFloat(string key, float value) { Put(Data.floats, key, value); }
+
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }
+		public static void SetString(string key, string value) { Put(Data.strings, key, value ?? ""); }
+	}
+}
