@@ -1,0 +1,36 @@
+// The scenario scene's story and Mythos phase FSMs (the game's templates), the item menu's panel, the
+// phase banners' sprites, and no puzzle open.
+using FENVIBEX.MoM;
+using UnityEngine;
+
+public static class GameMessages
+{
+	public static void Build(GameObject root)
+	{
+		Fsm<MoM_ScenarioController>(root, "_storyFsm", "Database/Templates/Scene/Story");
+		Fsm<MoM_MythosManager>(root, "_fsm", "Database/Templates/Scene/MythosPhase");
+		SceneKit.Add<UIPanel>(root.GetComponentInChildren<MoM_ItemMenuViewManager>(true).gameObject);
+		// The puzzle view's CurrentPuzzle is set at run time only; a scene holds it empty.
+		SceneKit.FillAll();
+		root.GetComponentInChildren<PuzzleViewController>(true).CurrentPuzzle = null;
+		// The phase banners are sprites that their tweens fade.
+		foreach (MoM_GamePhaseTransition banner in root.GetComponentsInChildren<MoM_GamePhaseTransition>(true))
+		{
+			SceneKit.Add<UISprite>(banner.TweenInvestigator.gameObject);
+			SceneKit.Add<UISprite>(banner.TweenMythos.gameObject);
+		}
+	}
+
+	// The manager's own FSM, which its Awake would have found beside it in a scene file.
+	static void Fsm<T>(GameObject root, string field, string template) where T : Component
+	{
+		T manager = root.GetComponentInChildren<T>(true);
+		if (manager.GetComponent<PlayMakerFSM>() != null)
+		{
+			return;
+		}
+		PlayMakerFSM fsm = manager.gameObject.AddComponent<PlayMakerFSM>();
+		fsm.SetFsmTemplate(Resources.Load<FsmTemplate>(template));
+		SceneKit.Set(manager, field, fsm);
+	}
+}
