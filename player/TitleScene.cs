@@ -45,6 +45,7 @@ public static class TitleScene
 		SceneKit.Add<SetupStartingItems>(SceneKit.Hidden(setup, "StartingItems"));
 		SceneKit.Add<MoM_QuickSelectView>(SceneKit.Hidden(setup, "QuickSelect"));
 		SceneKit.Add<RestorePurchaseDialog>(SceneKit.Hidden(setup, "RestorePurchaseDialog"));
+		TitleSetupPath.Build(setup);
 
 		// The transition: black mask and the quote/loading screen, hidden until a transition.
 		TransitionController transition = SceneKit.Add<TransitionController>(SceneKit.Child(root, "Transition"));

@@ -1,0 +1,30 @@
+// The title's path into a new game, as the inspector wires it: the investigator pages, list slots and party seats.
+using FENVIBEX.MoM;
+using UnityEngine;
+
+public static class TitleSetupPath
+{
+	// Seats in the party row.
+	const int kPartySeats = 5;
+
+	public static void Build(GameObject setup)
+	{
+		InvestigatorSelectionManager investigators = setup.GetComponentInChildren<InvestigatorSelectionManager>(true);
+		GameObject grid = Host.NewPrefab("InvestigatorGrid");
+		grid.AddComponent<UIGrid>();
+		grid.AddComponent<UICenterOnChild>();
+		investigators.InvestigatorGridPrefab = grid;
+		InvestigatorSelectionSlot slot = SceneKit.Prefab<InvestigatorSelectionSlot>("InvSelectionSlot");
+		slot.MyButton.onClick.Add(new EventDelegate(slot, "OnClicked"));
+		investigators.InvSelectionSlotPrefab = slot;
+		GameObject party = SceneKit.Child(investigators.gameObject, "Party");
+		investigators.PartyInvestigators = new InvestigatorPartySlot[kPartySeats];
+		for (int i = 0; i < kPartySeats; i++)
+		{
+			InvestigatorPartySlot seat = SceneKit.Add<InvestigatorPartySlot>(SceneKit.Child(party, "Seat" + (i + 1)));
+			seat.MyButton = seat.gameObject.AddComponent<UIButton>();
+			seat.MyButton.onClick.Add(new EventDelegate(seat, "OnClicked"));
+			investigators.PartyInvestigators[i] = seat;
+		}
+	}
+}
