@@ -1,5 +1,5 @@
-// The scenario scene's story and Mythos phase FSMs (the game's templates), the item menu's panel, the
-// phase banners' sprites, and no puzzle open.
+// The scenario scene's story and Mythos phase FSMs (the game's templates), the phase banners'
+// sprites, and no puzzle open.
 using FENVIBEX.MoM;
 using UnityEngine;
 
@@ -9,7 +9,6 @@ public static class GameMessages
 	{
 		Fsm<MoM_ScenarioController>(root, "_storyFsm", "Database/Templates/Scene/Story");
 		Fsm<MoM_MythosManager>(root, "_fsm", "Database/Templates/Scene/MythosPhase");
-		SceneKit.Add<UIPanel>(root.GetComponentInChildren<MoM_ItemMenuViewManager>(true).gameObject);
 		// The puzzle view's CurrentPuzzle is set at run time only; a scene holds it empty.
 		SceneKit.FillAll();
 		root.GetComponentInChildren<PuzzleViewController>(true).CurrentPuzzle = null;

@@ -54,6 +54,7 @@ public static class GameScene
 		UIInput input = SceneKit.Child(commandLine.gameObject, "Input").AddComponent<UIInput>();
 		input.onSubmit.Add(new EventDelegate(commandLine, "OnSubmit"));
 		SceneKit.Set(commandLine, "_input", input);
+		GameHud.Build(ui);
 		GameMessages.Build(root);
 	}
 }
