@@ -9,12 +9,16 @@ using Xunit;
 // Mythos events, messages and the condition and wait actions, run by FSMs inside a game begun from the title.
 public class Issue9Tests
 {
-	static void StartGame(string scenarioKey)
+	// Title → the Manor's first variant with two investigators → its scene → the game starts, through the game's level loader.
+	// (Play.NewGame stops at the prologue, whose cutscene prefab the start does not build yet.)
+	static void NewGame()
 	{
 		Assert.True(Player.Boot());
-		Scenario s = MoMDBManager.DB.GetScenarioByName(scenarioKey);
+		Scenario s = MoMDBManager.DB.GetScenario(1);
 		GameData.Initialize(new GameDataModel { GameScenario = s, GameVariant = s.Variants[0], Investigators = MoMDBManager.DB.Investigators.Take(2).ToList(), ScenarioId = s.Id, VariantName = s.Variants[0].SceneName });
 		MoM_LevelLoader loader = PersistantGameObject.Instance.GetComponent<MoM_LevelLoader>();
+		loader.StartCoroutine(PersistantGameObject.Instance.CoroutineLoadScenarioLocalization(s.Name.Key, "en"));
+		Player.Settle();
 		loader.StartCoroutine(loader.CoroutinePreloadGame(s.Variants[0].SceneName, false, s.PrologueCutscene));
 		Player.Settle();
 		MoM_LevelLoader.BeginGame(false, s.PrologueCutscene);
@@ -73,7 +77,7 @@ public class Issue9Tests
 	public void TheMythosPhaseRunsAnEventPickedFromTheScenarioDeckAndEndsWithIt()
 	{
 		Fresh.Engine();
-		StartGame("SCENARIO_MANOR");
+		NewGame();
 		EndPhase();
 		Assert.True(GameController.CanSave);
 		EndPhase();
@@ -108,7 +112,7 @@ public class Issue9Tests
 	public void TheDeckLeavesOutBlacklistedEventsAndThePickFollowsThreatAggressionRoundAndRequirements()
 	{
 		Fresh.Engine();
-		StartGame("SCENARIO_MANOR");
+		NewGame();
 		MoM_MythosManager.SetScenario(MoMDBManager.DB.GetScenarioByName("SCENARIO_LIGHTHOUSE"));
 		MythosEventDeckManager deck = MoM_MythosManager.Instance.GetComponents<MythosEventDeckManager>().Last();
 		Assert.Equal(new[] { "ME_DarkRitual", "ME_SaltWind", "ME_Whispers" }, deck._mythosEventDeck.GetDrawCards().Select(m => m.Name).OrderBy(n => n));
@@ -118,6 +122,216 @@ public class Issue9Tests
 		Assert.Equal("ME_Whispers", Pick("SCENARIO_MANOR", 2, 3, 5).Name);
 		Assert.Equal("ME_Whispers", Pick("SCENARIO_MANOR", 1, 3, 3).Name);
 		Assert.Equal("ME_Whispers", Pick("SCENARIO_MANOR", 2, 2, 3).Name);
+		Assert.Empty(Host.Exceptions);
+	}
+
+
+	static MoM_MythosEvent StoryEvent(string name, int priority, bool blocks, string states)
+	{
+		MoM_MythosEvent e = new GameObject(name).AddComponent<MoM_MythosEvent>();
+		e.Priority = priority;
+		e.BlocksMythosEvents = blocks;
+		SceneKit.Set(e, "_fsm", Fsm(name, states, e.gameObject));
+		return e;
+	}
+
+	static string Shows(string key)
+	{
+		return State("Idle", "", "BEGIN_MYTHOS>Show") + State("Show", "{ '$type': 'FENVIBEX.MoM.Actions.DisplayMessage', 'Message': { 'Key': '" + key + "' } }", "NEXT>End")
+			+ State("End", "{ '$type': 'FENVIBEX.MoM.Actions.FinishMythosEvent' }");
+	}
+
+	[Fact]
+	public void StoryEventsRunByPriorityAndABlockingOneKeepsOutTheRandomEvent()
+	{
+		Fresh.Engine();
+		NewGame();
+		EndPhase();
+		MoM_MythosEvent low = StoryEvent("Low", 1, true, Shows("MNR_SEARCH_DESK"));
+		StoryEvent("High", 5, false, State("Queue", "{ '$type': 'FENVIBEX.MoM.Actions.AddThisMythosEvent' }", "FINISHED>Idle") + Shows("MNR_INTRO"));
+		PlayMakerFSM story = Fsm("Story", State("Queue", "{ '$type': 'FENVIBEX.MoM.Actions.AddStoryEvent', 'StoryEventObject': { 'useVariable': true, 'name': 'Event' } }"), null,
+			"{ 'gameObjectVariables': [ { 'name': 'Event' } ] }".Replace('\'', '"'));
+		story.FsmVariables.FindFsmGameObject("Event").Value = low.gameObject;
+		story.Fsm.Stop();
+		story.Fsm.Start();
+		Assert.Equal(2, MoM_MythosManager.Count);
+
+		EndPhase();
+		Assert.StartsWith("The front door stands open.", Shown(Popup()));
+		Click(Popup().ButtonContinue);
+		Assert.StartsWith("The desk drawers are full", Shown(Popup()));
+		Click(Popup().ButtonContinue);
+		Assert.False(MoM_Globals.IsShowingMessage);
+		Assert.DoesNotContain(Host.AnalyticsEvents, e => e.Item1 == "MythosEvent");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AnEventStuckInADeadEndIsAnErrorThatHoldsTheMythosPhaseOnceThenIsSkipped()
+	{
+		Fresh.Engine();
+		NewGame();
+		EndPhase();
+		MoM_MythosEvent stuck = StoryEvent("Stuck", 9, true, State("Idle", "", "BEGIN_MYTHOS>Stuck")
+			+ State("Stuck", "{ '$type': 'FENVIBEX.Common.Actions.WaitForFlag', 'boolVariable': { 'value': false }, 'EventToFire': { 'name': 'GO' } }"));
+		MoM_MythosManager.AddEvent(stuck);
+		EndPhase();
+		Assert.Equal("Stuck", stuck.GetComponent<PlayMakerFSM>().ActiveStateName);
+
+		EndPhase();
+		Assert.True(stuck.ErrorOccurred);
+		Assert.Equal(GamePhase.Mythos, GameController.CurrentPhase);
+		EndPhase();
+		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static string Ev(string name)
+	{
+		return "{ 'name': '" + name + "' }";
+	}
+
+	[Fact]
+	public void MessagesAnswerWithConfirmAChoiceWhoseFlagIsSetAndAChallengeSum()
+	{
+		Fresh.Engine();
+		NewGame();
+		PlayMakerFSM fsm = Fsm("Messages",
+			State("Confirm", "{ '$type': 'FENVIBEX.MoM.Actions.DisplayMessageCancelConfirm', 'Message': { 'Key': 'MNR_INTRO' } }", "CONFIRM>Choice,CANCEL>Cancelled")
+			+ State("Choice", "{ '$type': 'FENVIBEX.MoM.Actions.DisplayMessageMultipleChoiceWithFlags', 'Message': { 'Key': 'MNR_SEARCH_DESK' }, 'Choices': [ "
+				+ "{ 'Localization': { 'Key': 'UI_NEXT' }, 'Event': " + Ev("A") + ", 'Flag': { 'value': false } }, { 'Localization': { 'Key': 'UI_CONFIRM' }, 'Event': " + Ev("B") + ", 'Flag': { 'value': true } } ], "
+				+ "'CancelChoice': { 'Localization': { 'Key': 'UI_CANCEL' }, 'Event': " + Ev("C") + " } }", "A>Cancelled,B>Challenge,C>Cancelled")
+			+ State("Challenge", "{ '$type': 'FENVIBEX.MoM.Actions.DisplayMessageChallenge', 'Message': { 'Key': 'MNR_OBJECTIVE' }, 'Sum': { 'useVariable': true, 'name': 'Sum' }, 'ResultPairs': [ "
+				+ "{ 'Sum': 2, 'Event': " + Ev("LOW") + " }, { 'Sum': 5, 'Event': " + Ev("MID") + " }, { 'Sum': 9, 'Event': " + Ev("HIGH") + " } ] }", "LOW>Low,MID>Mid,HIGH>High")
+			+ State("Cancelled") + State("Low") + State("Mid") + State("High"), null, "{ 'intVariables': [ { 'name': 'Sum', 'value': 0 } ] }".Replace('\'', '"'));
+		int logged = Log().Length;
+		MoM_MessagePopup popup = Popup();
+		Assert.StartsWith("The front door stands open.", Shown(popup));
+		Assert.False(GameController.CanSave);
+		Click(popup.ButtonConfirm);
+
+		Assert.StartsWith("The desk drawers", Shown(popup));
+		GameViewButton[] choices = popup.ChoiceTable.GetComponentsInChildren<GameViewButton>().Where(b => b.gameObject.activeInHierarchy).ToArray();
+		Assert.Single(choices);
+		Click(choices[0]);
+
+		Assert.Equal("Challenge", fsm.ActiveStateName);
+		Click(popup.ButtonDecrease);
+		for (int i = 0; i < 4; i++)
+		{
+			Click(popup.ButtonIncrease);
+		}
+		Click(popup.ButtonDecrease);
+		Assert.Equal(3, fsm.FsmVariables.GetFsmInt("Sum").Value);
+		Click(popup.ButtonSubmit);
+		Assert.Equal("Mid", fsm.ActiveStateName);
+		Assert.False(MoM_Globals.IsShowingMessage);
+		Assert.Equal(new[] { "Confirm", "Confirm", "3" }, Log().Skip(logged).Where(m => m == "Confirm" || m == "3"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ChallengePairsFireTheFirstAtOrOverTheSumElseTheLast()
+	{
+		var pairs = new[] { 2, 5, 9 }.Select(n => new FENVIBEX.MoM.Actions.DisplayMessageChallenge.ChallengeResultPairs { Sum = n, Event = new HutongGames.PlayMaker.FsmEvent("E" + n) }).ToArray();
+		Assert.Equal("E2", FENVIBEX.MoM.Actions.DisplayMessageChallenge.GetResultEvent(pairs, 0).Name);
+		Assert.Equal("E5", FENVIBEX.MoM.Actions.DisplayMessageChallenge.GetResultEvent(pairs, 5).Name);
+		Assert.Equal("E9", FENVIBEX.MoM.Actions.DisplayMessageChallenge.GetResultEvent(pairs, 99).Name);
+	}
+
+	[Fact]
+	public void AMenuMessageShowsInTheOpenedItemMenuLockedUntilAnswered()
+	{
+		Fresh.Engine();
+		NewGame();
+		PlayMakerFSM fsm = Fsm("Menu",
+			State("Open", "{ '$type': 'FENVIBEX.MoM.Actions.SetMenuVisibility', 'IsVisible': { 'value': true }, 'Menu': 'Item' }", "FINISHED>Ask")
+			+ State("Ask", "{ '$type': 'FENVIBEX.MoM.Actions.ShowMenuMessageBinary', 'Menu': 'Item', 'LockMenu': true, 'Message': { 'Key': 'MNR_SEARCH_DESK' }, 'EventA': " + Ev("A") + ", 'EventB': " + Ev("B") + " }", "A>Close,B>Close")
+			+ State("Close", "{ '$type': 'FENVIBEX.MoM.Actions.SetMenuMessageViewVisibility', 'IsVisible': { 'value': false }, 'Menu': 'Item' }, { '$type': 'FENVIBEX.MoM.Actions.SetMenuVisibility', 'IsVisible': { 'value': false }, 'Menu': 'Item' }"));
+		MoM_MenuMessageView view = (MoM_MenuMessageView)SceneKit.Get(MenuViewManager<MoM_NodeItem>.Instance, "_messageView");
+		Assert.True(MenuViewManager<MoM_NodeItem>.IsVisible);
+		Assert.True(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
+		Assert.StartsWith("The desk drawers", Shown(view));
+
+		Click(view.ButtonConfirm);
+		Assert.False(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
+		Assert.False(view.gameObject.activeSelf);
+		Assert.False(MenuViewManager<MoM_NodeItem>.IsVisible);
+		Assert.Equal("Confirm", Log().Last());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ConditionActionsSendTheEventTheirConditionChooses()
+	{
+		Fresh.Engine();
+		NewGame();
+		PlayMakerFSM fsm = Fsm("Conditions",
+			State("New", "{ '$type': 'FENVIBEX.MoM.Actions.CheckConditionNew', 'LeftSide': { 'useVariable': true, 'name': 'N' }, 'Operator': 'GreaterThan', 'RightSide': { 'value': 2 }, 'TrueEvent': " + Ev("T") + ", 'FalseEvent': " + Ev("F") + " }", "T>TestInt,F>Wrong")
+			+ State("TestInt", "{ '$type': 'FENVIBEX.Common.Actions.TestInt', 'LeftSide': { 'useVariable': true, 'name': 'N' }, 'Operator': 'LesserThanOrEqualTo', 'RightSide': { 'value': 2 }, 'TrueEvent': " + Ev("T") + ", 'FalseEvent': " + Ev("F") + " }", "T>Wrong,F>Counter")
+			+ State("Counter", "{ '$type': 'FENVIBEX.MoM.Actions.CheckCounter', 'variable': { 'useVariable': true, 'name': 'N' }, 'values': [ { 'input': { 'value': 1 }, 'outEvent': " + Ev("LOW") + " }, { 'input': { 'value': 5 }, 'outEvent': " + Ev("MID") + " }, { 'input': { 'value': 9 }, 'outEvent': " + Ev("HIGH") + " } ] }", "LOW>Wrong,MID>Old,HIGH>Wrong")
+			+ State("Old", "{ '$type': 'FENVIBEX.MoM.Actions.CheckCondition', 'target': 'Round', 'conditionOperator': 'EqualTo', 'variable': { 'value': 1 }, 'trueEvent': " + Ev("T") + ", 'falseEvent': " + Ev("F") + " }", "T>Variable,F>Wrong")
+			+ State("Variable", "{ '$type': 'HutongGames.PlayMaker.Actions.CheckVariableCondition', 'variable': { 'useVariable': true, 'name': 'N' }, 'conditionOperator': 'EqualTo', 'value': { 'value': 3 }, 'trueEvent': " + Ev("T") + ", 'falseEvent': " + Ev("F") + " }", "T>Older,F>Wrong")
+			+ State("Older", "{ '$type': 'HutongGames.PlayMaker.Actions.CheckCondition', 'target': 'PlayerCount', 'conditionOperator': 'LesserThan', 'variable': { 'value': 2 }, 'trueEvent': " + Ev("T") + ", 'falseEvent': " + Ev("F") + " }", "T>Wrong,F>Store")
+			+ State("Store", "{ '$type': 'FENVIBEX.Common.Actions.StoreKey', 'Key': { 'Key': 'MNR_INTRO' }, 'StoreResult': { 'useVariable': true, 'name': 'S' } }, { '$type': 'HutongGames.PlayMaker.Actions.SetParent', 'gameObject': { }, 'parent': { 'useVariable': true, 'name': 'P' } }", "FINISHED>Done")
+			+ State("Done") + State("Wrong"), Child(),
+			"{ 'intVariables': [ { 'name': 'N', 'value': 3 } ], 'stringVariables': [ { 'name': 'S', 'value': '' } ], 'gameObjectVariables': [ { 'name': 'P' } ] }".Replace('\'', '"'));
+		Assert.Equal("Done", fsm.ActiveStateName);
+		Assert.Equal("MNR_INTRO", fsm.FsmVariables.GetFsmString("S").Value);
+		Assert.Null(fsm.transform.parent);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static GameObject Child()
+	{
+		GameObject go = new GameObject("Owner");
+		go.transform.SetParent(new GameObject("Holder").transform);
+		return go;
+	}
+
+	[Fact]
+	public void WaitActionsSendTheirEventOnceWhenTheGameReachesTheirCondition()
+	{
+		Fresh.Engine();
+		NewGame();
+		EndPhase();
+		PlayMakerFSM other = Fsm("Other", State("Wait", "", "GO>End") + State("End"));
+		PlayMakerFSM fsm = Fsm("Waits",
+			State("Counter", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForCounter', 'variable': { 'useVariable': true, 'name': 'N' }, 'conditionOperator': 'GreaterThan', 'value': { 'value': 4 }, 'continueEvent': " + Ev("GO") + " }", "GO>Round")
+			+ State("Round", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForRoundDelay', 'Delay': { 'value': 1 }, 'continueEvent': " + Ev("GO") + " }", "GO>Threat")
+			+ State("Threat", "{ '$type': 'FENVIBEX.MoM.Actions.WaitFor', 'target': 'UnspentThreat', 'conditionOperator': 'GreaterThanOrEqualTo', 'value': { 'value': 2 }, 'continueEvent': " + Ev("GO") + " }", "GO>New")
+			+ State("New", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForNew', 'LeftSide': { 'useVariable': true, 'name': 'N' }, 'Operator': 'EqualTo', 'RightSide': { 'value': 7 }, 'ContinueEvent': " + Ev("GO") + " }", "GO>Flag")
+			+ State("Flag", "{ '$type': 'FENVIBEX.Common.Actions.WaitForFlag', 'boolVariable': { 'useVariable': true, 'name': 'B' }, 'EventToFire': " + Ev("GO") + " }", "GO>Fsm")
+			+ State("Fsm", "{ '$type': 'FENVIBEX.Common.Actions.WaitForFSM', 'FsmToYieldOn': { 'useVariable': true, 'name': 'O' } }", "FINISHED>Done")
+			+ State("Done", "", "GO>Again") + State("Again"), null,
+			"{ 'intVariables': [ { 'name': 'N', 'value': 0 } ], 'boolVariables': [ { 'name': 'B', 'value': false } ], 'gameObjectVariables': [ { 'name': 'O' } ] }".Replace('\'', '"'));
+		fsm.FsmVariables.FindFsmGameObject("O").Value = other.gameObject;
+		Assert.Equal("Counter", fsm.ActiveStateName);
+		fsm.FsmVariables.GetFsmInt("N").Value = 5;
+		Player.Settle();
+		Assert.Equal("Round", fsm.ActiveStateName);
+		EndPhase();
+		Click(Popup().ButtonContinue);
+		Assert.Equal("Round", fsm.ActiveStateName);
+		EndPhase();
+		Assert.Equal("Threat", fsm.ActiveStateName);
+		GameData.AddThreat(2);
+		Assert.Equal("New", fsm.ActiveStateName);
+		fsm.FsmVariables.GetFsmInt("N").Value = 7;
+		Player.Settle();
+		Assert.Equal("Flag", fsm.ActiveStateName);
+		fsm.FsmVariables.GetFsmBool("B").Value = true;
+		Player.Settle();
+		Assert.Equal("Fsm", fsm.ActiveStateName);
+		other.SendEvent("GO");
+		Player.Settle();
+		Assert.Equal("Done", fsm.ActiveStateName);
+
+		GameData.AddThreat(1);
+		EndPhase();
+		Click(Popup().ButtonContinue);
+		EndPhase();
+		Assert.Equal("Done", fsm.ActiveStateName);
 		Assert.Empty(Host.Exceptions);
 	}
 }
