@@ -13,6 +13,7 @@ public static class CutsceneScene
 		audio.AddComponent<AudioSource>();
 		controller.CutsceneAudio = SceneKit.Add<MoM_CutsceneAudio>(audio);
 		controller.CutsceneBG = SceneKit.Hidden(root, "CutsceneBG");
-		controller.SceneTransitioner = SceneKit.Hidden(root, "SceneTransitioner").AddComponent<TweenAlpha>();
+		controller.SceneTransitioner = SceneKit.Child(root, "SceneTransitioner").AddComponent<TweenAlpha>();
+		CutscenePrefabs.Register();
 	}
 }

@@ -26,7 +26,6 @@ public static class GameScene
 		SceneKit.Make<MoM_MapTileManager>(root, "MapTileManager");
 		SceneKit.Make<MoM_SpawnPointManager>(root, "SpawnPointManager");
 		SceneKit.Make<MoM_PuzzleManager>(root, "PuzzleManager");
-		SceneKit.Make<MoM_GameSerializer>(root, "GameSerializer");
 		GameObject map = SceneKit.Child(root, "Map");
 		SceneKit.Add<MoM_Map>(map);
 		SceneKit.Add<MoM_NodeSerializer>(map);

@@ -11,6 +11,7 @@ public static class StartScene
 		PersistantGameObject persistant = SceneKit.Add<PersistantGameObject>(root);
 		SceneKit.Add<MoM_AssetLoader>(root);
 		SceneKit.Add<MoM_LevelLoader>(root);
+		SceneKit.Add<MoM_GameSerializer>(root);
 		persistant.DBReference = Resources.Load<MoMDatabase>("Database/Database");
 	}
 }

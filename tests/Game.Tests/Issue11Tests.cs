@@ -1,0 +1,204 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FENVIBEX.Common;
+using FENVIBEX.MoM;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Issue 11: save and load, cutscenes, audio, analytics and the state machine library.
+public class Issue11Tests
+{
+	static void Boot()
+	{
+		StoreStandIn.Reset();
+		Assert.True(Player.Boot());
+	}
+
+	static void Reboot(string dir)
+	{
+		Host.Reset();
+		Host.SetDataPath(dir);
+		Boot();
+	}
+
+	static string SaveDir()
+	{
+		return Path.Combine(Application.persistentDataPath, "SavedGame");
+	}
+
+	// A new game of the Manor (not in-app) begun from the title, up to its prologue.
+	static string NewGame()
+	{
+		Scenario manor = MoMDBManager.DB.GetScenario(1);
+		GameData.Initialize(new GameDataModel { GameScenario = manor, GameVariant = manor.Variants[0], Investigators = MoMDBManager.DB.Investigators.Take(2).ToList() });
+		Player.Type("TransitionController.TransitionToLoadingScreen");
+		return Player.Type("TransitionController.LoadGameScene");
+	}
+
+	[Fact]
+	public void PrologueTellsItsStoryWithNarrationAndTwoTapsBeginTheGame()
+	{
+		Fresh.Engine();
+		Boot();
+		string shown = NewGame();
+
+		Assert.Contains("CoE_Prologue(Clone)/TableStoryLabels/MNR_PROLOGUE_1: The invitation was written in a shaking hand.", shown);
+		MoM_CutsceneItem item = CutsceneController.Instance.UIRoot.GetComponentInChildren<MoM_CutsceneItem>();
+		Assert.All(item.StoryLabels, l => Assert.Equal(1f, l.alpha));
+		Assert.True(CutsceneController.Instance.CutsceneAudio.IsPlaying);
+		Assert.Equal("Prologue_EN", CutsceneController.Instance.CutsceneAudio.GetComponent<AudioSource>().clip.name);
+
+		Assert.Contains("Cutscene/LabelBeginScenario: Tap to begin", Player.Type("MoM_CutsceneController.OnCutsceneTapped"));
+		Assert.Equal("Manor_A", GameData.ScenarioVariant.SceneName);
+		Assert.DoesNotContain(Host.AnalyticsEvents, e => e.name == "StartNewScenario");
+
+		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
+		Assert.False(CutscenePlaying());
+		(string name, Dictionary<string, object> data) started = Host.AnalyticsEvents.Single(e => e.name == "StartNewScenario");
+		Assert.Equal("MNR", started.data["Scenario"]);
+		Assert.Equal(2, started.data["PlayerCount"]);
+	}
+
+	static bool CutscenePlaying()
+	{
+		return CutsceneController.Instance != null && CutsceneController.Instance.CutsceneAudio.IsPlaying;
+	}
+
+	[Fact]
+	public void NarrationFallsBackToEnglishAndStaysSilentWhenOff()
+	{
+		Fresh.Engine();
+		FENVIBEXPlayerPrefs.SetString("PREF_LANGUAGE", "fr");
+		Boot();
+		NewGame();
+		// The Manor has no French narration: the English clip plays.
+		Assert.Equal("Prologue_EN", CutsceneController.Instance.CutsceneAudio.GetComponent<AudioSource>().clip.name);
+
+		Fresh.Engine();
+		FENVIBEXPlayerPrefs.SetBool("PREF_NARRATION", false);
+		Boot();
+		NewGame();
+		Assert.False(CutsceneController.Instance.CutsceneAudio.IsPlaying);
+	}
+
+	[Fact]
+	public void AnEndingCutsceneReportsTheGameAndReturnsToTheTitle()
+	{
+		Fresh.Engine();
+		Boot();
+		NewGame();
+		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
+		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
+
+		Player.Type("MoM_InGameMenuManager.LoseScenarioClicked");
+		string shown = Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.Contains("All_InvestigatorDeath(Clone)/TableStoryLabels/CUTSCENE_INVESTIGATOR_DEATH_1: The last lamp goes out.", shown);
+		Assert.Equal("InvestigatorDeath_EN", CutsceneController.Instance.CutsceneAudio.GetComponent<AudioSource>().clip.name);
+		Assert.Contains("Tap to continue", Player.Type("MoM_CutsceneController.OnCutsceneTapped"));
+		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
+
+		Assert.Equal("TitleScreen", SceneManager.GetActiveScene().name);
+		Dictionary<string, object> ended = Host.AnalyticsEvents.Single(e => e.name == "EndScenario").data;
+		Assert.Equal("All_InvestigatorDeath", ended["Result"]);
+		Assert.Equal("Manor_A", ended["Variant"]);
+		Assert.Equal(new object[] { "INV_ADA_WHITLOCK", "INV_BENEDICT_CRANE" }, Host.AnalyticsEvents.Where(e => e.name == "InvestigatorUsed").Select(e => e.data["Investigator"]));
+	}
+
+	[Fact]
+	public void TitleSoundsPlayAndAmbientLoopsCrossFadeUnlessTurnedOff()
+	{
+		Fresh.Engine();
+		Boot();
+		AudioController audio = GameObject.Find("AudioController").GetComponent<AudioController>();
+		AudioSource[] loops = audio.GetComponents<AudioSource>();
+
+		Player.Type("TransitionController.TransitionToSetup");
+		Assert.Equal("Setup_01", loops.Single(s => s.isPlaying).clip.name);
+		Player.Type("TransitionController.TransitionToTitle");
+		AudioSource main = loops.Single(s => s.isPlaying);
+		Assert.Equal("MainMenu_01", main.clip.name);
+		Assert.Equal(1f, main.volume);
+
+		Player.Type("MenuOptions.Show");
+		MenuOptions options = GameObject.Find("TitleScreen/TitleScreenView/Options").GetComponent<MenuOptions>();
+		((UIToggle)SceneKit.Get(options, "ToggleMusic")).value = false;
+		Player.Type("MenuOptions.OnToggleMusicChanged");
+		Assert.All(loops, s => Assert.Equal(0f, s.volume));
+
+		// A click's sound: heard with sound effects on, silent with them off.
+		AudioController.PlaySound(SoundID.UI_Button1);
+		Assert.True(audio.AudioSourceFx.isPlaying);
+		audio.AudioSourceFx.Stop();
+		((UIToggle)SceneKit.Get(options, "ToggleSoundFX")).value = false;
+		Player.Type("MenuOptions.OnToggleSoundFxChanged");
+		AudioController.PlaySound(SoundID.UI_Button1);
+		Assert.False(audio.AudioSourceFx.isPlaying);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AnOldPlayerPrefsSaveMovesIntoTheDataFileOnceAndAMissingScenarioIsALoadError()
+	{
+		string dir = Fresh.Engine();
+		FENVIBEXPlayerPrefs.SetString("PREF_KEY_SCENARIO", "SCENARIO_MANOR");
+		FENVIBEXPlayerPrefs.SetString("PREF_KEY_SCENARIO_VARIANT", "Manor_B");
+		FENVIBEXPlayerPrefs.SetString("PREF_KEY_INVESTIGATORS", "INV_CORA_LINDEN,INV_ADA_WHITLOCK");
+		Boot();
+		File.WriteAllBytes(Path.Combine(SaveDir(), "MoM_SaveGame"), new byte[0]);
+		GameDataModel migrated = GameData.LoadSavedGameData();
+		Assert.Equal("Manor_B", migrated.GameVariant.SceneName);
+		Assert.Equal(new[] { 3, 1 }, migrated.Investigators.Select(i => i.Id));
+
+		// Booting again keeps the data file as it is.
+		FENVIBEXPlayerPrefs.SetString("PREF_KEY_SCENARIO", "SCENARIO_NOWHERE");
+		Reboot(dir);
+		Assert.Equal(1, GameData.LoadSavedGameData().GameScenario.Id);
+
+		GameData.ClearSavedGameData();
+		Assert.Empty(Directory.GetFiles(SaveDir()));
+		Assert.Contains("= LOAD_ERROR", Player.Type("TransitionController.TransitionToSavedGameScreen"));
+
+		// With the data file gone, the next boot migrates again; its scenario is unknown.
+		Reboot(dir);
+		File.WriteAllBytes(Path.Combine(SaveDir(), "MoM_SaveGame"), new byte[0]);
+		Assert.Contains("= LOAD_ERROR", Player.Type("TransitionController.TransitionToSavedGameScreen"));
+	}
+
+	enum Door { Closed, Open }
+
+	class DoorMachine : StateMachine.StateMachineBehaviour
+	{
+		public readonly List<string> Calls = new List<string>();
+
+		public void Begin() { Initialize<Door>(); ChangeState(Door.Closed); }
+		public void Change(Door door) { ChangeState(door); }
+		void Closed_Enter() { Calls.Add("Closed_Enter"); }
+		void Closed_Exit() { Calls.Add("Closed_Exit"); }
+		void Closed_Update() { Calls.Add("Closed_Update"); }
+		IEnumerator Open_Enter() { Calls.Add("Open_Enter"); yield return null; Calls.Add("Open_Entered"); }
+		void Open_LateUpdate() { Calls.Add("Open_LateUpdate"); }
+	}
+
+	[Fact]
+	public void AStateMachineRunsEachStatesHandlersAndRefusesUnknownStates()
+	{
+		Fresh.Engine();
+		DoorMachine door = new GameObject("Door").AddComponent<DoorMachine>();
+		Assert.NotNull(door.GetComponent<StateMachine.StateMachineEngine>());
+		Assert.Throws<InvalidOperationException>(() => door.Change(Door.Open));
+
+		door.Begin();
+		Host.Step();
+		Assert.Equal(Door.Closed, door.GetState());
+		door.Change(Door.Open);
+		Host.Step();
+		Host.Step();
+		Assert.Equal(new[] { "Closed_Enter", "Closed_Update", "Closed_Exit", "Open_Enter", "Open_Entered", "Open_LateUpdate", "Open_LateUpdate" }, door.Calls);
+		Assert.Throws<ArgumentException>(() => door.Change((Door)7));
+	}
+}
