@@ -129,6 +129,9 @@ public class Issue11Tests
 		((UIToggle)SceneKit.Get(options, "ToggleMusic")).value = false;
 		Player.Type("MenuOptions.OnToggleMusicChanged");
 		Assert.All(loops, s => Assert.Equal(0f, s.volume));
+		AudioController.FXVolumeDown();
+		Assert.Equal(0.95f, audio.AudioSourceFx.volume, 3);
+		Assert.All(loops, s => Assert.Equal(0f, s.volume));
 
 		// A click's sound: heard with sound effects on, silent with them off.
 		AudioController.PlaySound(SoundID.UI_Button1);

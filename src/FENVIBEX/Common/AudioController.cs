@@ -79,13 +79,13 @@ namespace FENVIBEX.Common
 		public static void FXVolumeUp()
 		{
 			if (s_instance != null)
-				s_instance.ImplBGVolumeUp();
+				s_instance.ImplFXVolumeUp();
 		}
 		
 		public static void FXVolumeDown()
 		{
 			if (s_instance != null)
-				s_instance.ImplBGVolumeDown();
+				s_instance.ImplFXVolumeDown();
 		}
 		
 		public static void PlayFx(int id)
@@ -183,20 +183,20 @@ namespace FENVIBEX.Common
 		
 		private void ImplFXVolumeUp()
 		{
-			_BGVolume += 0.05f;
-			if (_BGVolume > 1f)
-				_BGVolume = 1f;
+			_FXVolume += 0.05f;
+			if (_FXVolume > 1f)
+				_FXVolume = 1f;
 			
-			AudioSourceFx.volume = _BGVolume;
+			AudioSourceFx.volume = _FXVolume;
 		}
 		
 		private void ImplFXVolumeDown()
 		{
-			_BGVolume -= 0.05f;
-			if (_BGVolume < 0f)
-				_BGVolume = 0f;
+			_FXVolume -= 0.05f;
+			if (_FXVolume < 0f)
+				_FXVolume = 0f;
 			
-			AudioSourceFx.volume = _BGVolume;
+			AudioSourceFx.volume = _FXVolume;
 		}
 		
 		private void ImplPlayFx(int id)
