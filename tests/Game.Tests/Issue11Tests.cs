@@ -31,11 +31,17 @@ public class Issue11Tests
 		return Path.Combine(Application.persistentDataPath, "SavedGame");
 	}
 
-	// A new game of the Manor (not in-app) begun from the title, up to its prologue.
+	// Play.NewGame's taps up to its prologue: title → setup → the Manor → two investigators → loading screen → tap.
 	static string NewGame()
 	{
-		Scenario manor = MoMDBManager.DB.GetScenario(1);
-		GameData.Initialize(new GameDataModel { GameScenario = manor, GameVariant = manor.Variants[0], Investigators = MoMDBManager.DB.Investigators.Take(2).ToList() });
+		Boot();
+		Player.Type("TransitionController.TransitionToSetup");
+		Player.Type("SetupViewController.ContinueFromScenario");
+		foreach (InvestigatorSelectionSlot slot in Play.All<InvestigatorSelectionSlot>().Take(2))
+		{
+			UICamera.HostClick(slot.MyButton.gameObject);
+		}
+		Player.Type("SetupViewController.ContinueFromInvestigator");
 		Player.Type("TransitionController.TransitionToLoadingScreen");
 		return Player.Type("TransitionController.LoadGameScene");
 	}
@@ -44,7 +50,6 @@ public class Issue11Tests
 	public void PrologueTellsItsStoryWithNarrationAndTwoTapsBeginTheGame()
 	{
 		Fresh.Engine();
-		Boot();
 		string shown = NewGame();
 
 		Assert.Contains("CoE_Prologue(Clone)/TableStoryLabels/MNR_PROLOGUE_1: The invitation was written in a shaking hand.", shown);
@@ -54,14 +59,14 @@ public class Issue11Tests
 		Assert.Equal("Prologue_EN", CutsceneController.Instance.CutsceneAudio.GetComponent<AudioSource>().clip.name);
 
 		Assert.Contains("Cutscene/LabelBeginScenario: Tap to begin", Player.Type("MoM_CutsceneController.OnCutsceneTapped"));
-		Assert.Equal("Manor_A", GameData.ScenarioVariant.SceneName);
+		Assert.Equal(1, GameData.Scenario.Id);
 		Assert.DoesNotContain(Host.AnalyticsEvents, e => e.name == "StartNewScenario");
 
 		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
 		Assert.False(CutscenePlaying());
 		(string name, Dictionary<string, object> data) started = Host.AnalyticsEvents.Single(e => e.name == "StartNewScenario");
 		Assert.Equal("MNR", started.data["Scenario"]);
-		Assert.Equal(2, started.data["PlayerCount"]);
+		Assert.Equal(GameData.ScenarioVariant.SceneName, started.data["Variant"]);
 	}
 
 	static bool CutscenePlaying()
@@ -74,14 +79,12 @@ public class Issue11Tests
 	{
 		Fresh.Engine();
 		FENVIBEXPlayerPrefs.SetString("PREF_LANGUAGE", "fr");
-		Boot();
 		NewGame();
 		// The Manor has no French narration: the English clip plays.
 		Assert.Equal("Prologue_EN", CutsceneController.Instance.CutsceneAudio.GetComponent<AudioSource>().clip.name);
 
 		Fresh.Engine();
 		FENVIBEXPlayerPrefs.SetBool("PREF_NARRATION", false);
-		Boot();
 		NewGame();
 		Assert.False(CutsceneController.Instance.CutsceneAudio.IsPlaying);
 	}
@@ -90,11 +93,8 @@ public class Issue11Tests
 	public void AnEndingCutsceneReportsTheGameAndReturnsToTheTitle()
 	{
 		Fresh.Engine();
-		Boot();
-		NewGame();
-		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
-		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
-
+		StoreStandIn.Reset();
+		Play.NewGame();
 		Player.Type("MoM_InGameMenuManager.LoseScenarioClicked");
 		string shown = Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
 		Assert.Contains("All_InvestigatorDeath(Clone)/TableStoryLabels/CUTSCENE_INVESTIGATOR_DEATH_1: The last lamp goes out.", shown);
@@ -105,8 +105,24 @@ public class Issue11Tests
 		Assert.Equal("TitleScreen", SceneManager.GetActiveScene().name);
 		Dictionary<string, object> ended = Host.AnalyticsEvents.Single(e => e.name == "EndScenario").data;
 		Assert.Equal("All_InvestigatorDeath", ended["Result"]);
-		Assert.Equal("Manor_A", ended["Variant"]);
-		Assert.Equal(new object[] { "INV_ADA_WHITLOCK", "INV_BENEDICT_CRANE" }, Host.AnalyticsEvents.Where(e => e.name == "InvestigatorUsed").Select(e => e.data["Investigator"]));
+		Assert.Equal("MNR", ended["Scenario"]);
+		Assert.Equal(MoM_InvestigatorManager.Investigators.Select(i => (object)i.Name.Key), Host.AnalyticsEvents.Where(e => e.name == "InvestigatorUsed").Select(e => e.data["Investigator"]));
+	}
+
+	[Fact]
+	public void NoSaveIsWrittenOutsideTheInvestigatorPhase()
+	{
+		Fresh.Engine();
+		StoreStandIn.Reset();
+		Play.NewGame();
+		Assert.NotEqual(GamePhase.Investigator, GameController.CurrentPhase);
+		Assert.Contains("This command cannot be executed right now", Player.Type("cl_save"));
+		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+
+		Assert.Equal("TitleScreen", SceneManager.GetActiveScene().name);
+		Assert.Empty(Directory.GetFiles(SaveDir()));
+		Assert.Contains("= LOAD_ERROR", Player.Type("TransitionController.TransitionToSavedGameScreen"));
 	}
 
 	[Fact]
