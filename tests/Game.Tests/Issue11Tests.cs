@@ -188,6 +188,30 @@ public class Issue11Tests
 		Assert.Contains("= LOAD_ERROR", Player.Type("TransitionController.TransitionToSavedGameScreen"));
 	}
 
+	[Fact]
+	public void ASaveAndQuitInTheInvestigatorPhaseIsContinuedFromTheTitleAfterARestart()
+	{
+		string dir = Fresh.Engine();
+		StoreStandIn.Reset();
+		Play.NewGame();
+		// Until the new game hands its party over and the scenario's story FSM ends the setup phase, both are done here.
+		GameData.Initialize(new GameDataModel { GameScenario = GameData.Scenario, GameVariant = GameData.ScenarioVariant, Investigators = MoMDBManager.DB.Investigators.Take(2).ToList() });
+		GameController.EndCurrentPhase(true);
+		GameData.AddThreat(2);
+		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.Equal(new[] { "GameData.dat", "MoM_SaveGame" }, Directory.GetFiles(SaveDir()).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
+
+		Host.Reset();
+		Host.SetDataPath(dir);
+		Assert.Equal(ErrorCode.NO_ERROR, Play.Continue());
+		Assert.True(GameData.IsSavedGame);
+		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
+		Assert.Equal(1, GameData.Round);
+		Assert.Equal(2, GameData.TotalThreat);
+		Assert.Equal(new[] { 1, 2 }, MoM_InvestigatorManager.Investigators.Select(i => i.Id));
+	}
+
 	enum Door { Closed, Open }
 
 	class DoorMachine : StateMachine.StateMachineBehaviour
