@@ -125,7 +125,9 @@ public static class Player
 		for (int i = 0; i < args.Length; i++)
 		{
 			Type p = parameters[i].ParameterType;
-			values[i] = p.IsEnum ? Enum.Parse(p, args[i], true) : Convert.ChangeType(args[i], p, CultureInfo.InvariantCulture);
+			// A GameObject argument names an object of the loaded scenes (as the button's inspector argument would).
+			values[i] = p == typeof(GameObject) ? Live(typeof(Transform)).Select(t => t.gameObject).FirstOrDefault(g => g.name == args[i])
+				: p.IsEnum ? Enum.Parse(p, args[i], true) : Convert.ChangeType(args[i], p, CultureInfo.InvariantCulture);
 		}
 		try
 		{

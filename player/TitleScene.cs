@@ -70,5 +70,7 @@ public static class TitleScene
 
 		// Sounds and the ambient loop of the title and of the game begun from it.
 		SceneKit.Make<MoM_AudioController>(null, "AudioController");
+
+		TitleJobs.Build(root);
 	}
 }

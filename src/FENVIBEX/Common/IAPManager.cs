@@ -40,7 +40,7 @@ namespace FENVIBEX.Common
 
 		public void PurchaseProduct(string sku)
 		{
-			StoreStandIn.Purchase(sku, (product, reason) =>
+			StoreStandIn.Purchase(sku, product => StartCoroutine(CoroutineReportFinished(product.id)), (product, reason) =>
 			{
 				Debug.LogWarning("Purchase of " + sku + " failed: " + reason);
 				StartCoroutine(CoroutineReportFailed(product, reason));
@@ -59,6 +59,13 @@ namespace FENVIBEX.Common
 		public bool CanRestorePurchases()
 		{
 			return StoreStandIn.IsInitialized;
+		}
+
+		private IEnumerator CoroutineReportFinished(string sku)
+		{
+			yield return null;
+			if (PurchaseProcessFinished != null)
+				PurchaseProcessFinished(sku);
 		}
 
 		private IEnumerator CoroutineReportFailed(Product product, PurchaseFailureReason reason)

@@ -35,18 +35,24 @@ namespace UnityEngine.Purchasing
 			return product != null && product.hasReceipt;
 		}
 
-		// The purchase always fails: the product is unknown, or the billing service cannot be reached.
-		public static void Purchase(string productId, Action<Product, PurchaseFailureReason> onFailed)
+		// Completes only for a product a test marked paid; otherwise fails: the product is unknown, or the billing service cannot be reached.
+		public static void Purchase(string productId, Action<Product> onCompleted, Action<Product, PurchaseFailureReason> onFailed)
 		{
 			Product product = GetProduct(productId);
+			if (IsInitialized && product != null && product.hasReceipt)
+			{
+				if (onCompleted != null)
+					onCompleted(product);
+				return;
+			}
 			if (onFailed != null)
 				onFailed(product, (IsInitialized && product != null) ? PurchaseFailureReason.PurchasingUnavailable : PurchaseFailureReason.ProductUnavailable);
 		}
 
-		// The restore always fails: the billing service cannot be reached.
+		// The restore fails: the billing service cannot be reached. A store never initialized takes no request, so no answer comes.
 		public static void RestoreTransactions(Action<PurchaseFailureReason> onFailed)
 		{
-			if (onFailed != null)
+			if (IsInitialized && onFailed != null)
 				onFailed(PurchaseFailureReason.PurchasingUnavailable);
 		}
 
