@@ -79,7 +79,11 @@ public class TitleJobsTests
 	[Fact]
 	public void A3_ScenarioPagesWrapAndShowEachScenariosTextPipsLockAndLanguageWarning()
 	{
+		StringWriter screen = new StringWriter();
+		Player.Out = screen;
 		Boot("fr");
+		Player.Out = System.Console.Out;
+		Assert.DoesNotContain("ScenarioSelect/", screen.ToString());
 		string shown = Player.Type("TransitionController.TransitionToSetup");
 		ScenarioSelectionController scenarios = Get<ScenarioSelectionController>();
 		Assert.Equal("SCENARIO_MANOR", scenarios.SelectedScenario.Name.Key);
