@@ -223,7 +223,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A8_TheVariantPopupOffersOwnedVariantsAndAChoiceIsKept()
+	public void A8_TheVariantPopupOffersOwnedVariantsAndRandomPicksAnOwnedOne()
 	{
 		Boot();
 		ScenarioSelectionController scenarios = SetupOn("SCENARIO_OBSERVATORY");
@@ -232,6 +232,16 @@ public class TitleJobsTests
 		Assert.Equal(new[] { "Random Variant", "Variant A" }, scenarios.VariantSelection.items);
 		scenarios.VariantSelection.value = "Variant A";
 		Assert.Same(scenarios.SelectedScenario.Variants[0], Get<SetupViewController>().SelectedVariant);
+
+		// The random entry picks among the owned variants when the party moves on.
+		scenarios.VariantSelection.value = "Random Variant";
+		Player.Type("SetupViewController.ContinueFromScenario");
+		foreach (InvestigatorSelectionSlot slot in Play.All<InvestigatorSelectionSlot>().Take(2))
+		{
+			UICamera.HostClick(slot.MyButton.gameObject);
+		}
+		Player.Type("SetupViewController.ContinueFromInvestigator");
+		Assert.Equal("Observatory_A", GameData.ScenarioVariant.SceneName);
 		Assert.Empty(Host.Exceptions);
 	}
 
