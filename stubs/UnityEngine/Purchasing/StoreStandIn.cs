@@ -1,10 +1,10 @@
-// Stand-in for the engine's in-app purchasing store (UnityEngine.Purchasing): every product unpaid, every purchase and restore fails.
+// Stand-in for the engine's in-app purchasing store (UnityEngine.Purchasing): every product unpaid unless a test marks it paid; only such a purchase completes, every restore fails.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	// No billing service is reachable here, so nothing is ever charged or restored.
+	// No billing service is reachable here, so nothing is ever charged or restored; a purchase completes only for a product marked paid.
 	// Only a test may mark a product paid, with MarkPaid.
 	public static class StoreStandIn
 	{
