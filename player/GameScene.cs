@@ -54,5 +54,6 @@ public static class GameScene
 		UIInput input = SceneKit.Child(commandLine.gameObject, "Input").AddComponent<UIInput>();
 		input.onSubmit.Add(new EventDelegate(commandLine, "OnSubmit"));
 		SceneKit.Set(commandLine, "_input", input);
+		GameMap.Build(root);
 	}
 }

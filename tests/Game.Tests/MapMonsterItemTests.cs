@@ -1,0 +1,252 @@
+using System.Linq;
+using FENVIBEX.Common;
+using FENVIBEX.MoM;
+using FENVIBEX.MoM.Actions;
+using HutongGames.PlayMaker;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Issue 8: the board in a running game — camera, taps, tiles and nodes, spawn points, monsters and items.
+public class MapMonsterItemTests
+{
+	static MoM_MapTile Hall { get { return GameMap.Tile("TILE_GRAND_HALL"); } }
+	static MoM_MapTile Kitchen { get { return GameMap.Tile("TILE_KITCHEN"); } }
+
+	// A game begun from the title, in the Investigator phase.
+	static void InGame()
+	{
+		Fresh.Engine();
+		Assert.True(Player.Boot());
+		SceneManager.LoadScene("Manor_A");
+		Player.Settle();
+		MoMDBManager.CollectionManager.Reset();
+		GameController.LoadPhase(GamePhase.Investigator);
+		Player.Settle();
+	}
+
+	static FsmState State(string name, string onEvent = null, string to = null, params FsmStateAction[] actions)
+	{
+		return new FsmState
+		{
+			name = name,
+			actions = actions,
+			transitions = onEvent != null ? new[] { new FsmTransition { fsmEvent = new FsmEvent(onEvent), toState = to } } : new FsmTransition[0],
+		};
+	}
+
+	static PlayMakerFSM Story(params FsmState[] states)
+	{
+		PlayMakerFSM fsm = GameMap.Fsm(new GameObject("Story"), states);
+		Player.Settle();
+		return fsm;
+	}
+
+	static void Continue()
+	{
+		Player.Type("MoM_MessagePopup.OnContinue");
+	}
+
+	static MoM_LocalizationPacket NameOfMostRecent()
+	{
+		return new MoM_LocalizationPacket("UI_NUMBER", LocalizationFilterType.MostRecentMonster);
+	}
+
+	static Vector3 Focus { get { return CameraController.FocalPoint.position; } }
+
+	[Fact]
+	public void CameraDragsWithMomentumZoomsAndSpringsBackOntoTheRevealedTiles()
+	{
+		InGame();
+		UICamera.HostDrag(null, new Vector2(-100f, 0f));
+		UICamera.HostDrag(null, new Vector2(-100f, 0f));
+		UICamera.HostPress(null, false);
+		Assert.Equal(Vector3.zero, Focus);
+
+		Hall.Reveal(true, false);
+		Kitchen.Reveal(true, false);
+		UICamera.HostDrag(null, new Vector2(-100f, 0f));
+		UICamera.HostDrag(null, new Vector2(-100f, 0f));
+		Assert.Equal(2f, Focus.x, 3);
+		UICamera.HostPress(null, false);
+		Host.RunFrames(10);
+		Assert.True(Focus.x > 2.5f);
+
+		UICamera.HostDrag(null, new Vector2(-100f, 0f));
+		UICamera.HostDrag(null, new Vector2(-2000f, 0f));
+		Assert.True(Focus.x > 40f);
+		UICamera.HostPress(null, false);
+		Player.Settle();
+		Assert.InRange(Focus.x, 8f, 12f);
+
+		Transform cameraParent = Camera.main.transform.parent;
+		float near = cameraParent.position.z;
+		UICamera.HostScroll(null, -1f);
+		Player.Settle();
+		Assert.True(CameraController.ZoomPercentage < 1f && cameraParent.position.z < near);
+		CameraController.ForceZoom(-3f);
+		Assert.Equal(0f, CameraController.ZoomPercentage);
+
+		CameraController.MoveCameraTo(Hall.transform.position, 1f);
+		Assert.True(GameController.InputDelay > 0f);
+		Player.Settle();
+		Assert.Equal(Hall.transform.position, Focus);
+		Assert.False(CameraController.IsCameraMoving);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ATapOnANodeReachesItsFsmOnlyInTheInvestigatorPhaseWithNothingInTheWay()
+	{
+		InGame();
+		Hall.Reveal(true, false);
+		MoM_NodeFeature door = GameMap.PlaceNode<MoM_NodeFeature>("Door", Hall, Vector3.zero, State("Shut", "NODE CLICKED", "Open"), State("Open", "NEXT", "Shut"));
+		Player.Settle();
+		door.Reveal(true, false);
+		PlayMakerFSM fsm = door.GetComponent<PlayMakerFSM>();
+
+		GameController.InputDelay = 1f;
+		Tap();
+		Assert.Equal("Shut", fsm.ActiveStateName);
+		Player.Settle();
+		Tap();
+		Assert.Equal("Open", fsm.ActiveStateName);
+
+		fsm.SendEvent("NEXT");
+		GameController.EndCurrentPhase(false);
+		Player.Settle();
+		MoM_Globals.IsHorrorStep = true;
+		Tap();
+		Assert.Equal("Shut", fsm.ActiveStateName);
+		Assert.Contains("Horror step", Player.Show());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A mouse click at the middle of the screen, where the camera's focus is.
+	static void Tap()
+	{
+		Host.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+		Host.SetMouseButton(0, true);
+		Host.Step();
+		Host.SetMouseButton(0, false);
+		Host.Step();
+	}
+
+	[Fact]
+	public void TilesAndNodesRevealAndHideTrackingCurrentAndRevealedTilesAndTheCameraBounds()
+	{
+		InGame();
+		Hall.Reveal(true, true);
+		Player.Settle();
+		Assert.True(Hall.IsVisible);
+		Assert.Equal(new[] { Hall }, MoM_MapTileManager.GetCurrentTilesCopy());
+		CameraController.SnapCameraTo(new Vector3(7f, 0f, 0f));
+		Assert.True(CameraController.ConstrainToBounds(true));
+		Assert.Equal(Hall.transform.position, Focus);
+
+		Kitchen.Reveal(true, true);
+		Player.Settle();
+		CameraController.SnapCameraTo(new Vector3(7f, 0f, 0f));
+		Assert.False(CameraController.ConstrainToBounds(true));
+		Kitchen.Hide(true);
+		Player.Settle();
+		Assert.False(Kitchen.IsVisible);
+		Assert.True(CameraController.ConstrainToBounds(true));
+
+		MoM_MapTileManager.ClearTiles(true);
+		Assert.Empty(MoM_MapTileManager.GetCurrentTilesCopy());
+		Assert.True(MoM_MapTileManager.HasTileBeenRevealed(Kitchen.Model, false));
+
+		MoM_NodeFeature crate = GameMap.PlaceNode<MoM_NodeFeature>("Crate", Hall, Vector3.zero);
+		Player.Settle();
+		Assert.False(crate.IsVisible);
+		crate.Reveal(true);
+		crate.MoveTo(Kitchen.transform.position, true);
+		Player.Settle();
+		Assert.True(crate.IsVisible && crate.HasBeenRevealed);
+		Assert.Equal(Kitchen.transform.position, crate.transform.position);
+		crate.Hide();
+		Player.Settle();
+		Assert.False(crate.GetComponent<SpriteRenderer>().enabled);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ExploreNodeReachesTheNodeAndRoomFlaresClearEachRound()
+	{
+		InGame();
+		MoM_NodeFeature desk = GameMap.PlaceNode<MoM_NodeFeature>("Desk", Hall, Vector3.zero, State("Idle", "MOM/EXPLORE", "Explored"), State("Explored"));
+		RoomModel kitchen = Resources.Load<RoomModel>("Database/Rooms/ROOM_KITCHEN");
+		Story(State("Explore", "FINISHED", "Flare", new ExploreNode { NodeObject = new FsmGameObject { value = desk.gameObject } }),
+			State("Flare", null, null, new SetRoomFlare { Room = kitchen }));
+		Assert.Equal("Explored", desk.GetComponent<PlayMakerFSM>().ActiveStateName);
+		Assert.True(MoM_RoomManager.CheckCurrentRoom(kitchen, true));
+
+		GameController.EndCurrentPhase(false);
+		Player.Settle();
+		GameController.EndCurrentPhase(false);
+		Player.Settle();
+		Assert.False(MoM_RoomManager.CheckCurrentRoom(kitchen, true));
+		Assert.True(MoM_RoomManager.CheckCurrentRoom(kitchen, false));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void SpawnPointsCountOnlyOnVisibleTilesAndFallBackAlongTheirChain()
+	{
+		InGame();
+		MoM_SpawnPoint hall = Hall.GetComponentInChildren<MoM_SpawnPoint>();
+		MoM_SpawnPoint library = GameMap.Tile("TILE_LIBRARY").GetComponentInChildren<MoM_SpawnPoint>();
+		Assert.Null(MoM_SpawnPointManager.GetRandomSpawnPoint());
+		Assert.Null(MoM_SpawnPointManager.FindFallback(library));
+
+		Hall.Reveal(true, false);
+		Assert.Same(hall, MoM_SpawnPointManager.GetRandomSpawnPoint());
+		Assert.Null(MoM_SpawnPointManager.GetRandomSpawnPointOnTile(Kitchen));
+		Assert.Same(hall, MoM_SpawnPointManager.FindFallback(library));
+		Kitchen.Reveal(true, false);
+		Assert.Same(Kitchen.GetComponentInChildren<MoM_SpawnPoint>(), MoM_SpawnPointManager.FindFallback(library));
+
+		// A chain that loops back ends without a point.
+		hall.FallbackPoint = library;
+		Kitchen.Hide(false);
+		Hall.Hide(false);
+		Assert.Null(MoM_SpawnPointManager.FindFallback(library));
+		Assert.Empty(Host.Exceptions);
+	}
+	static MonsterModel Monster(string name)
+	{
+		return Resources.Load<MonsterModel>("Database/Monsters/" + name);
+	}
+
+	static int Left(FeatureModel model)
+	{
+		return MoMDBManager.CollectionManager.GetAvailableCount(model);
+	}
+
+	[Fact]
+	public void SpawnMonsterPutsACollectionCopyOnASpawnPointWithATokenForDuplicatesAndShowsItsMessage()
+	{
+		InGame();
+		Hall.Reveal(true, false);
+		MonsterModel hound = Monster("MON_GRAVE_HOUND");
+		int copies = Left(hound), logged = MasterMessageCache.Messages.Count;
+		SpawnMonster spawn = new SpawnMonster { RequiredTraits = MonsterTraits.Beast, Message = NameOfMostRecent() };
+		PlayMakerFSM story = Story(State("Spawn", "NEXT", "Again", spawn), State("Again", "NEXT", "Done", new SpawnMonster { Monster = hound, Message = NameOfMostRecent() }), State("Done"));
+		Assert.Contains("MessageView/_messagePopup/LabelMessage/_label: Grave Hound", Player.Show());
+		Assert.Equal("Spawn", story.ActiveStateName);
+		Continue();
+		Continue();
+		Assert.Equal("Done", story.ActiveStateName);
+
+		MoM_NodeMonster[] monsters = Manager<MoM_NodeMonster>.FindItems(m => true).ToArray();
+		Assert.Equal(new[] { hound, hound }, monsters.Select(m => m.Model));
+		Assert.Equal(new[] { 0, 1 }, monsters.Select(m => m.CopyID));
+		Assert.Equal(Hall.GetComponentInChildren<MoM_SpawnPoint>().transform.position, monsters[0].transform.position);
+		Assert.Same(monsters[1], MoM_MonsterManager.MostRecentMonster);
+		Assert.Equal(copies - 2, Left(hound));
+		Assert.Equal(2, GameData.MonsterCount);
+		Assert.Equal(logged + 2, MasterMessageCache.Messages.Count);
+		Assert.Empty(Host.Exceptions);
+	}
+}
