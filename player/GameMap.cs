@@ -61,7 +61,6 @@ public static class GameMap
 		SceneKit.Set(monsters, "_miniViewPrefab", MiniView<MoM_MonsterMiniView>());
 		SceneKit.Set(monsters, "_messageView", MessageView(monsters.gameObject));
 		MoM_ItemMenuViewManager items = ui.GetComponentInChildren<MoM_ItemMenuViewManager>();
-		SceneKit.Add<UIPanel>(items.gameObject);
 		SceneKit.Set(items, "_miniViewPrefab", MiniView<MoM_ItemMiniView>());
 		SceneKit.Set(items, "_messageView", MessageView(items.gameObject));
 

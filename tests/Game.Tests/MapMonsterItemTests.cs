@@ -17,10 +17,8 @@ public class MapMonsterItemTests
 	static void InGame()
 	{
 		Fresh.Engine();
-		Assert.True(Player.Boot());
-		SceneManager.LoadScene("Manor_A");
-		Player.Settle();
-		MoMDBManager.CollectionManager.Reset();
+		Play.NewGame();
+		System.Console.WriteLine("SCENE " + SceneManager.GetActiveScene().name + " " + GameController.CurrentPhase);
 		GameController.LoadPhase(GamePhase.Investigator);
 		Player.Settle();
 	}
