@@ -18,7 +18,10 @@ public class MapMonsterItemTests
 	{
 		Fresh.Engine();
 		Play.NewGame();
-		System.Console.WriteLine("SCENE " + SceneManager.GetActiveScene().name + " " + GameController.CurrentPhase);
+		Assert.True(Host.RunUntil(() => GameScene.IsVariantScene(SceneManager.GetActiveScene().name)));
+		Player.Settle();
+		// The prologue's cutscene prefab is not built by this branch's start (issue 11).
+		Host.Exceptions.Clear();
 		GameController.LoadPhase(GamePhase.Investigator);
 		Player.Settle();
 	}
@@ -245,6 +248,72 @@ public class MapMonsterItemTests
 		Assert.Equal(copies - 2, Left(hound));
 		Assert.Equal(2, GameData.MonsterCount);
 		Assert.Equal(logged + 2, MasterMessageCache.Messages.Count);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void MonstersTakeTokensActivateAttackAreTestedFromTheMenuAndDieBackIntoTheCollection()
+	{
+		InGame();
+		Hall.Reveal(true, false);
+		MonsterModel zealot = Monster("MON_HOODED_ZEALOT");
+		int copies = Left(zealot);
+		FsmTemplate activation = ScriptableObject.CreateInstance<FsmTemplate>();
+		activation.fsm = new Fsm { name = "Activation", startState = "Move", states = new[] { State("Move", null, null, new DisplayMonsterMovementSequence { Monster = new FsmObject { useVariable = true, name = "NodeMonster" } }) } };
+		activation.fsm.variables.objectVariables = new[] { new FsmObject { name = "NodeMonster" } };
+		PlayMakerFSM story = Story(
+			State("Spawn", "NEXT", "Mark", new SpawnMonster { RequiredTraits = MonsterTraits.Humanoid, ExcludeTraits = MonsterTraits.Undead, Message = NameOfMostRecent() }),
+			State("Mark", "FINISHED", "Activate", new AssignMonsterID { MonsterID = MoM_NodeMonster.TokenType.Blue }, new SetMonsterHP { HitPoints = new FsmInt(9) }, new AddActivationDelay { Delay = new FsmInt(1) }, new ChangeMonsterCooldowns { Delta = new FsmInt(-1) }),
+			State("Activate", "FINISHED", "Done", new DisplayMonsterActivations { fsmTemplateControl = new FsmTemplateControl { fsmTemplate = activation } }),
+			State("Done"));
+		Continue();
+		MoM_NodeMonster monster = MoM_MonsterManager.MostRecentMonster;
+		Assert.Equal(zealot, monster.Model);
+		Assert.Equal(new[] { 5, 9, 0 }, new[] { monster.CopyID, monster.Toughness, monster.Cooldown + 0 });
+		Assert.Contains("The monster lunges", Player.Show() + Player.Type("MoM_MessagePopup.OnContinue"));
+		Assert.Equal("Done", story.ActiveStateName);
+
+		MoM_MonsterMenuViewManager.ToggleVisibility();
+		Player.Settle();
+		UICamera.HostClick(Play.Find<MoM_MonsterMiniView>().gameObject);
+		Assert.Contains("MonsterMenu/MessageView", Player.Type("MoM_MonsterMenuViewManager.OnAttackClicked"));
+		Assert.Contains("Test Agility", Player.Type("MoM_MonsterMenuViewManager.OnEvadeClicked"));
+		Continue();
+		Assert.Contains("Test Willpower", Player.Type("MoM_MonsterMenuViewManager.OnHorrorClicked"));
+		Continue();
+
+		monster.DamageCount = 4;
+		Assert.Contains("_labelDamage: 4", Player.Show());
+		MoM_MonsterManager.QueuePendingDeath(monster);
+		Story(State("Deaths", null, null, new DisplayPendingDeaths()));
+		Assert.True(monster == null);
+		Assert.Equal(copies, Left(zealot));
+		Assert.Equal(0, GameData.MonsterCount);
+		Assert.Empty(Play.All<MoM_MonsterMiniView>());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ItemsSpawnOrAreCollectedIntoTheItemMenuAndASelectionActivatesThem()
+	{
+		InGame();
+		Hall.Reveal(true, false);
+		ItemModel lantern = Resources.Load<ItemModel>("Database/Items/ITEM_LANTERN");
+		MoM_NodeItem letter = GameMap.PlaceNode<MoM_NodeItem>("Letter", Hall, Vector3.zero, State("Held", "ACTIVATE_ITEM", "Read"), State("Read"));
+		SceneKit.Set(letter, "_model", Resources.Load<ItemModel>("Database/Items/ITEM_SEALED_LETTER"));
+		PlayMakerFSM story = Story(
+			State("Spawn", "NEXT", "Random", new SpawnItem { Item = lantern, SpawnPoint = Hall.GetComponentInChildren<MoM_SpawnPoint>(), Message = new MoM_LocalizationPacket { Key = "ITEM_LANTERN" } }),
+			State("Random", "NEXT", "Collect", new SpawnItem { Filter = ItemFilter.Spells, RequiredTraits = ItemTraits.AttackSpell, Message = new MoM_LocalizationPacket { Key = "ITEM_SPELL_WITHERING_BOLT" } }),
+			State("Collect", null, null, new CollectItem { Item = new FsmGameObject { value = letter.gameObject } }));
+		Continue();
+		Continue();
+		MoM_NodeItem[] items = Manager<MoM_NodeItem>.FindItems(i => true).ToArray();
+		Assert.Equal(new[] { "ITEM_LANTERN", "ITEM_SPELL_WITHERING_BOLT", "ITEM_SEALED_LETTER" }, items.Select(i => i.Model.name));
+		Assert.Equal(Hall.GetComponentInChildren<MoM_SpawnPoint>().transform.position, items[0].transform.position);
+		Assert.Equal(3, Play.All<MoM_ItemMiniView>().Length);
+
+		UICamera.HostClick(Play.All<MoM_ItemMiniView>().Single(v => v.Model == letter).gameObject);
+		Assert.Equal("Read", letter.GetComponent<PlayMakerFSM>().ActiveStateName);
 		Assert.Empty(Host.Exceptions);
 	}
 }
