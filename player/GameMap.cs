@@ -11,7 +11,7 @@ public static class GameMap
 	// The shipped tile models (Resources/Database/Tiles), laid out left to right.
 	static readonly string[] s_Tiles = { "TILE_GRAND_HALL", "TILE_KITCHEN", "TILE_LIBRARY", "TILE_CELLAR", "TILE_LIGHTHOUSE_BASE", "TILE_OBSERVATORY" };
 
-	public const float TileSize = 8f;
+	const float TileSize = 8f;
 
 	public static void Build(GameObject root)
 	{

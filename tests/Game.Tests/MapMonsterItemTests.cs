@@ -18,10 +18,13 @@ public class MapMonsterItemTests
 	{
 		Fresh.Engine();
 		Play.NewGame();
-		Assert.True(Host.RunUntil(() => GameScene.IsVariantScene(SceneManager.GetActiveScene().name)));
-		Player.Settle();
-		// The prologue's cutscene prefab is not built by this branch's start (issue 11).
-		Host.Exceptions.Clear();
+		if (!GameScene.IsVariantScene(SceneManager.GetActiveScene().name))
+		{
+			// Until the prologue's cutscene prefabs (issue 11) are built by the start, the prologue stops: go on to the variant the game chose.
+			Host.Exceptions.Clear();
+			SceneManager.LoadScene(GameData.ScenarioVariant.SceneName);
+			Player.Settle();
+		}
 		GameController.LoadPhase(GamePhase.Investigator);
 		Player.Settle();
 	}
@@ -59,23 +62,28 @@ public class MapMonsterItemTests
 	public void CameraDragsWithMomentumZoomsAndSpringsBackOntoTheRevealedTiles()
 	{
 		InGame();
+		CameraController.MoveCameraTo(Kitchen.transform.position, 1f);
+		Assert.True(GameController.InputDelay > 0f);
+		Player.Settle();
+		Assert.Equal(Kitchen.transform.position, Focus);
+		Assert.False(CameraController.IsCameraMoving);
 		UICamera.HostDrag(null, new Vector2(-100f, 0f));
 		UICamera.HostDrag(null, new Vector2(-100f, 0f));
 		UICamera.HostPress(null, false);
-		Assert.Equal(Vector3.zero, Focus);
+		Assert.Equal(Kitchen.transform.position, Focus);
 
 		Hall.Reveal(true, false);
 		Kitchen.Reveal(true, false);
 		UICamera.HostDrag(null, new Vector2(-100f, 0f));
 		UICamera.HostDrag(null, new Vector2(-100f, 0f));
-		Assert.Equal(2f, Focus.x, 3);
+		Assert.Equal(10f, Focus.x, 3);
 		UICamera.HostPress(null, false);
 		Host.RunFrames(10);
-		Assert.True(Focus.x > 2.5f);
+		Assert.True(Focus.x > 10.5f);
 
 		UICamera.HostDrag(null, new Vector2(-100f, 0f));
 		UICamera.HostDrag(null, new Vector2(-2000f, 0f));
-		Assert.True(Focus.x > 40f);
+		Assert.True(Focus.x > 50f);
 		UICamera.HostPress(null, false);
 		Player.Settle();
 		Assert.InRange(Focus.x, 8f, 12f);
@@ -88,11 +96,6 @@ public class MapMonsterItemTests
 		CameraController.ForceZoom(-3f);
 		Assert.Equal(0f, CameraController.ZoomPercentage);
 
-		CameraController.MoveCameraTo(Hall.transform.position, 1f);
-		Assert.True(GameController.InputDelay > 0f);
-		Player.Settle();
-		Assert.Equal(Hall.transform.position, Focus);
-		Assert.False(CameraController.IsCameraMoving);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -217,7 +220,7 @@ public class MapMonsterItemTests
 	}
 	static MonsterModel Monster(string name)
 	{
-		return Resources.Load<MonsterModel>("Database/Monsters/" + name);
+		return MoMDBManager.DB.Monsters.First(m => m.name == name);
 	}
 
 	static int Left(FeatureModel model)
@@ -233,7 +236,8 @@ public class MapMonsterItemTests
 		MonsterModel hound = Monster("MON_GRAVE_HOUND");
 		int copies = Left(hound), logged = MasterMessageCache.Messages.Count;
 		SpawnMonster spawn = new SpawnMonster { RequiredTraits = MonsterTraits.Beast, Message = NameOfMostRecent() };
-		PlayMakerFSM story = Story(State("Spawn", "NEXT", "Again", spawn), State("Again", "NEXT", "Done", new SpawnMonster { Monster = hound, Message = NameOfMostRecent() }), State("Done"));
+		// The only Large monster is Unique: a random pick never takes it, and the story goes on.
+		PlayMakerFSM story = Story(State("Unique", "NEXT", "Spawn", new SpawnMonster { RequiredTraits = MonsterTraits.Large }), State("Spawn", "NEXT", "Again", spawn), State("Again", "NEXT", "Done", new SpawnMonster { Monster = hound, Message = NameOfMostRecent() }), State("Done"));
 		Assert.Contains("MessageView/_messagePopup/LabelMessage/_label: Grave Hound", Player.Show());
 		Assert.Equal("Spawn", story.ActiveStateName);
 		Continue();
@@ -266,17 +270,22 @@ public class MapMonsterItemTests
 			State("Mark", "FINISHED", "Activate", new AssignMonsterID { MonsterID = MoM_NodeMonster.TokenType.Blue }, new SetMonsterHP { HitPoints = new FsmInt(9) }, new AddActivationDelay { Delay = new FsmInt(1) }, new ChangeMonsterCooldowns { Delta = new FsmInt(-1) }),
 			State("Activate", "FINISHED", "Done", new DisplayMonsterActivations { fsmTemplateControl = new FsmTemplateControl { fsmTemplate = activation } }),
 			State("Done"));
-		Continue();
+		string shown = Player.Type("MoM_MessagePopup.OnContinue");
 		MoM_NodeMonster monster = MoM_MonsterManager.MostRecentMonster;
 		Assert.Equal(zealot, monster.Model);
 		Assert.Equal(new[] { 5, 9, 0 }, new[] { monster.CopyID, monster.Toughness, monster.Cooldown + 0 });
-		Assert.Contains("The monster lunges", Player.Show() + Player.Type("MoM_MessagePopup.OnContinue"));
+		Assert.Contains("The monster lunges", shown);
+		Continue();
 		Assert.Equal("Done", story.ActiveStateName);
 
 		MoM_MonsterMenuViewManager.ToggleVisibility();
 		Player.Settle();
 		UICamera.HostClick(Play.Find<MoM_MonsterMiniView>().gameObject);
 		Assert.Contains("MonsterMenu/MessageView", Player.Type("MoM_MonsterMenuViewManager.OnAttackClicked"));
+		Assert.True(MoM_MonsterMenuViewManager.IsLocked);
+		Assert.Equal("", Player.Type("MoM_MonsterMenuViewManager.OnEvadeClicked"));
+		Continue();
+		Assert.False(MoM_MonsterMenuViewManager.IsLocked);
 		Assert.Contains("Test Agility", Player.Type("MoM_MonsterMenuViewManager.OnEvadeClicked"));
 		Continue();
 		Assert.Contains("Test Willpower", Player.Type("MoM_MonsterMenuViewManager.OnHorrorClicked"));
@@ -298,9 +307,9 @@ public class MapMonsterItemTests
 	{
 		InGame();
 		Hall.Reveal(true, false);
-		ItemModel lantern = Resources.Load<ItemModel>("Database/Items/ITEM_LANTERN");
+		ItemModel lantern = MoMDBManager.DB.Items.First(i => i.name == "ITEM_LANTERN");
 		MoM_NodeItem letter = GameMap.PlaceNode<MoM_NodeItem>("Letter", Hall, Vector3.zero, State("Held", "ACTIVATE_ITEM", "Read"), State("Read"));
-		SceneKit.Set(letter, "_model", Resources.Load<ItemModel>("Database/Items/ITEM_SEALED_LETTER"));
+		SceneKit.Set(letter, "_model", MoMDBManager.DB.Items.First(i => i.name == "ITEM_SEALED_LETTER"));
 		PlayMakerFSM story = Story(
 			State("Spawn", "NEXT", "Random", new SpawnItem { Item = lantern, SpawnPoint = Hall.GetComponentInChildren<MoM_SpawnPoint>(), Message = new MoM_LocalizationPacket { Key = "ITEM_LANTERN" } }),
 			State("Random", "NEXT", "Collect", new SpawnItem { Filter = ItemFilter.Spells, RequiredTraits = ItemTraits.AttackSpell, Message = new MoM_LocalizationPacket { Key = "ITEM_SPELL_WITHERING_BOLT" } }),
