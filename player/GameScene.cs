@@ -54,5 +54,6 @@ public static class GameScene
 		input.onSubmit.Add(new EventDelegate(commandLine, "OnSubmit"));
 		SceneKit.Set(commandLine, "_input", input);
 		GameHud.Build(ui);
+		GameMap.Build(root);
 	}
 }
