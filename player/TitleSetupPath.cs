@@ -21,7 +21,9 @@ public static class TitleSetupPath
 		investigators.PartyInvestigators = new InvestigatorPartySlot[kPartySeats];
 		for (int i = 0; i < kPartySeats; i++)
 		{
-			InvestigatorPartySlot seat = SceneKit.Add<InvestigatorPartySlot>(SceneKit.Child(party, "Seat" + (i + 1)));
+			// An empty seat: no investigator in it until one is tapped.
+			InvestigatorPartySlot seat = SceneKit.Child(party, "Seat" + (i + 1)).AddComponent<InvestigatorPartySlot>();
+			seat.InvestigatorIcon = SceneKit.Child(seat.gameObject, "InvestigatorIcon").AddComponent<UI2DSprite>();
 			seat.MyButton = seat.gameObject.AddComponent<UIButton>();
 			seat.MyButton.onClick.Add(new EventDelegate(seat, "OnClicked"));
 			investigators.PartyInvestigators[i] = seat;

@@ -5,17 +5,20 @@ using UnityEngine;
 // What a player's taps do to begin a game from the title screen, through the game's own handlers.
 public static class Play
 {
-	// Title → setup → the scenario (paged to) → two investigators → starting items → loading screen → tap → prologue taps.
+	// (Boot if not at the title yet) → setup → the scenario (paged to) → two investigators → starting items → loading screen → tap → prologue taps.
 	public static void NewGame(int scenarioId = 1)
 	{
-		Player.Boot();
+		if (Find<TransitionController>() == null)
+		{
+			Player.Boot();
+		}
 		Player.Type("TransitionController.TransitionToSetup");
 		for (int i = 0; i < 20 && Find<ScenarioSelectionController>().SelectedScenario.Id != scenarioId; i++)
 		{
 			Player.Type("ScenarioSelectionController.PageNext");
 		}
 		Player.Type("SetupViewController.ContinueFromScenario");
-		foreach (InvestigatorSelectionSlot slot in All<InvestigatorSelectionSlot>().Take(2))
+		foreach (InvestigatorSelectionSlot slot in All<InvestigatorSelectionSlot>().Where(s => s.Model != null).Take(2))
 		{
 			UICamera.HostClick(slot.MyButton.gameObject);
 		}
@@ -26,10 +29,13 @@ public static class Play
 		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
 	}
 
-	// Title → continue the saved game → tap.
+	// (Boot if not at the title yet) → continue the saved game → tap.
 	public static ErrorCode Continue()
 	{
-		Player.Boot();
+		if (Find<TransitionController>() == null)
+		{
+			Player.Boot();
+		}
 		ErrorCode result = Find<TransitionController>().TransitionToSavedGameScreen();
 		Player.Settle();
 		if (result == ErrorCode.NO_ERROR)

@@ -1,0 +1,220 @@
+using System.IO;
+using System.Linq;
+using FENVIBEX.Common;
+using FENVIBEX.MoM;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+// Issue 7: a new game begun from the title, the phases, the HUD, the in-game menu, continue and the command line.
+public class NewGameFlowTests
+{
+	static void Click(object owner, string field)
+	{
+		UICamera.HostClick(((Component)SceneKit.Get(owner, field)).gameObject);
+		Player.Settle();
+	}
+
+	static string PhaseLabel()
+	{
+		return Play.Find<MoM_GameViewManager>().GetComponentsInChildren<UILabel>(true).Select(l => l.text).FirstOrDefault(t => t != null && t.EndsWith("Phase"));
+	}
+
+	[Fact]
+	public void ANewGameBeginsFromTheTitleThroughSetupLoadingAndPrologue()
+	{
+		Fresh.Engine();
+		StoreStandIn.Reset();
+		Play.NewGame(1);
+
+		Assert.Equal(1, GameData.Scenario.Id);
+		Assert.Equal(2, GameData.PlayerCount);
+		Assert.Null(GameObject.Find("TitleScreen"));
+		Assert.Contains(Host.AnalyticsEvents, e => e.Item1 == "StartNewScenario");
+		Assert.Equal(GamePhase.Setup, GameController.CurrentPhase);
+		Assert.True(MoMDBManager.CollectionManager.GetAvailableCount(GameData.Scenario.ReservedItems[0]) == 0);
+	}
+
+	[Fact]
+	public void InvestigatorsNeedTwoSeatsAndAnUnpaidInAppScenarioIsRefused()
+	{
+		Fresh.Engine();
+		StoreStandIn.Reset();
+		Player.Boot();
+		Player.Type("TransitionController.TransitionToSetup");
+		InvestigatorSelectionSlot[] slots = Play.All<InvestigatorSelectionSlot>().Where(s => s.Model != null).ToArray();
+		InvestigatorSelectionManager manager = Play.Find<InvestigatorSelectionManager>();
+		Assert.Equal(slots.Select(s => Localization.Get(s.Model.Name.Key)).OrderBy(n => n), slots.Select(s => Localization.Get(s.Model.Name.Key)));
+
+		// The in-app scenario leaves the player on the scenario panel.
+		ScenarioSelectionController scenarios = Play.Find<ScenarioSelectionController>();
+		while (!scenarios.SelectedScenario.IsIAP)
+		{
+			Player.Type("ScenarioSelectionController.PageNext");
+		}
+		Player.Type("SetupViewController.ContinueFromScenario");
+		Assert.False(manager.gameObject.activeSelf);
+		Player.Type("ScenarioSelectionController.PageNext");
+		Player.Type("SetupViewController.ContinueFromScenario");
+		Assert.True(manager.gameObject.activeSelf);
+
+		UICamera.HostClick(slots[0].MyButton.gameObject);
+		Assert.False(manager.ButtonNext.isEnabled);
+		Assert.Equal(0.3f, slots[0].InvestigatorPortrait.color.r, 3);
+		UICamera.HostClick(slots[1].MyButton.gameObject);
+		Assert.True(manager.ButtonNext.isEnabled);
+		Assert.Same(slots[1], manager.PartyInvestigators[1].myInvestigator);
+		UICamera.HostClick(slots[0].MyButton.gameObject);
+		Assert.False(manager.ButtonNext.isEnabled);
+		Assert.False(manager.PartyInvestigators[0].isSelected);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void PhasesRunInOrderWithRoundAggressionCapLabelTintAndAutosave()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		Host.Exceptions.Clear();
+
+		GameController.EndCurrentPhase();
+		Player.Settle();
+		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
+		Assert.Equal(1, GameData.Round);
+		Assert.True(File.Exists(GameData.GameDataPath));
+		Assert.Contains("Investigator Phase", Player.Show() + PhaseLabel());
+		GameController.EndCurrentPhase();
+		Player.Settle();
+		Assert.Equal(Color.red, Play.Find<MoM_HUDTinter>().Tint);
+		Assert.Equal("Mythos Phase", PhaseLabel());
+		GameController.EndCurrentPhase();
+		for (int round = 2; round <= 10; round++)
+		{
+			GameController.EndCurrentPhase();
+			Assert.Equal(GamePhase.Mythos, GameController.CurrentPhase);
+			GameController.EndCurrentPhase();
+			Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
+			Assert.Equal(round + 1, GameData.Round);
+		}
+		Player.Settle();
+		Assert.Equal(GameData.PlayerCount + 6, GameData.Aggression);
+		Assert.Equal(11, PlayMakerGlobals.Instance.Variables.GetFsmInt("Round").Value);
+		Assert.Equal(Color.green, Play.Find<MoM_HUDTinter>().Tint);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void TheHudEndsAPhaseOnlyAfterItsConfirmAndTogglesTheSideMenus()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		GameController.EndCurrentPhase();
+		Player.Settle();
+		Host.Exceptions.Clear();
+		MoM_GameViewManager hud = Play.Find<MoM_GameViewManager>();
+
+		Click(hud, "_buttonEndPhase");
+		Assert.True(MoM_Globals.IsShowingMessage);
+		Assert.False(GameController.CanSave);
+		MoM_MessagePopup popup = (MoM_MessagePopup)SceneKit.Get(Play.Find<MessageViewManager>(), "_messagePopup");
+		Click(popup, "ButtonCancel");
+		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
+		Click(hud, "_buttonEndPhase");
+		Click(popup, "ButtonConfirm");
+		Assert.Equal(GamePhase.Mythos, GameController.CurrentPhase);
+
+		Click(hud, "_buttonMonsterMenu");
+		Assert.True(MoM_MonsterMenuViewManager.IsVisible);
+		Click(hud, "_buttonItemsMenu");
+		Assert.True(MoM_ItemMenuViewManager.IsVisible);
+		Assert.False(MoM_MonsterMenuViewManager.IsVisible);
+		Click(hud, "_buttonItemsMenu");
+		Assert.False(MoM_ItemMenuViewManager.IsVisible);
+
+		GameController.InputDelay = 5f;
+		Assert.Equal(2f, GameController.InputDelay);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void TheInGameMenuSavesAndQuitsOnlyInTheInvestigatorPhaseAndTheGameContinues()
+	{
+		Fresh.Engine();
+		StoreStandIn.Reset();
+		Player.Boot();
+		Assert.Equal(ErrorCode.LOAD_ERROR, Play.Continue());
+		Play.NewGame(1);
+		GameController.EndCurrentPhase();
+		GameController.EndCurrentPhase();
+		Player.Settle();
+		Host.Exceptions.Clear();
+		MoM_InGameMenuManager menu = Play.Find<MoM_InGameMenuManager>();
+
+		Click(Play.Find<MoM_GameViewManager>(), "_buttonMainMenu");
+		Assert.True(menu.gameObject.activeSelf);
+		Assert.False(menu.ButtonSaveAndQuit.isEnabled);
+		Player.Type("MoM_InGameMenuManager.OnButtonSetFireClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.True(PlayMakerGlobals.Instance.Variables.GetFsmBool("FEATURE/FIRE").Value);
+		Assert.False(menu.gameObject.activeSelf);
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
+		Player.Type("MoM_InGameMenuManager.MessageLogClicked");
+		Assert.True(menu.MessageLog.IsVisible);
+		Player.Type("MoM_InGameMenuManager.MessageLogClose");
+		Player.Type("MoM_InGameMenuManager.ResumeClicked");
+
+		GameController.EndCurrentPhase();
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
+		Assert.True(menu.ButtonSaveAndQuit.isEnabled);
+		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.NotNull(Play.Find<TransitionController>());
+		Assert.True(File.Exists(GameData.GameDataPath));
+
+		Assert.Equal(ErrorCode.NO_ERROR, Play.Continue());
+		Assert.Equal(2, GameData.Round);
+		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
+	}
+
+	[Fact]
+	public void ContinueRefusesASaveOfAnUnpaidInAppScenario()
+	{
+		Fresh.Engine();
+		StoreStandIn.Reset();
+		Player.Boot();
+		Scenario inApp = MoMDBManager.DB.GetAvailableScenarios(false).First(s => s.IsIAP);
+		StoreStandIn.MarkPaid(inApp.GetSKU());
+		Play.NewGame(inApp.Id);
+		GameController.EndCurrentPhase();
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
+		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.True(File.Exists(GameData.GameDataPath));
+
+		StoreStandIn.Reset();
+		Assert.Equal(ErrorCode.IAP_NOT_OWNED, Play.Continue());
+	}
+
+	[Fact]
+	public void TheCommandLineSpawnsSavesAndAnswersInARunningGame()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		Assert.Contains("investigator phase", Player.Type("cl_spawnmonster 1"));
+		GameController.EndCurrentPhase();
+		Player.Settle();
+		Host.Exceptions.Clear();
+		int before = GameData.MonsterCount;
+		Player.Type("cl_spawnmonster 1");
+		Assert.Equal(before + 1, GameData.MonsterCount);
+		File.Delete(GameData.GameDataPath);
+		Player.Type("cl_save");
+		Assert.True(File.Exists(GameData.GameDataPath));
+		Player.Type("cl_showdebug 1");
+		Assert.True(MoM_GameViewManager.ShowDebugInfo);
+		Assert.Contains("Unknown command", Player.Type("cl_bogus"));
+		Player.Type("cl_spawnmonster");
+		Player.Type("cl_printcollection");
+		Assert.Empty(Host.Exceptions);
+	}
+}
