@@ -47,7 +47,7 @@ public static class GameScene
 		SceneKit.Make<MoM_MonsterMenuViewManager>(ui, "MonsterMenu");
 		SceneKit.Make<MoM_ItemMenuViewManager>(ui, "ItemMenu");
 		SceneKit.Make<MoM_InGameMenuManager>(ui, "InGameMenu");
-		SceneKit.Make<PuzzleViewController>(ui, "PuzzleView");
+		PuzzlePrefabs.Wire(SceneKit.Make<PuzzleViewController>(ui, "PuzzleView"));
 		SceneKit.Make<MessageViewManager>(ui, "MessageView");
 		SceneKit.Make<MoM_TintManager>(ui, "TintManager");
 		UICommandLine commandLine = SceneKit.Make<UICommandLine>(ui, "CommandLine");

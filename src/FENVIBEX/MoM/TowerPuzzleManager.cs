@@ -217,9 +217,9 @@ namespace FENVIBEX.MoM
                 return;
             }
 
-            // Hovering the zone the piece came from clears the target, so releasing there is not
-            // counted as a move.
-            if (puzzleZone == _curSelectedPiece.CurZone)
+            // Hovering the zone the piece came from, or one whose top piece is smaller, clears the
+            // target, so releasing there is not counted as a move.
+            if (puzzleZone == _curSelectedPiece.CurZone || !puzzleZone.isValidZone(_curSelectedPiece))
             {
                 _curHoveredZone = null;
                 return;
