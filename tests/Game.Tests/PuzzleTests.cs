@@ -4,28 +4,40 @@ using System.Linq;
 using FENVIBEX.Common;
 using FENVIBEX.MoM;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // The six puzzles, opened by their Display action in a running game's FSM, solved by the finger, reporting back.
 public class PuzzleTests
 {
+	// A game begun from the title; what went wrong before the puzzles is not theirs to answer for.
 	static void Game()
 	{
-		Player.Boot();
-		SceneManager.LoadScene("Manor_A");
-		Player.Settle();
+		Play.NewGame();
 		Host.Exceptions.Clear();
 	}
 
-	// A node of the running scenario holding an FSM whose "Open" state runs the puzzle action.
-	static PlayMakerFSM Open(string action, string fields)
+	// Lets tweens and the puzzles' timed steps run (a running game never settles: its ambient check waits forever).
+	static void Wait(float seconds = 1.5f)
 	{
-		string fsm = @"{ ""fsm"": { ""name"": ""Puzzle"", ""startState"": ""Open"", ""states"": [
+		Host.RunFrames((int)(seconds / Host.FrameStep));
+	}
+
+	// Waits for the completion display and the view's slide-out.
+	static void WaitClosed()
+	{
+		Host.RunUntil(() => !PuzzleViewController.IsVisible, 400);
+		Wait();
+	}
+
+	// A node of the running scenario whose FSM runs the puzzle action in its "Open" state, entered on OPEN.
+	static PlayMakerFSM Node(string action, string fields)
+	{
+		string fsm = @"{ ""fsm"": { ""name"": ""Puzzle"", ""startState"": ""Idle"", ""states"": [
+			{ ""name"": ""Idle"", ""transitions"": [ { ""fsmEvent"": { ""name"": ""OPEN"" }, ""toState"": ""Open"" } ] },
 			{ ""name"": ""Open"", ""actions"": [ { ""$type"": ""FENVIBEX.MoM.Actions." + action + @""", " + fields + @",
 				""FailEvent"": { ""name"": ""FAILED"" }, ""CompletedEvent"": { ""name"": ""SOLVED"" } } ],
 			  ""transitions"": [ { ""fsmEvent"": { ""name"": ""SOLVED"" }, ""toState"": ""Solved"" }, { ""fsmEvent"": { ""name"": ""FAILED"" }, ""toState"": ""Failed"" } ] },
-			{ ""name"": ""Solved"" }, { ""name"": ""Failed"", ""transitions"": [ { ""fsmEvent"": { ""name"": ""RETRY"" }, ""toState"": ""Open"" } ] } ] } }";
+			{ ""name"": ""Solved"" }, { ""name"": ""Failed"", ""transitions"": [ { ""fsmEvent"": { ""name"": ""OPEN"" }, ""toState"": ""Open"" } ] } ] } }";
 		string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "Tests");
 		Directory.CreateDirectory(folder);
 		File.WriteAllText(Path.Combine(folder, action + ".asset"), fsm);
@@ -33,20 +45,28 @@ public class PuzzleTests
 		PlayMakerFSM machine = node.AddComponent<PlayMakerFSM>();
 		machine.SetFsmTemplate(Resources.Load<FsmTemplate>("Tests/" + action));
 		node.AddComponent<FsmSerializer>();
-		Player.Settle();
 		return machine;
 	}
 
-	static T[] All<T>() where T : Component
+	static PlayMakerFSM Open(string action, string fields)
 	{
-		return Engine.Objects().Where(go => go != null && !go.transform.root.gameObject.m_Prefab).SelectMany(go => go.GetComponents<T>()).ToArray();
+		PlayMakerFSM fsm = Node(action, fields);
+		Wait();
+		Reopen(fsm);
+		return fsm;
+	}
+
+	static void Reopen(PlayMakerFSM fsm)
+	{
+		fsm.SendEvent("OPEN");
+		Wait();
 	}
 
 	static void Drag(Component piece, float x, float y)
 	{
 		UICamera.HostDrag(piece.gameObject, new Vector2(x, y));
 		UICamera.HostPress(piece.gameObject, false);
-		Player.Settle();
+		Wait();
 	}
 
 	[Fact]
@@ -56,13 +76,14 @@ public class PuzzleTests
 		Game();
 		PlayMakerFSM fsm = Open("DisplayLockPuzzle", @"""DifficultyMin"": 1, ""DifficultyMax"": 5");
 		Assert.Empty(Host.Exceptions);
-		LockPuzzlePiece[] pieces = All<LockPuzzlePiece>().OrderBy(p => p.PieceNum).ToArray();
+		LockPuzzlePiece[] pieces = Play.All<LockPuzzlePiece>().OrderBy(p => p.PieceNum).ToArray();
 		Assert.Equal(5, pieces.Length);
 		Drag(pieces[2], -200, 0);
 		Drag(pieces[1], 0, -200);
 		Drag(pieces[3], 0, 200);
-		Assert.Equal("3", All<LockPuzzleView>().Single().LabelTotalMoves.text);
+		Assert.Equal("3", Play.All<LockPuzzleView>().Single().LabelTotalMoves.text);
 		Drag(pieces[0], 600, 0);
+		WaitClosed();
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("Solved", fsm.ActiveStateName);
 	}
@@ -72,7 +93,7 @@ public class PuzzleTests
 		UICamera.HostDrag(from.gameObject, new Vector2(10, 10));
 		UICamera.HostDragOver(onto.gameObject);
 		UICamera.HostPress(onto.gameObject, false);
-		Player.Settle();
+		Wait();
 	}
 
 	[Fact]
@@ -81,11 +102,12 @@ public class PuzzleTests
 		Fresh.Engine();
 		Game();
 		PlayMakerFSM fsm = Open("DisplaySlidePuzzle", @"""Size"": ""Puzzle3x2"", ""DifficultyMin"": 0, ""DifficultyMax"": 5");
-		Func<int, PicturePuzzlePiece> slot = i => All<PicturePuzzlePiece>().First(p => p.Index == i);
+		Func<int, PicturePuzzlePiece> slot = i => Play.All<PicturePuzzlePiece>().First(p => p.Index == i);
 		foreach (int[] s in new[] { new[] { 0, 1 }, new[] { 0, 3 }, new[] { 4, 5 }, new[] { 3, 4 } })
 		{
 			Swap(slot(s[0]), slot(s[1]));
 		}
+		WaitClosed();
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("Solved", fsm.ActiveStateName);
 	}
@@ -96,12 +118,13 @@ public class PuzzleTests
 		Fresh.Engine();
 		Game();
 		PlayMakerFSM fsm = Open("DisplayTowerPuzzle", @"""Size"": ""Height_4"", ""DifficultyMin"": 0, ""DifficultyMax"": 5, ""UseUniqueImage"": { ""value"": false }");
-		TowerPuzzleZone[] zones = All<TowerPuzzleZone>().OrderBy(z => z.name).ToArray();
-		Func<int, TowerPuzzlePiece> piece = n => All<TowerPuzzlePiece>().First(p => p.TowerPieceNum == n);
+		TowerPuzzleZone[] zones = Play.All<TowerPuzzleZone>().OrderBy(z => z.name).ToArray();
+		Func<int, TowerPuzzlePiece> piece = n => Play.All<TowerPuzzlePiece>().First(p => p.TowerPieceNum == n);
 		foreach (int[] m in new[] { new[] { 1, 2 }, new[] { 0, 2 }, new[] { 2, 1 }, new[] { 0, 0 }, new[] { 1, 1 }, new[] { 0, 1 } })
 		{
 			Swap(piece(m[0]), zones[m[1]]);
 		}
+		WaitClosed();
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("Solved", fsm.ActiveStateName);
 	}
@@ -112,15 +135,16 @@ public class PuzzleTests
 		Fresh.Engine();
 		Game();
 		PlayMakerFSM fsm = Open("DisplayPipePuzzle", @"""DifficultyMin"": 0, ""DifficultyMax"": 5");
-		Func<int, PipePuzzlePiece> slot = i => All<PipePuzzlePiece>().First(p => p.Index == i);
-		GameObject right = All<UIButton>().First(b => b.name == "ButtonOnRotateRightClicked").gameObject;
+		Func<int, PipePuzzlePiece> slot = i => Play.All<PipePuzzlePiece>().First(p => p.Index == i);
+		GameObject right = Play.All<UIButton>().First(b => b.name == "ButtonOnRotateRightClicked").gameObject;
 		UICamera.HostClick(slot(3).gameObject);
-		Player.Settle();
+		Wait();
 		UICamera.HostClick(right);
-		Player.Settle();
+		Wait();
 		Swap(slot(8), slot(5));
 		UICamera.HostClick(right);
-		Player.Settle();
+		Wait();
+		WaitClosed();
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("Solved", fsm.ActiveStateName);
 	}
@@ -131,17 +155,18 @@ public class PuzzleTests
 		Fresh.Engine();
 		Game();
 		PlayMakerFSM fsm = Open("DisplayRotatePuzzle", @"""Difficulty"": 6, ""SymbolsUsed"": 4");
-		GameObject left = All<UIButton>().First(b => b.name == "ButtonOnRotateLeftClicked").gameObject;
-		foreach (RotatePuzzleDial dial in All<RotatePuzzleDial>())
+		GameObject left = Play.All<UIButton>().First(b => b.name == "ButtonOnRotateLeftClicked").gameObject;
+		foreach (RotatePuzzleDial dial in Play.All<RotatePuzzleDial>())
 		{
 			UICamera.HostClick(dial.gameObject);
 			while (dial.Orientation != 0)
 			{
 				UICamera.HostClick(left);
-				Player.Settle();
+				Wait();
 			}
 		}
-		Player.Settle();
+		Wait();
+		WaitClosed();
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("Solved", fsm.ActiveStateName);
 	}
@@ -152,30 +177,31 @@ public class PuzzleTests
 		Fresh.Engine();
 		Game();
 		PlayMakerFSM fsm = Open("DisplayCodePuzzle", @"""SolutionSize"": 3, ""SymbolSize"": 6, ""PredeterminedSolution"": { ""value"": ""402"" }");
-		Func<int, CodePuzzleCodePiece> symbol = v => All<CodePuzzleCodePiece>().First(p => p.isInteractible && !p.IsSocketed && p.CodePieceValue == v);
-		GameObject guess = All<UIButton>().First(b => b.name == "ButtonAttemptGuess").gameObject;
+		Func<int, CodePuzzleCodePiece> symbol = v => Play.All<CodePuzzleCodePiece>().First(p => p.isInteractible && !p.IsSocketed && p.CodePieceValue == v);
+		GameObject guess = Play.All<UIButton>().First(b => b.name == "ButtonAttemptGuess").gameObject;
 		foreach (int v in new[] { 0, 4, 2 })
 		{
 			UICamera.HostClick(symbol(v).gameObject);
 		}
 		UICamera.HostClick(guess);
-		Player.Settle();
+		Wait();
 		Assert.Equal("Open", fsm.ActiveStateName);
-		CodePuzzleGuessSocket first = All<CodePuzzleGuessSocket>().First();
+		CodePuzzleGuessSocket first = Play.All<CodePuzzleGuessSocket>().First();
 		UICamera.HostDrag(symbol(4).gameObject, new Vector2(0, 100));
 		UICamera.HostPress(first.gameObject, false);
 		UICamera.HostClick(symbol(0).gameObject);
 		UICamera.HostClick(symbol(2).gameObject);
 		UICamera.HostClick(guess);
-		Player.Settle();
+		Wait();
+		WaitClosed();
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("Solved", fsm.ActiveStateName);
 	}
 
 	static void Click(string button)
 	{
-		UICamera.HostClick(All<UIButton>().First(b => b.name == "Button" + button).gameObject);
-		Player.Settle();
+		UICamera.HostClick(Play.All<UIButton>().First(b => b.name == "Button" + button).gameObject);
+		Wait(3);
 	}
 
 	[Fact]
@@ -183,12 +209,12 @@ public class PuzzleTests
 	{
 		Fresh.Engine();
 		Game();
-		TweenAlpha hud = (TweenAlpha)SceneKit.Get(All<MoM_GameViewManager>().Single(), "_tweenAlpha");
+		TweenAlpha hud = (TweenAlpha)SceneKit.Get(Play.All<MoM_GameViewManager>().Single(), "_tweenAlpha");
 		PlayMakerFSM fsm = Open("DisplayLockPuzzle", @"""DifficultyMin"": 1, ""DifficultyMax"": 5, ""AbilityType"": ""Lore""");
-		LockPuzzleView view = All<LockPuzzleView>().Single();
+		LockPuzzleView view = Play.All<LockPuzzleView>().Single();
 		Assert.Equal(0f, hud.tweenFactor);
 		Assert.Equal("\uF203", view.LabelAbilityType.text);
-		Drag(All<LockPuzzlePiece>().Single(p => p.PieceNum == 2), -200, 0);
+		Drag(Play.All<LockPuzzlePiece>().Single(p => p.PieceNum == 2), -200, 0);
 		Assert.Equal("1", view.LabelCurMoves.text);
 		Assert.Equal("1", view.LabelTotalMoves.text);
 
@@ -197,10 +223,9 @@ public class PuzzleTests
 		Assert.False(PuzzleViewController.IsVisible);
 		Assert.Equal(1f, hud.tweenFactor);
 
-		fsm.SendEvent("RETRY");
-		Player.Settle();
-		view = All<LockPuzzleView>().Single();
-		Assert.Equal(0, All<LockPuzzlePiece>().Single(p => p.PieceNum == 2).PiecePosX);
+		Reopen(fsm);
+		view = Play.All<LockPuzzleView>().Single();
+		Assert.Equal(0, Play.All<LockPuzzlePiece>().Single(p => p.PieceNum == 2).PiecePosX);
 		Assert.Equal("0", view.LabelCurMoves.text);
 		Assert.Equal("1", view.LabelTotalMoves.text);
 		Assert.Empty(Host.Exceptions);
@@ -213,26 +238,26 @@ public class PuzzleTests
 		Game();
 		// Lock: a vertical piece does not slide sideways, nor past the piece below it; nothing is counted.
 		Open("DisplayLockPuzzle", @"""DifficultyMin"": 1, ""DifficultyMax"": 5");
-		LockPuzzlePiece bar = All<LockPuzzlePiece>().Single(p => p.PieceNum == 1);
+		LockPuzzlePiece bar = Play.All<LockPuzzlePiece>().Single(p => p.PieceNum == 1);
 		Drag(bar, 300, 0);
 		Drag(bar, 0, -300);
 		Assert.Equal(3, bar.PiecePosX);
 		Assert.Equal(4, bar.PiecePosY);
-		Assert.Equal("0", All<LockPuzzleView>().Single().LabelTotalMoves.text);
+		Assert.Equal("0", Play.All<LockPuzzleView>().Single().LabelTotalMoves.text);
 		Click("Hide");
 
 		// Picture: a tile dropped on a tile that is not its neighbour goes back.
 		Open("DisplaySlidePuzzle", @"""Size"": ""Puzzle3x2"", ""DifficultyMin"": 0, ""DifficultyMax"": 5");
-		PicturePuzzlePiece corner = All<PicturePuzzlePiece>().First(p => p.Index == 0);
-		Swap(corner, All<PicturePuzzlePiece>().First(p => p.Index == 5));
+		PicturePuzzlePiece corner = Play.All<PicturePuzzlePiece>().First(p => p.Index == 0);
+		Swap(corner, Play.All<PicturePuzzlePiece>().First(p => p.Index == 5));
 		Assert.Equal(0, corner.Index);
 		Click("Hide");
 
 		// Tower: a piece under another cannot be taken, and a piece does not go onto a smaller one.
 		Open("DisplayTowerPuzzle", @"""Size"": ""Height_4"", ""DifficultyMin"": 0, ""DifficultyMax"": 5, ""UseUniqueImage"": { ""value"": false }");
-		TowerPuzzleZone[] zones = All<TowerPuzzleZone>().OrderBy(z => z.name).ToArray();
-		TowerPuzzlePiece under = All<TowerPuzzlePiece>().Single(p => p.TowerPieceNum == 2);
-		TowerPuzzlePiece big = All<TowerPuzzlePiece>().Single(p => p.TowerPieceNum == 1);
+		TowerPuzzleZone[] zones = Play.All<TowerPuzzleZone>().OrderBy(z => z.name).ToArray();
+		TowerPuzzlePiece under = Play.All<TowerPuzzlePiece>().Single(p => p.TowerPieceNum == 2);
+		TowerPuzzlePiece big = Play.All<TowerPuzzlePiece>().Single(p => p.TowerPieceNum == 1);
 		Swap(under, zones[2]);
 		Swap(big, zones[0]);
 		Assert.Equal(new[] { 0, 2 }, zones[0].GetTowerPieces());
@@ -241,9 +266,9 @@ public class PuzzleTests
 
 		// Code: a guess with an empty socket is not taken.
 		Open("DisplayCodePuzzle", @"""SolutionSize"": 3, ""SymbolSize"": 6, ""PredeterminedSolution"": { ""value"": ""402"" }");
-		UICamera.HostClick(All<CodePuzzleCodePiece>().First(p => p.CodePieceValue == 4).gameObject);
+		UICamera.HostClick(Play.All<CodePuzzleCodePiece>().First(p => p.CodePieceValue == 4).gameObject);
 		Click("AttemptGuess");
-		Assert.Empty(All<CodePuzzleGuessAttempt>());
+		Assert.Empty(Play.All<CodePuzzleGuessAttempt>());
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -258,8 +283,8 @@ public class PuzzleTests
 		test.SymbolsUsed = 3;
 		test.DialSymbolsHidden = 2;
 		test.SolutionSymbolsHidden = 1;
-		Player.Settle();
-		RotatePuzzleDial[] dials = All<RotatePuzzleDial>().OrderBy(d => d.Index).ToArray();
+		Wait();
+		RotatePuzzleDial[] dials = Play.All<RotatePuzzleDial>().OrderBy(d => d.Index).ToArray();
 		Assert.Equal(4, dials.Length);
 		Assert.Equal(0, (int)dials[0].Orientation);
 		Assert.All(dials.Skip(1), d => Assert.Contains((int)d.Orientation, new[] { 60, 300 }));
