@@ -29,6 +29,10 @@ public class PuzzleTests
 		Wait();
 	}
 
+	const string kLock = @"""DifficultyMin"": 1, ""DifficultyMax"": 5";
+	const string kPicture = @"""Size"": ""Puzzle3x2"", ""DifficultyMin"": 0, ""DifficultyMax"": 5";
+	const string kCode = @"""SolutionSize"": 3, ""SymbolSize"": 6, ""PredeterminedSolution"": { ""value"": ""402"" }";
+
 	// A node of the running scenario whose FSM runs the puzzle action in its "Open" state, entered on OPEN.
 	static PlayMakerFSM Node(string action, string fields)
 	{
@@ -74,7 +78,7 @@ public class PuzzleTests
 	{
 		Fresh.Engine();
 		Game();
-		PlayMakerFSM fsm = Open("DisplayLockPuzzle", @"""DifficultyMin"": 1, ""DifficultyMax"": 5");
+		PlayMakerFSM fsm = Open("DisplayLockPuzzle", kLock);
 		Assert.Empty(Host.Exceptions);
 		LockPuzzlePiece[] pieces = Play.All<LockPuzzlePiece>().OrderBy(p => p.PieceNum).ToArray();
 		Assert.Equal(5, pieces.Length);
@@ -101,7 +105,7 @@ public class PuzzleTests
 	{
 		Fresh.Engine();
 		Game();
-		PlayMakerFSM fsm = Open("DisplaySlidePuzzle", @"""Size"": ""Puzzle3x2"", ""DifficultyMin"": 0, ""DifficultyMax"": 5");
+		PlayMakerFSM fsm = Open("DisplaySlidePuzzle", kPicture);
 		Func<int, PicturePuzzlePiece> slot = i => Play.All<PicturePuzzlePiece>().First(p => p.Index == i);
 		foreach (int[] s in new[] { new[] { 0, 1 }, new[] { 0, 3 }, new[] { 4, 5 }, new[] { 3, 4 } })
 		{
@@ -176,7 +180,7 @@ public class PuzzleTests
 	{
 		Fresh.Engine();
 		Game();
-		PlayMakerFSM fsm = Open("DisplayCodePuzzle", @"""SolutionSize"": 3, ""SymbolSize"": 6, ""PredeterminedSolution"": { ""value"": ""402"" }");
+		PlayMakerFSM fsm = Open("DisplayCodePuzzle", kCode);
 		Func<int, CodePuzzleCodePiece> symbol = v => Play.All<CodePuzzleCodePiece>().First(p => p.isInteractible && !p.IsSocketed && p.CodePieceValue == v);
 		GameObject guess = Play.All<UIButton>().First(b => b.name == "ButtonAttemptGuess").gameObject;
 		foreach (int v in new[] { 0, 4, 2 })
@@ -237,7 +241,7 @@ public class PuzzleTests
 		Fresh.Engine();
 		Game();
 		// Lock: a vertical piece does not slide sideways, nor past the piece below it; nothing is counted.
-		Open("DisplayLockPuzzle", @"""DifficultyMin"": 1, ""DifficultyMax"": 5");
+		Open("DisplayLockPuzzle", kLock);
 		LockPuzzlePiece bar = Play.All<LockPuzzlePiece>().Single(p => p.PieceNum == 1);
 		Drag(bar, 300, 0);
 		Drag(bar, 0, -300);
@@ -247,7 +251,7 @@ public class PuzzleTests
 		Click("Hide");
 
 		// Picture: a tile dropped on a tile that is not its neighbour goes back.
-		Open("DisplaySlidePuzzle", @"""Size"": ""Puzzle3x2"", ""DifficultyMin"": 0, ""DifficultyMax"": 5");
+		Open("DisplaySlidePuzzle", kPicture);
 		PicturePuzzlePiece corner = Play.All<PicturePuzzlePiece>().First(p => p.Index == 0);
 		Swap(corner, Play.All<PicturePuzzlePiece>().First(p => p.Index == 5));
 		Assert.Equal(0, corner.Index);
@@ -265,7 +269,7 @@ public class PuzzleTests
 		Click("Hide");
 
 		// Code: a guess with an empty socket is not taken.
-		Open("DisplayCodePuzzle", @"""SolutionSize"": 3, ""SymbolSize"": 6, ""PredeterminedSolution"": { ""value"": ""402"" }");
+		Open("DisplayCodePuzzle", kCode);
 		UICamera.HostClick(Play.All<CodePuzzleCodePiece>().First(p => p.CodePieceValue == 4).gameObject);
 		Click("AttemptGuess");
 		Assert.Empty(Play.All<CodePuzzleGuessAttempt>());
@@ -291,6 +295,61 @@ public class PuzzleTests
 		Assert.Equal(1, dials[0].SymbolOrder.Count(v => v == -1));
 		Assert.Equal(2, dials.Skip(1).Sum(d => d.SymbolOrder.Count(v => v == -1)));
 		Assert.Contains(dials[0].Symbols, s => s.spriteName == "Rotate_Metal_Center");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void PuzzlesInProgressAreSavedWithTheGameAndComeBackOnContinue()
+	{
+		string dir = Fresh.Engine();
+		Game();
+		// Until the new game hands its party over and the story FSM ends the setup phase, both are done here (as in Issue11Tests).
+		GameData.Initialize(new GameDataModel { GameScenario = GameData.Scenario, GameVariant = GameData.ScenarioVariant, Investigators = MoMDBManager.DB.Investigators.Take(2).ToList() });
+		GameController.LoadPhase(GamePhase.Investigator);
+		Wait();
+		PlayMakerFSM lockFsm = Open("DisplayLockPuzzle", kLock);
+		Drag(Play.All<LockPuzzlePiece>().Single(p => p.PieceNum == 2), -200, 0);
+		Click("Hide");
+		PlayMakerFSM codeFsm = Open("DisplayCodePuzzle", kCode);
+		for (int i = 0; i < 3; i++)
+		{
+			UICamera.HostClick(Play.All<CodePuzzleCodePiece>().First(p => !p.IsSocketed && p.CodePieceValue == 1).gameObject);
+		}
+		Click("AttemptGuess");
+		Click("Hide");
+		PlayMakerFSM pictureFsm = Open("DisplaySlidePuzzle", kPicture);
+		Swap(Play.All<PicturePuzzlePiece>().First(p => p.Index == 0), Play.All<PicturePuzzlePiece>().First(p => p.Index == 1));
+		Click("Hide");
+		GameController.Save();
+		Wait();
+		Assert.True(GameSerializer.DoesSaveFileExist());
+
+		// After a restart, the continued game's scene holds the same nodes.
+		Host.Reset();
+		Host.SetDataPath(dir);
+		Player.Boot();
+		Action<string> build = Host.SceneBuilder;
+		Host.SceneBuilder = name =>
+		{
+			build(name);
+			if (GameScene.IsVariantScene(name))
+			{
+				lockFsm = Node("DisplayLockPuzzle", kLock);
+				codeFsm = Node("DisplayCodePuzzle", kCode);
+				pictureFsm = Node("DisplaySlidePuzzle", kPicture);
+			}
+		};
+		Assert.Equal(ErrorCode.NO_ERROR, Play.Find<TransitionController>().TransitionToSavedGameScreen());
+		Player.Type("TransitionController.LoadGameScene");
+		Reopen(lockFsm);
+		Assert.Equal(0, Play.All<LockPuzzlePiece>().Single(p => p.PieceNum == 2).PiecePosX);
+		Assert.Equal("1", Play.All<LockPuzzleView>().Single().LabelTotalMoves.text);
+		Click("Hide");
+		Reopen(codeFsm);
+		Assert.Equal(new[] { 1, 1, 1 }, Play.All<CodePuzzleGuessAttempt>().Single().GetComponentsInChildren<CodePuzzleCodePiece>().Select(p => p.CodePieceValue));
+		Click("Hide");
+		Reopen(pictureFsm);
+		Assert.Equal(new[] { 4, 1, 2, 0, 5, 3 }, Play.All<PicturePuzzlePiece>().OrderBy(p => p.Index).Select(p => p.StartingPieceNum));
 		Assert.Empty(Host.Exceptions);
 	}
 }
