@@ -14,6 +14,8 @@ public static class Player
 {
 	// Frames in a row with nothing moving after which the game counts as settled.
 	const int kQuietFrames = 40;
+	// Frames with nothing on screen changing after which the game counts as settled even while a coroutine waits on time (20 s of game time).
+	const int kStillFrames = 400;
 
 	static readonly Regex s_Handler = new Regex(@"^(\w+)\.(\w+)(?:\s+(.*))?$");
 	static readonly Dictionary<UILabel, string> s_Shown = new Dictionary<UILabel, string>();
@@ -73,12 +75,15 @@ public static class Player
 	public static void Settle(int maxFrames = 20000)
 	{
 		int quiet = 0;
+		int still = 0;
 		string before = Snapshot();
-		for (int i = 0; i < maxFrames && quiet < kQuietFrames; i++)
+		for (int i = 0; i < maxFrames && quiet < kQuietFrames && still < kStillFrames; i++)
 		{
 			Host.Step();
 			string now = Snapshot();
-			quiet = (now == before && !Busy()) ? quiet + 1 : 0;
+			// A coroutine that keeps waiting on time (a periodic check) no longer counts once nothing has changed for a while.
+			still = (now == before && !Tweening()) ? still + 1 : 0;
+			quiet = (still > 0 && !Waiting()) ? quiet + 1 : 0;
 			before = now;
 		}
 	}
@@ -205,15 +210,13 @@ public static class Player
 		return sb.ToString();
 	}
 
-	static bool Busy()
+	static bool Waiting()
 	{
-		foreach (Coroutine c in Coroutines.s_Running)
-		{
-			if (!c.m_Done && c.m_Wait != Coroutine.Wait.Frame && c.m_Wait != Coroutine.Wait.Routine)
-			{
-				return true;
-			}
-		}
+		return Coroutines.s_Running.Any(c => !c.m_Done && c.m_Wait != Coroutine.Wait.Frame && c.m_Wait != Coroutine.Wait.Routine);
+	}
+
+	static bool Tweening()
+	{
 		return Live(typeof(UITweener)).Any(t => ((UITweener)t).enabled && t.gameObject.activeInHierarchy);
 	}
 
