@@ -1,5 +1,4 @@
-// The scenario scene's story and Mythos phase FSMs (the game's templates), the phase banners'
-// sprites, and no puzzle open.
+// The scenario scene's story and Mythos phase FSMs, from the game's templates.
 using FENVIBEX.MoM;
 using UnityEngine;
 
@@ -9,15 +8,6 @@ public static class GameMessages
 	{
 		Fsm<MoM_ScenarioController>(root, "_storyFsm", "Database/Templates/Scene/Story");
 		Fsm<MoM_MythosManager>(root, "_fsm", "Database/Templates/Scene/MythosPhase");
-		// The puzzle view's CurrentPuzzle is set at run time only; a scene holds it empty.
-		SceneKit.FillAll();
-		root.GetComponentInChildren<PuzzleViewController>(true).CurrentPuzzle = null;
-		// The phase banners are sprites that their tweens fade.
-		foreach (MoM_GamePhaseTransition banner in root.GetComponentsInChildren<MoM_GamePhaseTransition>(true))
-		{
-			SceneKit.Add<UISprite>(banner.TweenInvestigator.gameObject);
-			SceneKit.Add<UISprite>(banner.TweenMythos.gameObject);
-		}
 	}
 
 	// The manager's own FSM, which its Awake would have found beside it in a scene file.

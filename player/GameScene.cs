@@ -26,7 +26,6 @@ public static class GameScene
 		SceneKit.Make<MoM_MapTileManager>(root, "MapTileManager");
 		SceneKit.Make<MoM_SpawnPointManager>(root, "SpawnPointManager");
 		SceneKit.Make<MoM_PuzzleManager>(root, "PuzzleManager");
-		SceneKit.Make<MoM_GameSerializer>(root, "GameSerializer");
 		GameObject map = SceneKit.Child(root, "Map");
 		SceneKit.Add<MoM_Map>(map);
 		SceneKit.Add<MoM_NodeSerializer>(map);
@@ -47,7 +46,7 @@ public static class GameScene
 		SceneKit.Make<MoM_MonsterMenuViewManager>(ui, "MonsterMenu");
 		SceneKit.Make<MoM_ItemMenuViewManager>(ui, "ItemMenu");
 		SceneKit.Make<MoM_InGameMenuManager>(ui, "InGameMenu");
-		SceneKit.Make<PuzzleViewController>(ui, "PuzzleView");
+		PuzzlePrefabs.Wire(SceneKit.Make<PuzzleViewController>(ui, "PuzzleView"));
 		SceneKit.Make<MessageViewManager>(ui, "MessageView");
 		SceneKit.Make<MoM_TintManager>(ui, "TintManager");
 		UICommandLine commandLine = SceneKit.Make<UICommandLine>(ui, "CommandLine");
@@ -56,5 +55,6 @@ public static class GameScene
 		SceneKit.Set(commandLine, "_input", input);
 		GameHud.Build(ui);
 		GameMessages.Build(root);
+		GameMap.Build(root);
 	}
 }

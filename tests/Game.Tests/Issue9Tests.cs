@@ -9,22 +9,6 @@ using Xunit;
 // Mythos events, messages and the condition and wait actions, run by FSMs inside a game begun from the title.
 public class Issue9Tests
 {
-	// Title → the Manor's first variant with two investigators → its scene → the game starts, through the game's level loader.
-	// (Play.NewGame stops at the prologue, whose cutscene prefab the start does not build yet.)
-	static void NewGame()
-	{
-		Assert.True(Player.Boot());
-		Scenario s = MoMDBManager.DB.GetScenario(1);
-		GameData.Initialize(new GameDataModel { GameScenario = s, GameVariant = s.Variants[0], Investigators = MoMDBManager.DB.Investigators.Take(2).ToList(), ScenarioId = s.Id, VariantName = s.Variants[0].SceneName });
-		MoM_LevelLoader loader = PersistantGameObject.Instance.GetComponent<MoM_LevelLoader>();
-		loader.StartCoroutine(PersistantGameObject.Instance.CoroutineLoadScenarioLocalization(s.Name.Key, "en"));
-		Player.Settle();
-		loader.StartCoroutine(loader.CoroutinePreloadGame(s.Variants[0].SceneName, false, s.PrologueCutscene));
-		Player.Settle();
-		MoM_LevelLoader.BeginGame(false, s.PrologueCutscene);
-		Player.Settle();
-	}
-
 	// An FSM from a template asset (written under the output's Resources/Tests) on an object of the running game.
 	static PlayMakerFSM Fsm(string name, string states, GameObject go = null, string variables = "{}")
 	{
@@ -77,7 +61,7 @@ public class Issue9Tests
 	public void TheMythosPhaseRunsAnEventPickedFromTheScenarioDeckAndEndsWithIt()
 	{
 		Fresh.Engine();
-		NewGame();
+		Play.NewGame(1);
 		EndPhase();
 		Assert.True(GameController.CanSave);
 		EndPhase();
@@ -112,7 +96,7 @@ public class Issue9Tests
 	public void TheDeckLeavesOutBlacklistedEventsAndThePickFollowsThreatAggressionRoundAndRequirements()
 	{
 		Fresh.Engine();
-		NewGame();
+		Play.NewGame(1);
 		MoM_MythosManager.SetScenario(MoMDBManager.DB.GetScenarioByName("SCENARIO_LIGHTHOUSE"));
 		MythosEventDeckManager deck = MoM_MythosManager.Instance.GetComponents<MythosEventDeckManager>().Last();
 		Assert.Equal(new[] { "ME_DarkRitual", "ME_SaltWind", "ME_Whispers" }, deck._mythosEventDeck.GetDrawCards().Select(m => m.Name).OrderBy(n => n));
@@ -145,7 +129,7 @@ public class Issue9Tests
 	public void StoryEventsRunByPriorityAndABlockingOneKeepsOutTheRandomEvent()
 	{
 		Fresh.Engine();
-		NewGame();
+		Play.NewGame(1);
 		EndPhase();
 		MoM_MythosEvent low = StoryEvent("Low", 1, true, Shows("MNR_SEARCH_DESK"));
 		StoryEvent("High", 5, false, State("Queue", "{ '$type': 'FENVIBEX.MoM.Actions.AddThisMythosEvent' }", "FINISHED>Idle") + Shows("MNR_INTRO"));
@@ -170,7 +154,7 @@ public class Issue9Tests
 	public void AnEventStuckInADeadEndIsAnErrorThatHoldsTheMythosPhaseOnceThenIsSkipped()
 	{
 		Fresh.Engine();
-		NewGame();
+		Play.NewGame(1);
 		EndPhase();
 		MoM_MythosEvent stuck = StoryEvent("Stuck", 9, true, State("Idle", "", "BEGIN_MYTHOS>Stuck")
 			+ State("Stuck", "{ '$type': 'FENVIBEX.Common.Actions.WaitForFlag', 'boolVariable': { 'value': false }, 'EventToFire': { 'name': 'GO' } }"));
@@ -195,7 +179,7 @@ public class Issue9Tests
 	public void MessagesAnswerWithConfirmAChoiceWhoseFlagIsSetAndAChallengeSum()
 	{
 		Fresh.Engine();
-		NewGame();
+		Play.NewGame(1);
 		PlayMakerFSM fsm = Fsm("Messages",
 			State("Confirm", "{ '$type': 'FENVIBEX.MoM.Actions.DisplayMessageCancelConfirm', 'Message': { 'Key': 'MNR_INTRO' } }", "CONFIRM>Choice,CANCEL>Cancelled")
 			+ State("Choice", "{ '$type': 'FENVIBEX.MoM.Actions.DisplayMessageMultipleChoiceWithFlags', 'Message': { 'Key': 'MNR_SEARCH_DESK' }, 'Choices': [ "
@@ -243,7 +227,7 @@ public class Issue9Tests
 	public void AMenuMessageShowsInTheOpenedItemMenuLockedUntilAnswered()
 	{
 		Fresh.Engine();
-		NewGame();
+		Play.NewGame(1);
 		PlayMakerFSM fsm = Fsm("Menu",
 			State("Open", "{ '$type': 'FENVIBEX.MoM.Actions.SetMenuVisibility', 'IsVisible': { 'value': true }, 'Menu': 'Item' }", "FINISHED>Ask")
 			+ State("Ask", "{ '$type': 'FENVIBEX.MoM.Actions.ShowMenuMessageBinary', 'Menu': 'Item', 'LockMenu': true, 'Message': { 'Key': 'MNR_SEARCH_DESK' }, 'EventA': " + Ev("A") + ", 'EventB': " + Ev("B") + " }", "A>Close,B>Close")
@@ -265,7 +249,7 @@ public class Issue9Tests
 	public void ConditionActionsSendTheEventTheirConditionChooses()
 	{
 		Fresh.Engine();
-		NewGame();
+		Play.NewGame(1);
 		PlayMakerFSM fsm = Fsm("Conditions",
 			State("New", "{ '$type': 'FENVIBEX.MoM.Actions.CheckConditionNew', 'LeftSide': { 'useVariable': true, 'name': 'N' }, 'Operator': 'GreaterThan', 'RightSide': { 'value': 2 }, 'TrueEvent': " + Ev("T") + ", 'FalseEvent': " + Ev("F") + " }", "T>TestInt,F>Wrong")
 			+ State("TestInt", "{ '$type': 'FENVIBEX.Common.Actions.TestInt', 'LeftSide': { 'useVariable': true, 'name': 'N' }, 'Operator': 'LesserThanOrEqualTo', 'RightSide': { 'value': 2 }, 'TrueEvent': " + Ev("T") + ", 'FalseEvent': " + Ev("F") + " }", "T>Wrong,F>Counter")
@@ -293,7 +277,7 @@ public class Issue9Tests
 	public void WaitActionsSendTheirEventOnceWhenTheGameReachesTheirCondition()
 	{
 		Fresh.Engine();
-		NewGame();
+		Play.NewGame(1);
 		EndPhase();
 		PlayMakerFSM other = Fsm("Other", State("Wait", "", "GO>End") + State("End"));
 		PlayMakerFSM fsm = Fsm("Waits",
