@@ -1,4 +1,4 @@
-// The scenario scene's story and Mythos phase FSMs, from the game's templates.
+// The scenario scene's story and Mythos phase FSMs, from the game's templates, and no Mythos deck before the game makes it.
 using FENVIBEX.MoM;
 using UnityEngine;
 
@@ -8,6 +8,8 @@ public static class GameMessages
 	{
 		Fsm<MoM_ScenarioController>(root, "_storyFsm", "Database/Templates/Scene/Story");
 		Fsm<MoM_MythosManager>(root, "_fsm", "Database/Templates/Scene/MythosPhase");
+		// The deck is made when the game sets the scenario; a scene holds none (it is hidden from the inspector).
+		root.GetComponentInChildren<MoM_MythosManager>(true).MythosDeck = null;
 	}
 
 	// The manager's own FSM, which its Awake would have found beside it in a scene file.

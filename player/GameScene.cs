@@ -54,7 +54,7 @@ public static class GameScene
 		input.onSubmit.Add(new EventDelegate(commandLine, "OnSubmit"));
 		SceneKit.Set(commandLine, "_input", input);
 		GameHud.Build(ui);
-		GameMessages.Build(root);
 		GameMap.Build(root);
+		GameMessages.Build(root);
 	}
 }

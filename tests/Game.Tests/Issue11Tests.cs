@@ -121,7 +121,7 @@ public class Issue11Tests
 		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
 
 		Assert.Equal("TitleScreen", SceneManager.GetActiveScene().name);
-		Assert.Empty(Directory.GetFiles(SaveDir()));
+		Assert.Equal(new[] { "Log" }, Directory.GetFiles(SaveDir()).Select(Path.GetFileName));
 		Assert.Contains("= LOAD_ERROR", Player.Type("TransitionController.TransitionToSavedGameScreen"));
 	}
 
@@ -200,7 +200,7 @@ public class Issue11Tests
 		GameData.AddThreat(2);
 		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
 		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
-		Assert.Equal(new[] { "GameData.dat", "MoM_SaveGame" }, Directory.GetFiles(SaveDir()).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
+		Assert.Equal(new[] { "GameData.dat", "Log", "MoM_SaveGame" }, Directory.GetFiles(SaveDir()).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
 
 		Host.Reset();
 		Host.SetDataPath(dir);

@@ -122,6 +122,7 @@ public class NewGameFlowTests
 		Click(hud, "_buttonEndPhase");
 		Click(popup, "ButtonConfirm");
 		Assert.Equal(GamePhase.Mythos, GameController.CurrentPhase);
+		Click(popup, "ButtonContinue");
 
 		Click(hud, "_buttonMonsterMenu");
 		Assert.True(MoM_MonsterMenuViewManager.IsVisible);
@@ -147,6 +148,7 @@ public class NewGameFlowTests
 		GameController.EndCurrentPhase();
 		GameController.EndCurrentPhase();
 		Player.Settle();
+		Player.Type("MoM_MessagePopup.OnContinue");
 		Host.Exceptions.Clear();
 		MoM_InGameMenuManager menu = Play.Find<MoM_InGameMenuManager>();
 
