@@ -194,9 +194,8 @@ public class Issue11Tests
 		string dir = Fresh.Engine();
 		StoreStandIn.Reset();
 		Play.NewGame();
-		// Until the new game hands its party over and the scenario's story FSM ends the setup phase, both are done here.
-		GameData.Initialize(new GameDataModel { GameScenario = GameData.Scenario, GameVariant = GameData.ScenarioVariant, Investigators = MoMDBManager.DB.Investigators.Take(2).ToList() });
-		GameController.EndCurrentPhase(true);
+		Play.EndPhase();
+		int[] party = MoM_InvestigatorManager.Investigators.Select(i => i.Id).ToArray();
 		GameData.AddThreat(2);
 		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
 		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
@@ -209,7 +208,8 @@ public class Issue11Tests
 		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
 		Assert.Equal(1, GameData.Round);
 		Assert.Equal(2, GameData.TotalThreat);
-		Assert.Equal(new[] { 1, 2 }, MoM_InvestigatorManager.Investigators.Select(i => i.Id));
+		Assert.Equal(2, party.Length);
+		Assert.Equal(party, MoM_InvestigatorManager.Investigators.Select(i => i.Id));
 	}
 
 	enum Door { Closed, Open }

@@ -18,15 +18,7 @@ public class MapMonsterItemTests
 	{
 		Fresh.Engine();
 		Play.NewGame();
-		if (!GameScene.IsVariantScene(SceneManager.GetActiveScene().name))
-		{
-			// Until the prologue's cutscene prefabs (issue 11) are built by the start, the prologue stops: go on to the variant the game chose.
-			Host.Exceptions.Clear();
-			SceneManager.LoadScene(GameData.ScenarioVariant.SceneName);
-			Player.Settle();
-		}
-		GameController.LoadPhase(GamePhase.Investigator);
-		Player.Settle();
+		Play.EndPhase();
 	}
 
 	static FsmState State(string name, string onEvent = null, string to = null, params FsmStateAction[] actions)
@@ -119,6 +111,7 @@ public class MapMonsterItemTests
 		fsm.SendEvent("NEXT");
 		GameController.EndCurrentPhase(false);
 		Player.Settle();
+		Play.Click(Play.Popup().ButtonContinue);
 		MoM_Globals.IsHorrorStep = true;
 		Tap();
 		Assert.Equal("Shut", fsm.ActiveStateName);
@@ -306,20 +299,21 @@ public class MapMonsterItemTests
 	public void ItemsSpawnOrAreCollectedIntoTheItemMenuAndASelectionActivatesThem()
 	{
 		InGame();
+		MoM_NodeItem[] starting = Manager<MoM_NodeItem>.FindItems(i => true).ToArray();
 		Hall.Reveal(true, false);
 		ItemModel lantern = MoMDBManager.DB.Items.First(i => i.name == "ITEM_LANTERN");
 		MoM_NodeItem letter = GameMap.PlaceNode<MoM_NodeItem>("Letter", Hall, Vector3.zero, State("Held", "ACTIVATE_ITEM", "Read"), State("Read"));
 		SceneKit.Set(letter, "_model", MoMDBManager.DB.Items.First(i => i.name == "ITEM_SEALED_LETTER"));
 		PlayMakerFSM story = Story(
 			State("Spawn", "NEXT", "Random", new SpawnItem { Item = lantern, SpawnPoint = Hall.GetComponentInChildren<MoM_SpawnPoint>(), Message = new MoM_LocalizationPacket { Key = "ITEM_LANTERN" } }),
-			State("Random", "NEXT", "Collect", new SpawnItem { Filter = ItemFilter.Spells, RequiredTraits = ItemTraits.AttackSpell, Message = new MoM_LocalizationPacket { Key = "ITEM_SPELL_WITHERING_BOLT" } }),
+			State("Random", "NEXT", "Collect", new SpawnItem { Filter = ItemFilter.Common_Items, RequiredTraits = ItemTraits.Recovery, Message = new MoM_LocalizationPacket { Key = "ITEM_FIRST_AID_KIT" } }),
 			State("Collect", null, null, new CollectItem { Item = new FsmGameObject { value = letter.gameObject } }));
 		Continue();
 		Continue();
-		MoM_NodeItem[] items = Manager<MoM_NodeItem>.FindItems(i => true).ToArray();
-		Assert.Equal(new[] { "ITEM_LANTERN", "ITEM_SPELL_WITHERING_BOLT", "ITEM_SEALED_LETTER" }, items.Select(i => i.Model.name));
+		MoM_NodeItem[] items = Manager<MoM_NodeItem>.FindItems(i => !starting.Contains(i)).ToArray();
+		Assert.Equal(new[] { "ITEM_LANTERN", "ITEM_FIRST_AID_KIT", "ITEM_SEALED_LETTER" }, items.Select(i => i.Model.name));
 		Assert.Equal(Hall.GetComponentInChildren<MoM_SpawnPoint>().transform.position, items[0].transform.position);
-		Assert.Equal(3, Play.All<MoM_ItemMiniView>().Length);
+		Assert.Equal(starting.Length + 3, Play.All<MoM_ItemMiniView>().Length);
 
 		UICamera.HostClick(Play.All<MoM_ItemMiniView>().Single(v => v.Model == letter).gameObject);
 		Assert.Equal("Read", letter.GetComponent<PlayMakerFSM>().ActiveStateName);

@@ -75,7 +75,6 @@ public class NewGameFlowTests
 	{
 		Fresh.Engine();
 		Play.NewGame(1);
-		Host.Exceptions.Clear();
 
 		GameController.EndCurrentPhase();
 		Player.Settle();
@@ -110,7 +109,6 @@ public class NewGameFlowTests
 		Play.NewGame(1);
 		GameController.EndCurrentPhase();
 		Player.Settle();
-		Host.Exceptions.Clear();
 		MoM_GameViewManager hud = Play.Find<MoM_GameViewManager>();
 
 		Click(hud, "_buttonEndPhase");
@@ -149,7 +147,6 @@ public class NewGameFlowTests
 		GameController.EndCurrentPhase();
 		Player.Settle();
 		Player.Type("MoM_MessagePopup.OnContinue");
-		Host.Exceptions.Clear();
 		MoM_InGameMenuManager menu = Play.Find<MoM_InGameMenuManager>();
 
 		Click(Play.Find<MoM_GameViewManager>(), "_buttonMainMenu");
@@ -205,7 +202,6 @@ public class NewGameFlowTests
 		Assert.Contains("investigator phase", Player.Type("cl_spawnmonster 1"));
 		GameController.EndCurrentPhase();
 		Player.Settle();
-		Host.Exceptions.Clear();
 		int before = GameData.MonsterCount;
 		Player.Type("cl_spawnmonster 1");
 		Assert.Equal(before + 1, GameData.MonsterCount);

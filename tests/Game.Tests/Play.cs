@@ -45,6 +45,25 @@ public static class Play
 		return result;
 	}
 
+	// The HUD's end-phase button and its confirm (Setup → Investigator → Mythos …).
+	public static void EndPhase()
+	{
+		Click((Component)SceneKit.Get(Find<MoM_GameViewManager>(), "_buttonEndPhase"));
+		Click(Popup().ButtonConfirm);
+	}
+
+	// The game's message popup.
+	public static MoM_MessagePopup Popup()
+	{
+		return (MoM_MessagePopup)SceneKit.Get(MessageViewManager.Instance, "_messagePopup");
+	}
+
+	public static void Click(Component button)
+	{
+		UICamera.HostClick(button.gameObject);
+		Player.Settle();
+	}
+
 	static void BeginTap()
 	{
 		Player.Type("TransitionController.LoadGameScene");

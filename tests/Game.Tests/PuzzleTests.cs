@@ -9,13 +9,6 @@ using Xunit;
 // The six puzzles, opened by their Display action in a running game's FSM, solved by the finger, reporting back.
 public class PuzzleTests
 {
-	// A game begun from the title; what went wrong before the puzzles is not theirs to answer for.
-	static void Game()
-	{
-		Play.NewGame();
-		Host.Exceptions.Clear();
-	}
-
 	// Lets tweens and the puzzles' timed steps run (a running game never settles: its ambient check waits forever).
 	static void Wait(float seconds = 1.5f)
 	{
@@ -77,7 +70,7 @@ public class PuzzleTests
 	public void LockPuzzleSolvedBySlidingTheKeyOut()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		PlayMakerFSM fsm = Open("DisplayLockPuzzle", kLock);
 		Assert.Empty(Host.Exceptions);
 		LockPuzzlePiece[] pieces = Play.All<LockPuzzlePiece>().OrderBy(p => p.PieceNum).ToArray();
@@ -104,7 +97,7 @@ public class PuzzleTests
 	public void PicturePuzzleSolvedBySwappingNeighbours()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		PlayMakerFSM fsm = Open("DisplaySlidePuzzle", kPicture);
 		Func<int, PicturePuzzlePiece> slot = i => Play.All<PicturePuzzlePiece>().First(p => p.Index == i);
 		foreach (int[] s in new[] { new[] { 0, 1 }, new[] { 0, 3 }, new[] { 4, 5 }, new[] { 3, 4 } })
@@ -120,7 +113,7 @@ public class PuzzleTests
 	public void TowerPuzzleSolvedByStacking()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		PlayMakerFSM fsm = Open("DisplayTowerPuzzle", @"""Size"": ""Height_4"", ""DifficultyMin"": 0, ""DifficultyMax"": 5, ""UseUniqueImage"": { ""value"": false }");
 		TowerPuzzleZone[] zones = Play.All<TowerPuzzleZone>().OrderBy(z => z.name).ToArray();
 		Func<int, TowerPuzzlePiece> piece = n => Play.All<TowerPuzzlePiece>().First(p => p.TowerPieceNum == n);
@@ -137,7 +130,7 @@ public class PuzzleTests
 	public void PipePuzzleSolvedBySwappingAndRotating()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		PlayMakerFSM fsm = Open("DisplayPipePuzzle", @"""DifficultyMin"": 0, ""DifficultyMax"": 5");
 		Func<int, PipePuzzlePiece> slot = i => Play.All<PipePuzzlePiece>().First(p => p.Index == i);
 		GameObject right = Play.All<UIButton>().First(b => b.name == "ButtonOnRotateRightClicked").gameObject;
@@ -157,7 +150,7 @@ public class PuzzleTests
 	public void RotatePuzzleSolvedByTurningDialsHome()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		PlayMakerFSM fsm = Open("DisplayRotatePuzzle", @"""Difficulty"": 6, ""SymbolsUsed"": 4");
 		GameObject left = Play.All<UIButton>().First(b => b.name == "ButtonOnRotateLeftClicked").gameObject;
 		foreach (RotatePuzzleDial dial in Play.All<RotatePuzzleDial>())
@@ -179,7 +172,7 @@ public class PuzzleTests
 	public void CodePuzzleSolvedByGuessing()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		PlayMakerFSM fsm = Open("DisplayCodePuzzle", kCode);
 		Func<int, CodePuzzleCodePiece> symbol = v => Play.All<CodePuzzleCodePiece>().First(p => p.isInteractible && !p.IsSocketed && p.CodePieceValue == v);
 		GameObject guess = Play.All<UIButton>().First(b => b.name == "ButtonAttemptGuess").gameObject;
@@ -212,7 +205,7 @@ public class PuzzleTests
 	public void ClosingAnUnsolvedPuzzleFiresFailedAndReopensItAsLeft()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		TweenAlpha hud = (TweenAlpha)SceneKit.Get(Play.All<MoM_GameViewManager>().Single(), "_tweenAlpha");
 		PlayMakerFSM fsm = Open("DisplayLockPuzzle", @"""DifficultyMin"": 1, ""DifficultyMax"": 5, ""AbilityType"": ""Lore""");
 		LockPuzzleView view = Play.All<LockPuzzleView>().Single();
@@ -239,7 +232,7 @@ public class PuzzleTests
 	public void IllegalMovesAreRefused()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		// Lock: a vertical piece does not slide sideways, nor past the piece below it; nothing is counted.
 		Open("DisplayLockPuzzle", kLock);
 		LockPuzzlePiece bar = Play.All<LockPuzzlePiece>().Single(p => p.PieceNum == 1);
@@ -280,7 +273,7 @@ public class PuzzleTests
 	public void TestPuzzleOpensARotatePuzzleFromItsFields()
 	{
 		Fresh.Engine();
-		Game();
+		Play.NewGame();
 		FENVIBEX.Tests.TestPuzzle test = new GameObject("TestPuzzle").AddComponent<FENVIBEX.Tests.TestPuzzle>();
 		test.PuzzleSkin = RotatePuzzleManager.RotatePuzzleData.RotatePuzzleSkin.Metal;
 		test.Difficulty = 3;
@@ -302,10 +295,8 @@ public class PuzzleTests
 	public void PuzzlesInProgressAreSavedWithTheGameAndComeBackOnContinue()
 	{
 		string dir = Fresh.Engine();
-		Game();
-		// Until the new game hands its party over and the story FSM ends the setup phase, both are done here (as in Issue11Tests).
-		GameData.Initialize(new GameDataModel { GameScenario = GameData.Scenario, GameVariant = GameData.ScenarioVariant, Investigators = MoMDBManager.DB.Investigators.Take(2).ToList() });
-		GameController.LoadPhase(GamePhase.Investigator);
+		Play.NewGame();
+		Play.EndPhase();
 		Wait();
 		PlayMakerFSM lockFsm = Open("DisplayLockPuzzle", kLock);
 		Drag(Play.All<LockPuzzlePiece>().Single(p => p.PieceNum == 2), -200, 0);
