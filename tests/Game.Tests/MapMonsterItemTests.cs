@@ -4,7 +4,6 @@ using FENVIBEX.MoM;
 using FENVIBEX.MoM.Actions;
 using HutongGames.PlayMaker;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Issue 8: the board in a running game — camera, taps, tiles and nodes, spawn points, monsters and items.

@@ -2,6 +2,8 @@ using System.IO;
 using System.Linq;
 using FENVIBEX.Common;
 using FENVIBEX.MoM;
+using FENVIBEX.MoM.Actions;
+using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -213,6 +215,44 @@ public class NewGameFlowTests
 		Assert.Contains("Unknown command", Player.Type("cl_bogus"));
 		Player.Type("cl_spawnmonster");
 		Player.Type("cl_printcollection");
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static FsmState State(string name, FsmStateAction action, string onEvent = null, string to = null)
+	{
+		return new FsmState { name = name, actions = new[] { action }, transitions = onEvent == null ? new FsmTransition[0] : new[] { new FsmTransition { fsmEvent = new FsmEvent(onEvent), toState = to } } };
+	}
+
+	[Fact]
+	public void TheStorySetsTheObjectiveShownByTheMenuAndEndsTheGameWithItsCutscene()
+	{
+		Fresh.Engine();
+		StoreStandIn.Reset();
+		Play.NewGame(1);
+		Play.EndPhase();
+		ItemModel reserved = GameData.Scenario.ReservedItems[0];
+		PlayMakerFSM story = GameMap.Fsm(new GameObject("Story"),
+			State("Objective", new SetGameObjective { Objective = new LocalizationPacket("MNR_OBJECTIVE"), ShowMessage = true, WinConditionEnabled = true, WinCutscene = Cutscene.CoE_RitualStopped }, "NEXT", "Manual"),
+			State("Manual", new SetGameOver { IsForManualQuit = true, IsVictory = false, EndCutscene = Cutscene.CoE_PortalConsumesHouse }, "LOST", "Lost"),
+			State("Lost", new SetGameOver { IsForManualQuit = false, IsVictory = false, EndCutscene = Cutscene.All_InvestigatorDeath }));
+		Player.Settle();
+		Assert.Contains("Find the collector before the last lamp burns out.", Player.Show());
+		Play.Click(Play.Popup().ButtonContinue);
+		MoM_InGameMenuManager menu = Play.Find<MoM_InGameMenuManager>();
+		Assert.Equal("Find the collector before the last lamp burns out.", ((UILabel)SceneKit.Get(menu.LabelObjectiveDescription, "_label")).text);
+		Assert.Equal(Cutscene.CoE_RitualStopped, GameController.CurrentWinCutscene);
+		Assert.Equal(Cutscene.CoE_PortalConsumesHouse, MoM_InGameMenuManager.LoseScenarioCutscene);
+		Assert.True(File.Exists(GameData.GameDataPath));
+
+		story.SendEvent("LOST");
+		Player.Settle();
+		Assert.Equal("All_InvestigatorDeath", Host.AnalyticsEvents.Single(e => e.Item1 == "EndScenario").Item2["Result"]);
+		Assert.Equal(2, Host.AnalyticsEvents.Count(e => e.Item1 == "InvestigatorUsed"));
+		Assert.False(File.Exists(GameData.GameDataPath));
+		Assert.True(MoMDBManager.CollectionManager.GetAvailableCount(reserved) > 0);
+		Assert.Contains("The last lamp goes out.", Player.Type("MoM_CutsceneController.OnCutsceneTapped"));
+		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
+		Assert.Equal("TitleScreen", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Assert.Empty(Host.Exceptions);
 	}
 }
