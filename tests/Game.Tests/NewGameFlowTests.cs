@@ -252,7 +252,50 @@ public class NewGameFlowTests
 		Assert.True(MoMDBManager.CollectionManager.GetAvailableCount(reserved) > 0);
 		Assert.Contains("The last lamp goes out.", Player.Type("MoM_CutsceneController.OnCutsceneTapped"));
 		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
-		Assert.Equal("TitleScreen", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Null(Play.Find<GameController>());
+		Assert.NotNull(Play.Find<TransitionController>());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void ThreatAddedIsSpentByTheStoryAndRefundedMirroredInTheGlobals()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		Play.EndPhase();
+		GameData.AddThreat(5);
+		GameMap.Fsm(new GameObject("Spend"), State("Spend", new SpendThreat { value = 3 }));
+		Player.Settle();
+		Assert.Equal(5, PlayMakerGlobals.Instance.Variables.GetFsmInt("TotalThreat").Value);
+		Assert.Equal(2, PlayMakerGlobals.Instance.Variables.GetFsmInt("UnspentThreat").Value);
+		GameData.RefundThreat(1);
+		Assert.Equal(3, GameData.UnspentThreat);
+		Assert.Equal(3, PlayMakerGlobals.Instance.Variables.GetFsmInt("UnspentThreat").Value);
+		Assert.Equal(5, GameData.TotalThreat);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AbandoningFromTheMenuAsksFirstThenDeletesTheSaveAndReturnsToTheTitle()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		Play.EndPhase();
+		Assert.True(File.Exists(GameData.GameDataPath));
+		MoM_InGameMenuManager menu = Play.Find<MoM_InGameMenuManager>();
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
+		Player.Type("MoM_InGameMenuManager.GameOverClicked");
+		Assert.True(menu.ConfirmationDialogue.activeSelf);
+		Player.Type("MoM_InGameMenuManager.ConfirmationCancel");
+		Assert.True(menu.MainMenu.activeSelf);
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.NotNull(Play.Find<GameController>());
+		Player.Type("MoM_InGameMenuManager.GameOverClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.Null(Play.Find<GameController>());
+		Assert.NotNull(Play.Find<TransitionController>());
+		Assert.False(File.Exists(GameData.GameDataPath));
+		Assert.DoesNotContain(Host.AnalyticsEvents, e => e.Item1 == "EndScenario");
 		Assert.Empty(Host.Exceptions);
 	}
 }
