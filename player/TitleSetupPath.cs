@@ -1,4 +1,4 @@
-// The title's path into a new game, as the inspector wires it: the investigator pages, list slots and party seats.
+// The title's path into a new game, as the inspector wires it: the investigator pages, list slots, party seats and the starting item card.
 using FENVIBEX.MoM;
 using UnityEngine;
 
@@ -28,5 +28,9 @@ public static class TitleSetupPath
 			seat.MyButton.onClick.Add(new EventDelegate(seat, "OnClicked"));
 			investigators.PartyInvestigators[i] = seat;
 		}
+		// A starting item's card is hidden until the panel reveals it.
+		StartingItem card = SceneKit.Prefab<StartingItem>("StartingItemPrefab");
+		card.ItemImage.alpha = 0f;
+		setup.GetComponentInChildren<SetupStartingItems>(true).StartingItemPrefab = card;
 	}
 }

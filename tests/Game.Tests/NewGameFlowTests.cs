@@ -298,4 +298,36 @@ public class NewGameFlowTests
 		Assert.DoesNotContain(Host.AnalyticsEvents, e => e.Item1 == "EndScenario");
 		Assert.Empty(Host.Exceptions);
 	}
+
+	[Fact]
+	public void StartingItemsAreRevealedOneByOneInTypeAndNameOrderThenTheClueTokensAndContinue()
+	{
+		Fresh.Engine();
+		Player.Boot();
+		Player.Type("TransitionController.TransitionToSetup");
+		Player.Type("SetupViewController.ContinueFromScenario");
+		foreach (InvestigatorSelectionSlot slot in Play.All<InvestigatorSelectionSlot>().Where(s => s.Model != null).Take(2))
+		{
+			UICamera.HostClick(slot.MyButton.gameObject);
+		}
+		Play.Find<SetupViewController>().ContinueFromInvestigator();
+		SetupStartingItems panel = Play.Find<SetupStartingItems>();
+		Host.RunUntil(() => SceneKit.Get(panel, "_startingItems") != null);
+		StartingItem[] cards = ((System.Collections.Generic.List<StartingItem>)SceneKit.Get(panel, "_startingItems")).ToArray();
+		ItemModel[] dealt = GameData.Scenario.GeneratedStartingItems.ToArray();
+		Assert.Equal(dealt.OrderBy(i => i.Type).ThenBy(i => Localization.Get(i.Name.Key), System.StringComparer.CurrentCulture).Select(i => i.Name.Key), cards.Select(c => c.LabelTitle.text));
+		Assert.True(cards.Length >= 3);
+		Assert.All(cards, c => Assert.Equal(0f, c.ItemImage.alpha));
+
+		Host.RunUntil(() => cards[0].ItemImage.alpha == 1f);
+		Assert.Equal(0f, cards[1].ItemImage.alpha);
+		Host.RunUntil(() => cards[1].ItemImage.alpha == 1f);
+		Assert.Equal(0f, cards[2].ItemImage.alpha);
+		Assert.False(panel.ContinueButton.isEnabled);
+		Player.Settle();
+		Assert.All(cards, c => Assert.Equal(1f, c.ItemImage.alpha));
+		Assert.True(panel.ContinueButton.isEnabled);
+		Assert.Equal("Starting clue tokens: " + GameData.Scenario.StartingClueTokens, panel.StartingClueTokens.text);
+		Assert.Empty(Host.Exceptions);
+	}
 }
