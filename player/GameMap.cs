@@ -63,15 +63,6 @@ public static class GameMap
 		MoM_ItemMenuViewManager items = ui.GetComponentInChildren<MoM_ItemMenuViewManager>();
 		SceneKit.Set(items, "_miniViewPrefab", MiniView<MoM_ItemMiniView>());
 		SceneKit.Set(items, "_messageView", MessageView(items.gameObject));
-
-		// Filled now so that what a scene file holds empty or as a sprite can be set: no puzzle open, the phase banners' sprites.
-		SceneKit.FillAll();
-		ui.GetComponentInChildren<PuzzleViewController>().CurrentPuzzle = null;
-		foreach (MoM_GamePhaseTransition banner in ui.GetComponentsInChildren<MoM_GamePhaseTransition>(true))
-		{
-			SceneKit.Add<UISprite>(banner.TweenInvestigator.gameObject);
-			SceneKit.Add<UISprite>(banner.TweenMythos.gameObject);
-		}
 	}
 
 	static MoM_MenuMessageView MessageView(GameObject menu)
