@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using FENVIBEX.Common;
 using FENVIBEX.MoM;
+using FENVIBEX.MoM.Actions;
+using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
@@ -316,6 +318,126 @@ public class Issue9Tests
 		Click(Popup().ButtonContinue);
 		EndPhase();
 		Assert.Equal("Done", fsm.ActiveStateName);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A state the scene authored (GameMap.Fsm / PlaceNode): its event to the next state and its actions.
+	static FsmState S(string name, string onEvent = null, string to = null, params FsmStateAction[] actions)
+	{
+		return new FsmState { name = name, actions = actions, transitions = onEvent == null ? new FsmTransition[0] : new[] { new FsmTransition { fsmEvent = new FsmEvent(onEvent), toState = to } } };
+	}
+
+	static PlayMakerFSM Story(params FsmState[] states)
+	{
+		PlayMakerFSM fsm = GameMap.Fsm(new GameObject("Story"), states);
+		Player.Settle();
+		return fsm;
+	}
+
+	[Fact]
+	public void ARevealMessageRevealsAndHighlightsItsNodeUntilTheMessageIsRead()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		MoM_NodeFeature desk = GameMap.PlaceNode<MoM_NodeFeature>("Desk", GameMap.Tile("TILE_GRAND_HALL"), Vector3.zero);
+		Player.Settle();
+		int order = desk.SortingOrder;
+		PlayMakerFSM fsm = Story(S("Show", "NEXT", "Done", new DisplayMessageAndReveal { MessageSource = desk.gameObject, Message = new MoM_LocalizationPacket { Key = "MNR_SEARCH_DESK" } }), S("Done"));
+		Assert.True(desk.HasBeenRevealed && desk.IsVisible);
+		GameViewHighlight highlight = ((HighlightPool)HighlightPool.Instance).GetComponentInChildren<GameViewHighlight>();
+		Assert.Equal(desk.transform.position, highlight.transform.position);
+		Assert.Equal(order + 2, desk.SortingOrder);
+		Assert.StartsWith("The desk drawers", Shown(Popup()));
+
+		Click(Popup().ButtonContinue);
+		Assert.Equal("Done", fsm.ActiveStateName);
+		Assert.False(highlight.gameObject.activeSelf);
+		Assert.Equal(order, desk.SortingOrder);
+		Assert.StartsWith("The desk drawers", Log().Last());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void MenuMessagesChoicesAndChallengesShowInTheMonsterAndItemMenusLockedUntilAnswered()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		MoM_MenuMessageView monsters = (MoM_MenuMessageView)SceneKit.Get(MenuViewManager<MoM_NodeMonster>.Instance, "_messageView");
+		MoM_MenuMessageView items = (MoM_MenuMessageView)SceneKit.Get(MenuViewManager<MoM_NodeItem>.Instance, "_messageView");
+		int logged = Log().Length;
+		PlayMakerFSM fsm = Story(S("Open", "FINISHED", "Note", new SetMenuVisibility { IsVisible = true, Menu = MenuType.Monster }),
+			S("Note", "NEXT", "Choose", new ShowMenuMessage { Menu = MenuType.Monster, LockMenu = true, Message = new MoM_LocalizationPacket { Key = "MNR_INTRO" } }),
+			S("Choose", "B", "Count", new SetMenuVisibility { IsVisible = true, Menu = MenuType.Item }, new ShowMenuMessageMultipleChoice { Menu = MenuType.Item, LockMenu = true, Message = new MoM_LocalizationPacket { Key = "MNR_SEARCH_DESK" },
+				Choices = new[] { new MessageChoiceItem { Localization = new LocalizationPacket("UI_NEXT"), Event = new FsmEvent("A") }, new MessageChoiceItem { Localization = new LocalizationPacket("UI_CONFIRM"), Event = new FsmEvent("B") } } }),
+			S("Count", "HIGH", "Done", new ShowMenuMessageChallenge { Menu = MenuType.Monster, LockMenu = true, Message = new MoM_LocalizationPacket { Key = "MNR_OBJECTIVE" }, Sum = 0,
+				ResultPairs = new[] { new DisplayMessageChallenge.ChallengeResultPairs { Sum = 1, Event = new FsmEvent("LOW") }, new DisplayMessageChallenge.ChallengeResultPairs { Sum = 9, Event = new FsmEvent("HIGH") } } }),
+			S("Done"));
+		Assert.True(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
+		Assert.StartsWith("The front door stands open.", Shown(monsters));
+		Click(monsters.ButtonContinue);
+
+		Assert.False(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
+		Assert.True(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
+		Assert.StartsWith("The desk drawers", Shown(items));
+		Click(items.ChoiceTable.GetComponentsInChildren<GameViewButton>().Where(b => b.gameObject.activeInHierarchy).ElementAt(1));
+
+		Assert.False(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
+		Assert.True(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
+		Shown(monsters);
+		Click(monsters.ButtonIncrease);
+		Click(monsters.ButtonIncrease);
+		Click(monsters.ButtonSubmit);
+		Assert.Equal("Done", fsm.ActiveStateName);
+		Assert.False(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
+		Assert.False(monsters.gameObject.activeSelf);
+		Assert.Equal(4, Log().Length - logged);
+		Assert.Equal("Confirm", Log()[^2]);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AMessageNamesARandomTileRoomAndTheRandomItemAndMonsterItSpawns()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		MoM_LocalizationPacket places = new MoM_LocalizationPacket("UI_PAGE_INDICATOR", LocalizationFilterType.RandomTile);
+		places.Inserts[1].Filter = LocalizationFilterType.RandomRoom;
+		MoM_LocalizationPacket spawns = new MoM_LocalizationPacket("UI_PAGE_INDICATOR", LocalizationFilterType.RandomItem);
+		spawns.Inserts[1].Filter = LocalizationFilterType.RandomMonster;
+		MoM_MapTile hall = GameMap.Tile("TILE_GRAND_HALL");
+		hall.Reveal(true, false);
+		RoomModel kitchen = Resources.Load<RoomModel>("Database/Rooms/ROOM_KITCHEN");
+		Story(S("Flare", "FINISHED", "Places", new SetRoomFlare { Room = kitchen }), S("Places", "NEXT", "Spawns", new DisplayMessage { Message = places }), S("Spawns", null, null, new DisplayMessage { Message = spawns }));
+		Assert.Equal(Localization.Get(hall.Model.Name.Key) + " / " + Localization.Get(kitchen.Name.Key), Shown(Popup()));
+		Click(Popup().ButtonContinue);
+
+		string[] shown = Shown(Popup()).Split(" / ");
+		Assert.Equal(shown[0], Localization.Get(Manager<MoM_NodeItem>.FindItems(i => true).Last().ItemName.Key));
+		Assert.Equal(shown[1], Localization.Get(MoM_MonsterManager.MostRecentMonster.MonsterName.Key));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// The Manor's deck and the Lighthouse's coastal type added, less Whispers, at round 1 (so the threat event waits): requirements choose between the passive ones.
+	static string PickPassive()
+	{
+		MoM_MythosManager.SetScenario(MoMDBManager.DB.GetScenarioByName("SCENARIO_MANOR"));
+		MoM_MythosManager.AddMythosEventTypes(MoMDBManager.DB.GetScenarioByName("SCENARIO_LIGHTHOUSE").MythosEventTypes.Last());
+		MythosEventDeckManager deck = MoM_MythosManager.Instance.GetComponents<MythosEventDeckManager>().Last();
+		deck._mythosEventDeck.MoveCardFromDrawToDiscard(deck._mythosEventDeck.GetDrawCards().First(m => m.Name == "ME_Whispers"), 0);
+		return MoM_MythosManager.GetRandomMythos().Name;
+	}
+
+	[Fact]
+	public void ThePickWantsOwnedProductsARoomAlreadyLitAndTheMonsterTraitsOfTheCollection()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		GameData.SetRound(1, true);
+		MoM_RoomManager.AddRoom(Resources.Load<RoomModel>("Database/Rooms/ROOM_GRAND_HALL"), true);
+		Assert.Equal("ME_LightsFail", PickPassive());
+		MoM_RoomManager.ClearRooms(false);
+		UserCollectionManager.SetProductQuantity(MoMDBManager.DB.GetProductByCode("EXP01"), 1);
+		Assert.Equal("ME_SaltWind", PickPassive());
 		Assert.Empty(Host.Exceptions);
 	}
 }
