@@ -428,7 +428,7 @@ public class Issue9Tests
 	}
 
 	[Fact]
-	public void ThePickWantsOwnedProductsARoomAlreadyLitAndTheMonsterTraitsOfTheCollection()
+	public void ThePickWantsOwnedProductsARoomAlreadyLitAndAMonsterOfTheNeededTraitsStillInTheCollection()
 	{
 		Fresh.Engine();
 		Play.NewGame(1);
@@ -438,6 +438,13 @@ public class Issue9Tests
 		MoM_RoomManager.ClearRooms(false);
 		UserCollectionManager.SetProductQuantity(MoMDBManager.DB.GetProductByCode("EXP01"), 1);
 		Assert.Equal("ME_SaltWind", PickPassive());
+
+		Assert.Equal("ME_DarkRitual", Pick("SCENARIO_MANOR", 2, 3, 3).Name);
+		for (int i = 0; i < 3; i++)
+		{
+			MoM_MonsterManager.SpawnMonster(MoMDBManager.DB.Monsters.First(m => m.name == "MON_HOODED_ZEALOT"));
+		}
+		Assert.Equal("ME_Whispers", Pick("SCENARIO_MANOR", 2, 3, 3).Name);
 		Assert.Empty(Host.Exceptions);
 	}
 }
