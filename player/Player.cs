@@ -17,7 +17,7 @@ public static class Player
 	// Frames with nothing on screen changing after which the game counts as settled even while a coroutine waits on time (20 s of game time).
 	const int kStillFrames = 400;
 
-	static readonly Regex s_Handler = new Regex(@"^(\w+)\.(\w+)(?:\s+(.*))?$");
+	static readonly Regex s_Handler = new Regex(@"^(\w+)(?:#(\d+))?\.(\w+)(?:\s+(.*))?$");
 	static readonly Dictionary<UILabel, string> s_Shown = new Dictionary<UILabel, string>();
 
 	// Where the screen prints (the console by default).
@@ -60,7 +60,7 @@ public static class Player
 		Type type = m.Success ? FindComponentType(m.Groups[1].Value) : null;
 		if (type != null)
 		{
-			printed.Append(CallHandler(type, m.Groups[2].Value, m.Groups[3].Success ? m.Groups[3].Value : string.Empty));
+			printed.Append(CallHandler(type, m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 1, m.Groups[3].Value, m.Groups[4].Success ? m.Groups[4].Value : string.Empty));
 		}
 		else
 		{
@@ -112,10 +112,11 @@ public static class Player
 		Out.WriteLine(text);
 	}
 
-	static string CallHandler(Type type, string methodName, string argText)
+	// `Component#N.Method` presses the handler of the N-th such component (active ones first, in the order they were made), e.g. the second investigator slot.
+	static string CallHandler(Type type, int index, string methodName, string argText)
 	{
 		string[] args = argText.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-		Component target = Live(type).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
+		Component target = Live(type).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).Skip(index - 1).FirstOrDefault();
 		if (target == null)
 		{
 			return Print("[player] No " + type.Name + " in the loaded scenes");
