@@ -1,5 +1,6 @@
 // A scenario variant's scene (named in the database): the game's controller, data, managers, map,
 // story, serializers, camera and input, and the HUD under its own UI root. First shortest form.
+using System.Linq;
 using FENVIBEX.Common;
 using FENVIBEX.MoM;
 using UnityEngine;
@@ -15,7 +16,7 @@ public static class GameScene
 	{
 		GameObject root = SceneKit.Root(sceneName);
 		SceneKit.Make<GameController>(root, "GameController");
-		SceneKit.Make<GameData>(root, "GameData");
+		SceneKit.Set(SceneKit.Make<GameData>(root, "GameData"), "_debugInvestigators", MoMDBManager.DB.Investigators.Take(2).ToList());
 		SceneKit.Make<MoM_ScenarioController>(root, "ScenarioController");
 		GameObject mythos = SceneKit.Child(root, "MythosManager");
 		SceneKit.Add<MoM_MythosManager>(mythos);

@@ -366,6 +366,7 @@ public class GameData : SingletonBehaviour<GameData>
 				Investigators = this._debugInvestigators,
 				IsDebugGame = true
 			});
+			GameController.StartGame();
 		}
 		else
 		{
