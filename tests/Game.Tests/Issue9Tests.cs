@@ -30,28 +30,10 @@ public class Issue9Tests
 		return "{ 'name': '" + name + "', 'actions': [ " + actions + " ], 'transitions': [ " + t + " ] },";
 	}
 
-	static MoM_MessagePopup Popup()
-	{
-		return (MoM_MessagePopup)SceneKit.Get(MessageViewManager.Instance, "_messagePopup");
-	}
-
 	static string Shown(MoM_MessagePopup popup)
 	{
 		Assert.True(popup.gameObject.activeInHierarchy);
 		return ((UILabel)SceneKit.Get(popup.LabelMessage, "_label")).text;
-	}
-
-	static void Click(Component button)
-	{
-		Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
-		UICamera.HostClick(button.gameObject);
-		Player.Settle();
-	}
-
-	static void EndPhase()
-	{
-		Click((Component)SceneKit.Get(GameViewManager.Instance, "_buttonEndPhase"));
-		Click(Popup().ButtonConfirm);
 	}
 
 	static string[] Log()
@@ -64,22 +46,22 @@ public class Issue9Tests
 	{
 		Fresh.Engine();
 		Play.NewGame(1);
-		EndPhase();
+		Play.EndPhase();
 		Assert.True(GameController.CanSave);
-		EndPhase();
+		Play.EndPhase();
 
 		Assert.Equal(GamePhase.Mythos, GameController.CurrentPhase);
-		string text = Shown(Popup());
+		string text = Shown(Play.Popup());
 		Assert.Contains(" hears whispers behind the walls.", text);
 		Assert.Contains(MoM_InvestigatorManager.Investigators, i => text.StartsWith(Localization.Get(i.Name.Key)));
 		Assert.False(GameController.CanSave);
 		Assert.Contains(Host.AnalyticsEvents, e => e.Item1 == "MythosEvent" && (string)e.Item2["Name"] == "ME_Whispers");
 
-		Click(Popup().ButtonContinue);
+		Play.Click(Play.Popup().ButtonContinue);
 		Assert.False(MoM_Globals.IsShowingMessage);
 		Assert.Contains(text, Log());
 		Assert.Null(GameObject.Find("ME_Whispers"));
-		EndPhase();
+		Play.EndPhase();
 		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
 		Assert.Equal(2, GameData.Round);
 		Assert.Empty(Host.Exceptions);
@@ -132,7 +114,7 @@ public class Issue9Tests
 	{
 		Fresh.Engine();
 		Play.NewGame(1);
-		EndPhase();
+		Play.EndPhase();
 		MoM_MythosEvent low = StoryEvent("Low", 1, true, Shows("MNR_SEARCH_DESK"));
 		StoryEvent("High", 5, false, State("Queue", "{ '$type': 'FENVIBEX.MoM.Actions.AddThisMythosEvent' }", "FINISHED>Idle") + Shows("MNR_INTRO"));
 		PlayMakerFSM story = Fsm("Story", State("Queue", "{ '$type': 'FENVIBEX.MoM.Actions.AddStoryEvent', 'StoryEventObject': { 'useVariable': true, 'name': 'Event' } }"), null,
@@ -142,11 +124,11 @@ public class Issue9Tests
 		story.Fsm.Start();
 		Assert.Equal(2, MoM_MythosManager.Count);
 
-		EndPhase();
-		Assert.StartsWith("The front door stands open.", Shown(Popup()));
-		Click(Popup().ButtonContinue);
-		Assert.StartsWith("The desk drawers are full", Shown(Popup()));
-		Click(Popup().ButtonContinue);
+		Play.EndPhase();
+		Assert.StartsWith("The front door stands open.", Shown(Play.Popup()));
+		Play.Click(Play.Popup().ButtonContinue);
+		Assert.StartsWith("The desk drawers are full", Shown(Play.Popup()));
+		Play.Click(Play.Popup().ButtonContinue);
 		Assert.False(MoM_Globals.IsShowingMessage);
 		Assert.DoesNotContain(Host.AnalyticsEvents, e => e.Item1 == "MythosEvent");
 		Assert.Empty(Host.Exceptions);
@@ -157,17 +139,17 @@ public class Issue9Tests
 	{
 		Fresh.Engine();
 		Play.NewGame(1);
-		EndPhase();
+		Play.EndPhase();
 		MoM_MythosEvent stuck = StoryEvent("Stuck", 9, true, State("Idle", "", "BEGIN_MYTHOS>Stuck")
 			+ State("Stuck", "{ '$type': 'FENVIBEX.Common.Actions.WaitForFlag', 'boolVariable': { 'value': false }, 'EventToFire': { 'name': 'GO' } }"));
 		MoM_MythosManager.AddEvent(stuck);
-		EndPhase();
+		Play.EndPhase();
 		Assert.Equal("Stuck", stuck.GetComponent<PlayMakerFSM>().ActiveStateName);
 
-		EndPhase();
+		Play.EndPhase();
 		Assert.True(stuck.ErrorOccurred);
 		Assert.Equal(GamePhase.Mythos, GameController.CurrentPhase);
-		EndPhase();
+		Play.EndPhase();
 		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
 		Assert.Empty(Host.Exceptions);
 	}
@@ -191,25 +173,25 @@ public class Issue9Tests
 				+ "{ 'Sum': 2, 'Event': " + Ev("LOW") + " }, { 'Sum': 5, 'Event': " + Ev("MID") + " }, { 'Sum': 9, 'Event': " + Ev("HIGH") + " } ] }", "LOW>Low,MID>Mid,HIGH>High")
 			+ State("Cancelled") + State("Low") + State("Mid") + State("High"), null, "{ 'intVariables': [ { 'name': 'Sum', 'value': 0 } ] }".Replace('\'', '"'));
 		int logged = Log().Length;
-		MoM_MessagePopup popup = Popup();
+		MoM_MessagePopup popup = Play.Popup();
 		Assert.StartsWith("The front door stands open.", Shown(popup));
 		Assert.False(GameController.CanSave);
-		Click(popup.ButtonConfirm);
+		Play.Click(popup.ButtonConfirm);
 
 		Assert.StartsWith("The desk drawers", Shown(popup));
 		GameViewButton[] choices = popup.ChoiceTable.GetComponentsInChildren<GameViewButton>().Where(b => b.gameObject.activeInHierarchy).ToArray();
 		Assert.Single(choices);
-		Click(choices[0]);
+		Play.Click(choices[0]);
 
 		Assert.Equal("Challenge", fsm.ActiveStateName);
-		Click(popup.ButtonDecrease);
+		Play.Click(popup.ButtonDecrease);
 		for (int i = 0; i < 4; i++)
 		{
-			Click(popup.ButtonIncrease);
+			Play.Click(popup.ButtonIncrease);
 		}
-		Click(popup.ButtonDecrease);
+		Play.Click(popup.ButtonDecrease);
 		Assert.Equal(3, fsm.FsmVariables.GetFsmInt("Sum").Value);
-		Click(popup.ButtonSubmit);
+		Play.Click(popup.ButtonSubmit);
 		Assert.Equal("Mid", fsm.ActiveStateName);
 		Assert.False(MoM_Globals.IsShowingMessage);
 		Assert.Equal(new[] { "Confirm", "Confirm", "3" }, Log().Skip(logged).Where(m => m == "Confirm" || m == "3"));
@@ -239,7 +221,7 @@ public class Issue9Tests
 		Assert.True(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
 		Assert.StartsWith("The desk drawers", Shown(view));
 
-		Click(view.ButtonConfirm);
+		Play.Click(view.ButtonConfirm);
 		Assert.False(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
 		Assert.False(view.gameObject.activeSelf);
 		Assert.False(MenuViewManager<MoM_NodeItem>.IsVisible);
@@ -280,7 +262,7 @@ public class Issue9Tests
 	{
 		Fresh.Engine();
 		Play.NewGame(1);
-		EndPhase();
+		Play.EndPhase();
 		PlayMakerFSM other = Fsm("Other", State("Wait", "", "GO>End") + State("End"));
 		PlayMakerFSM fsm = Fsm("Waits",
 			State("Counter", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForCounter', 'variable': { 'useVariable': true, 'name': 'N' }, 'conditionOperator': 'GreaterThan', 'value': { 'value': 4 }, 'continueEvent': " + Ev("GO") + " }", "GO>Round")
@@ -296,10 +278,10 @@ public class Issue9Tests
 		fsm.FsmVariables.GetFsmInt("N").Value = 5;
 		Player.Settle();
 		Assert.Equal("Round", fsm.ActiveStateName);
-		EndPhase();
-		Click(Popup().ButtonContinue);
+		Play.EndPhase();
+		Play.Click(Play.Popup().ButtonContinue);
 		Assert.Equal("Round", fsm.ActiveStateName);
-		EndPhase();
+		Play.EndPhase();
 		Assert.Equal("Threat", fsm.ActiveStateName);
 		GameData.AddThreat(2);
 		Assert.Equal("New", fsm.ActiveStateName);
@@ -314,9 +296,9 @@ public class Issue9Tests
 		Assert.Equal("Done", fsm.ActiveStateName);
 
 		GameData.AddThreat(1);
-		EndPhase();
-		Click(Popup().ButtonContinue);
-		EndPhase();
+		Play.EndPhase();
+		Play.Click(Play.Popup().ButtonContinue);
+		Play.EndPhase();
 		Assert.Equal("Done", fsm.ActiveStateName);
 		Assert.Empty(Host.Exceptions);
 	}
@@ -347,9 +329,9 @@ public class Issue9Tests
 		GameViewHighlight highlight = ((HighlightPool)HighlightPool.Instance).GetComponentInChildren<GameViewHighlight>();
 		Assert.Equal(desk.transform.position, highlight.transform.position);
 		Assert.Equal(order + 2, desk.SortingOrder);
-		Assert.StartsWith("The desk drawers", Shown(Popup()));
+		Assert.StartsWith("The desk drawers", Shown(Play.Popup()));
 
-		Click(Popup().ButtonContinue);
+		Play.Click(Play.Popup().ButtonContinue);
 		Assert.Equal("Done", fsm.ActiveStateName);
 		Assert.False(highlight.gameObject.activeSelf);
 		Assert.Equal(order, desk.SortingOrder);
@@ -374,19 +356,19 @@ public class Issue9Tests
 			S("Done"));
 		Assert.True(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
 		Assert.StartsWith("The front door stands open.", Shown(monsters));
-		Click(monsters.ButtonContinue);
+		Play.Click(monsters.ButtonContinue);
 
 		Assert.False(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
 		Assert.True(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
 		Assert.StartsWith("The desk drawers", Shown(items));
-		Click(items.ChoiceTable.GetComponentsInChildren<GameViewButton>().Where(b => b.gameObject.activeInHierarchy).ElementAt(1));
+		Play.Click(items.ChoiceTable.GetComponentsInChildren<GameViewButton>().Where(b => b.gameObject.activeInHierarchy).ElementAt(1));
 
 		Assert.False(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
 		Assert.True(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
 		Shown(monsters);
-		Click(monsters.ButtonIncrease);
-		Click(monsters.ButtonIncrease);
-		Click(monsters.ButtonSubmit);
+		Play.Click(monsters.ButtonIncrease);
+		Play.Click(monsters.ButtonIncrease);
+		Play.Click(monsters.ButtonSubmit);
 		Assert.Equal("Done", fsm.ActiveStateName);
 		Assert.False(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
 		Assert.False(monsters.gameObject.activeSelf);
@@ -408,10 +390,10 @@ public class Issue9Tests
 		hall.Reveal(true, false);
 		RoomModel kitchen = Resources.Load<RoomModel>("Database/Rooms/ROOM_KITCHEN");
 		Story(S("Flare", "FINISHED", "Places", new SetRoomFlare { Room = kitchen }), S("Places", "NEXT", "Spawns", new DisplayMessage { Message = places }), S("Spawns", null, null, new DisplayMessage { Message = spawns }));
-		Assert.Equal(Localization.Get(hall.Model.Name.Key) + " / " + Localization.Get(kitchen.Name.Key), Shown(Popup()));
-		Click(Popup().ButtonContinue);
+		Assert.Equal(Localization.Get(hall.Model.Name.Key) + " / " + Localization.Get(kitchen.Name.Key), Shown(Play.Popup()));
+		Play.Click(Play.Popup().ButtonContinue);
 
-		string[] shown = Shown(Popup()).Split(" / ");
+		string[] shown = Shown(Play.Popup()).Split(" / ");
 		Assert.Equal(shown[0], Localization.Get(Manager<MoM_NodeItem>.FindItems(i => true).Last().ItemName.Key));
 		Assert.Equal(shown[1], Localization.Get(MoM_MonsterManager.MostRecentMonster.MonsterName.Key));
 		Assert.Empty(Host.Exceptions);

@@ -60,6 +60,7 @@ public static class Play
 
 	public static void Click(Component button)
 	{
+		Xunit.Assert.True(button.gameObject.activeInHierarchy, button.name + " is not shown");
 		UICamera.HostClick(button.gameObject);
 		Player.Settle();
 	}
