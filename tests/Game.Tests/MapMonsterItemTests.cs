@@ -294,6 +294,61 @@ public class MapMonsterItemTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A monster the scene holds, on the hall, whose FSM shows a message for its death sequence.
+	static MoM_NodeMonster PlacedMonster(MonsterModel model)
+	{
+		MoM_NodeMonster monster = GameMap.PlaceNode<MoM_NodeMonster>("Placed", Hall, Vector3.zero, State("Idle", "MONSTER/DEATH/START", "Dying"),
+			State("Dying", "NEXT", "Dead", new DisplayMessage { Message = new MoM_LocalizationPacket { Key = "UI_HORROR_STEP_MESSAGE" } }), State("Dead"));
+		SceneKit.Set(monster, "_model", model);
+		Player.Settle();
+		monster.Reveal(true, false);
+		return monster;
+	}
+
+	[Fact]
+	public void APlacedMonsterDiesThroughItsDeathSequenceWhichTheStoryWaitsForAndItsCopyGoesBack()
+	{
+		InGame();
+		Hall.Reveal(true, false);
+		MonsterModel zealot = Monster("MON_HOODED_ZEALOT");
+		int copies = Left(zealot);
+		MoM_NodeMonster monster = PlacedMonster(zealot);
+		Assert.Equal(1, GameData.MonsterCount);
+		MoM_MonsterManager.QueuePendingDeath(monster);
+		PlayMakerFSM story = Story(State("Deaths", "FINISHED", "Done", new DisplayPendingDeaths()), State("Done"));
+		Assert.Equal("Dying", monster.GetComponent<PlayMakerFSM>().ActiveStateName);
+		Assert.Equal("Deaths", story.ActiveStateName);
+		Continue();
+		Assert.Equal("Done", story.ActiveStateName);
+		Assert.True(monster != null && monster.IsDead);
+		Assert.Equal(copies + 1, Left(zealot));
+		Assert.Equal(0, GameData.MonsterCount);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void DefeatAllMonstersRemovesEveryMonsterAndGoesOnAfterTheDeathSequences()
+	{
+		InGame();
+		Hall.Reveal(true, false);
+		MonsterModel hound = Monster("MON_GRAVE_HOUND");
+		int copies = Left(hound);
+		MoM_NodeMonster placed = PlacedMonster(Monster("MON_HOODED_ZEALOT"));
+		PlayMakerFSM story = Story(State("Spawn", "NEXT", "Defeat", new SpawnMonster { Monster = hound }),
+			State("Defeat", "FINISHED", "Done", new DefeatAllMonsters()), State("Done"));
+		MoM_NodeMonster spawned = MoM_MonsterManager.MostRecentMonster;
+		// The placed monster goes first and its death message holds the rest back.
+		Continue();
+		Assert.Equal("Defeat", story.ActiveStateName);
+		Assert.True(placed.IsDead && spawned != null);
+		Continue();
+		Assert.Equal("Done", story.ActiveStateName);
+		Assert.True(spawned == null);
+		Assert.Equal(copies, Left(hound));
+		Assert.Equal(0, GameData.MonsterCount);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Fact]
 	public void ItemsSpawnOrAreCollectedIntoTheItemMenuAndASelectionActivatesThem()
 	{
