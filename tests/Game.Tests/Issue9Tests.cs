@@ -429,4 +429,44 @@ public class Issue9Tests
 		Assert.Equal("ME_Whispers", Pick("SCENARIO_MANOR", 2, 3, 3).Name);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// The Manor at round 2 (threat 3, aggression 3) with a copy of its threat event, needing no monster traits but the given monsters, items or flags: is the copy picked over the passive Whispers?
+	static bool PicksCopyNeeding(string field, object required)
+	{
+		MoM_MythosManager.SetScenario(MoMDBManager.DB.GetScenarioByName("SCENARIO_MANOR"));
+		DiscardDeckGeneric<MythosEventModel> deck = ((MoM_MythosManager)MoM_MythosManager.Instance).MythosDeck._mythosEventDeck;
+		MythosEventModel ritual = deck.GetDrawCards().First(m => m.Name == "ME_DarkRitual");
+		MythosEventModel copy = UnityEngine.Object.Instantiate(ritual);
+		copy.RequiredAvailableMonsterTraitsInCollection = MonsterTraits.None;
+		SceneKit.Set(copy, field, required);
+		deck.MoveCardFromDrawToDiscard(ritual, 0);
+		deck.AddDrawCards(new[] { copy });
+		return MoM_MythosManager.GetRandomMythos() == copy;
+	}
+
+	[Fact]
+	public void ThePickWantsOneOfTheNamedMonstersOrItemsInPlayOrGlobalFlagsSet()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		Play.EndPhase();
+		GameData.SetRound(2, true);
+		GameData.TotalThreat = 3;
+		GameData.Aggression = 3;
+		MonsterModel[] zealot = { MoMDBManager.DB.Monsters.First(m => m.name == "MON_HOODED_ZEALOT") };
+		Assert.False(PicksCopyNeeding("_requiredMonsters", zealot));
+		MoM_MonsterManager.SpawnMonster(zealot[0]);
+		Assert.True(PicksCopyNeeding("_requiredMonsters", zealot));
+
+		ItemModel[] held = Manager<MoM_NodeItem>.FindItems(i => true).Select(i => i.Model).ToArray();
+		ItemModel[] absent = MoMDBManager.DB.Items.Except(held).Take(1).ToArray();
+		Assert.False(PicksCopyNeeding("_requiredItems", absent));
+		Assert.True(PicksCopyNeeding("_requiredItems", absent.Append(held[0]).ToArray()));
+
+		string[] flags = { "NO_SUCH_FLAG", MoM_Globals.FsmGlobalVariableFireBurning };
+		Assert.False(PicksCopyNeeding("_requiredFlagNames", flags));
+		GameData.IsFireBurning = true;
+		Assert.True(PicksCopyNeeding("_requiredFlagNames", flags));
+		Assert.Empty(Host.Exceptions);
+	}
 }
