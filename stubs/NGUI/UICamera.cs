@@ -1,8 +1,6 @@
 // Stand-in for NGUI's UICamera: delivers the host's input on UI objects as messages by name, keeping the current touch state.
 //
 // Host calls (the start and the tests feed input through these; touchId -1 is the left mouse button, 0, 1, ... are fingers):
-//   UICamera.HostSetPosition(Vector2 screenPos, int touchId = -1)
-//       puts the touch at that screen position (currentTouch.pos) before a press or drag.
 //   UICamera.HostPress(GameObject go, bool pressed, int touchId = -1)
 //       pressed: OnPress(true) to go, which becomes the touch's pressed object.
 //       released: OnDragOut(dragged) to the object the drag is over (if another one), OnDragEnd() to the
@@ -74,7 +72,6 @@ public static class UICamera
 	public static GameObject hoveredObject
 	{
 		get { return sInCall ? sHovered : sHover; }
-		set { sHover = value; }
 	}
 
 	// Whether the pointer (or the current touch) is over a UI object.
@@ -104,13 +101,6 @@ public static class UICamera
 			}
 		}
 		return null;
-	}
-
-	public static void HostSetPosition(Vector2 screenPos, int touchId = -1)
-	{
-		MouseOrTouch t = Touch(touchId);
-		t.delta = screenPos - t.pos;
-		t.pos = screenPos;
 	}
 
 	public static void HostHover(GameObject go)

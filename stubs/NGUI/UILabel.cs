@@ -3,7 +3,6 @@ public class UILabel : UIWidget
 {
 	string mText = string.Empty;
 	public int fontSize = 16;
-	public int spacingX;
 	public int spacingY;
 
 	public string text

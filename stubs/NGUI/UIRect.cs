@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIRect: the base of widgets and panels (alpha, cached transform and object).
+// Stand-in for NGUI's UIRect: the base of widgets and panels (alpha, cached transform).
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -6,6 +6,4 @@ public abstract class UIRect : MonoBehaviour
 	public abstract float alpha { get; set; }
 
 	public Transform cachedTransform { get { return transform; } }
-
-	public GameObject cachedGameObject { get { return gameObject; } }
 }

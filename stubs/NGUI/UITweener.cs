@@ -62,13 +62,6 @@ public abstract class UITweener : MonoBehaviour
 		Sample(mFactor, false);
 	}
 
-	// Jumps back to the start of the current direction (factor 0 forward, 1 reverse).
-	public void ResetToBeginning()
-	{
-		mFactor = mDirection < 0f ? 1f : 0f;
-		Sample(mFactor, false);
-	}
-
 	public void SetOnFinished(EventDelegate.Callback del)
 	{
 		EventDelegate.Set(onFinished, del);

@@ -70,11 +70,6 @@ namespace HutongGames.PlayMaker
 			get { return states; }
 		}
 
-		public FsmTransition[] GlobalTransitions
-		{
-			get { return globalTransitions; }
-		}
-
 		public FsmVariables Variables
 		{
 			get { return variables; }

@@ -21,11 +21,6 @@ namespace HutongGames.PlayMaker
 			get { return PlayMakerGlobals.Instance.Variables; }
 		}
 
-		public FsmFloat[] FloatVariables
-		{
-			get { return floatVariables; }
-			set { floatVariables = value; }
-		}
 
 		public FsmInt[] IntVariables
 		{
@@ -43,18 +38,6 @@ namespace HutongGames.PlayMaker
 		{
 			get { return stringVariables; }
 			set { stringVariables = value; }
-		}
-
-		public FsmGameObject[] GameObjectVariables
-		{
-			get { return gameObjectVariables; }
-			set { gameObjectVariables = value; }
-		}
-
-		public FsmObject[] ObjectVariables
-		{
-			get { return objectVariables; }
-			set { objectVariables = value; }
 		}
 
 		public FsmFloat FindFsmFloat(string name) { return Find(floatVariables, name); }

@@ -86,6 +86,5 @@ namespace UnityEngine
 		public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
 		public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
 		public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) { Vector2 v; return m_Offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
 	}
 }

@@ -22,8 +22,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_Done;
-
-		public bool isDone { get { return m_Done; } }
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Console.Out.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Console.Out.WriteLine("[Warning] " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }

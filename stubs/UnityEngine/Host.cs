@@ -63,7 +63,5 @@ namespace UnityEngine
 		public static void SetMouseButton(int button, bool down) { Input.SetButton(button, down); }
 
 		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
-
-		public static void SetTouches(params Touch[] touches) { Input.s_Touches = touches ?? new Touch[0]; }
 	}
 }

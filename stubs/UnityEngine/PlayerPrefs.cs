@@ -48,12 +48,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void DeleteAll()
-		{
-			s_Store = new Store();
-			Save();
-		}
-
 		static void Put<T>(Dictionary<string, T> table, string key, T value)
 		{
 			Data.ints.Remove(key);

@@ -73,7 +73,6 @@ namespace UnityEngine
 		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 
 		public void SetInteger(string name, int value) { m_Ints[name] = value; }
-		public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
 		public void SetBool(string name, bool value) { m_Bools[name] = value; }
 		public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
 	}

@@ -73,9 +73,6 @@ namespace UnityEngine
 
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-
-		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 
 		public Transform parent
 		{
@@ -146,8 +143,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_Children[index]; }
 
-		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null)
@@ -158,8 +153,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), this);
 		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
