@@ -29,14 +29,6 @@ public class EventDelegate
 		mMethodName = methodName;
 	}
 
-	public MonoBehaviour target { get { return mTarget; } }
-
-	public string methodName { get { return mCallback != null ? mCallback.Method.Name : mMethodName; } }
-
-	public bool isValid
-	{
-		get { return mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-	}
 
 	// Runs the callback; returns whether something was called.
 	public bool Execute()
@@ -94,15 +86,6 @@ public class EventDelegate
 	public override int GetHashCode()
 	{
 		return mCallback != null ? mCallback.GetHashCode() : (mMethodName ?? string.Empty).GetHashCode();
-	}
-
-	public override string ToString()
-	{
-		if (mCallback != null)
-		{
-			return mCallback.Method.DeclaringType.Name + "/" + mCallback.Method.Name;
-		}
-		return (mTarget != null ? mTarget.GetType().Name : "null") + "/" + mMethodName;
 	}
 
 	// Runs every delegate of the list (a copy, so callbacks may change the list); one-shot ones are removed.

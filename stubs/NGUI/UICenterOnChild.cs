@@ -9,8 +9,6 @@ public class UICenterOnChild : MonoBehaviour
 
 	GameObject mCenteredObject;
 
-	public GameObject centeredObject { get { return mCenteredObject; } }
-
 	// Centres on the active child nearest to the panel's centre.
 	public void Recenter()
 	{

@@ -5,7 +5,6 @@ public class UIPanel : UIRect
 {
 	float mAlpha = 1f;
 	public Vector2 clipOffset;
-	public int depth;
 
 	public override float alpha
 	{

@@ -39,11 +39,6 @@ public class UIPopupList : MonoBehaviour
 		}
 	}
 
-	public void Close()
-	{
-		mOpen = false;
-	}
-
 	void OnClick()
 	{
 		if (enabled)

@@ -24,13 +24,11 @@ public class UIWidget : UIRect
 	public int width
 	{
 		get { return mWidth; }
-		set { SetDimensions(value, mHeight); }
 	}
 
 	public int height
 	{
 		get { return mHeight; }
-		set { SetDimensions(mWidth, value); }
 	}
 
 	public void SetDimensions(int w, int h)

@@ -22,8 +22,6 @@ namespace UnityEngine
 		public AnimationCurve() { keys = new Keyframe[0]; }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
-		public int length { get { return keys.Length; } }
-		public Keyframe this[int index] { get { return keys[index]; } }
 
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

@@ -21,8 +21,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-
 		public override string ToString() { return text; }
 	}
 
@@ -82,7 +80,6 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
 		public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
 		public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
 		public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }

@@ -21,14 +21,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }

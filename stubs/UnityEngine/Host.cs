@@ -61,7 +61,5 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position) { Input.s_MousePosition = position; }
 
 		public static void SetMouseButton(int button, bool down) { Input.SetButton(button, down); }
-
-		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
 	}
 }

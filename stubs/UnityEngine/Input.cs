@@ -39,8 +39,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
+		public Vector2 position { get; }
+		public TouchPhase phase { get; }
 	}
 
 	public static class Input

@@ -36,7 +36,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
@@ -76,10 +75,8 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic { get; set; } = true;
-		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
+		public float orthographicSize { get; } = 5f;
+		public float nearClipPlane { get; } = 0.3f;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
@@ -108,14 +105,8 @@ namespace UnityEngine
 			float nx = position.x / Screen.width * 2f - 1f;
 			float ny = position.y / Screen.height * 2f - 1f;
 			Transform t = transform;
-			if (orthographic)
-			{
-				Vector3 local = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, nearClipPlane);
-				return new Ray(t.position + t.rotation * local, t.forward);
-			}
-			float h = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
-			Vector3 dir = t.rotation * new Vector3(nx * h * aspect, ny * h, 1f);
-			return new Ray(t.position, dir);
+			Vector3 local = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, nearClipPlane);
+			return new Ray(t.position + t.rotation * local, t.forward);
 		}
 	}
 }

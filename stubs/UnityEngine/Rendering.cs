@@ -70,10 +70,8 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
+
 
 		public void SetInteger(string name, int value) { m_Ints[name] = value; }
-		public void SetBool(string name, bool value) { m_Bools[name] = value; }
-		public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
 	}
 }

@@ -38,11 +38,6 @@ namespace UnityEngine
 			set { m_LocalRotation = (m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value).Normalized(); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
 
 		public Vector3 lossyScale
 		{
@@ -50,8 +45,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		// Exact composition of the local translate/rotate/scale of each ancestor.
 		public Vector3 TransformPoint(Vector3 p)
