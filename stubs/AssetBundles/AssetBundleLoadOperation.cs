@@ -37,8 +37,6 @@ namespace AssetBundles
 			_url = url;
 		}
 
-		public string Error { get; private set; }
-
 		internal override bool Update()
 		{
 			if (_done)
@@ -48,7 +46,6 @@ namespace AssetBundles
 
 			string error;
 			string[] names = AssetBundleManager.ReadManifest(_url, out error);
-			Error = error;
 			if (names != null)
 				AssetBundleManager.SetManifest(names);
 			else
@@ -78,8 +75,6 @@ namespace AssetBundles
 			_type = type;
 		}
 
-		public string Error { get; private set; }
-
 		internal override bool Update()
 		{
 			if (_done)
@@ -91,8 +86,6 @@ namespace AssetBundles
 			LoadedAssetBundle bundle = AssetBundleManager.GetLoadedAssetBundle(_bundleName, out error);
 			if (bundle != null)
 				_asset = bundle.LoadAsset(_assetName, _type);
-			else
-				Error = error ?? ("Asset bundle " + _bundleName + " is not loaded");
 			_done = true;
 			return false;
 		}

@@ -1,4 +1,4 @@
-// Stand-in for PlayMaker's editor attributes (HutongGames.PlayMaker): metadata only, kept for reflection.
+// Stand-in for PlayMaker's editor attributes (HutongGames.PlayMaker): metadata only; the FSM reads back UIHint.
 using System;
 
 namespace HutongGames.PlayMaker
@@ -20,15 +20,11 @@ namespace HutongGames.PlayMaker
 	{
 		public ActionCategoryAttribute(string category)
 		{
-			Category = category;
 		}
 
 		public ActionCategoryAttribute(ActionCategory category)
 		{
-			Category = category.ToString();
 		}
-
-		public string Category { get; private set; }
 	}
 
 	[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
@@ -36,10 +32,7 @@ namespace HutongGames.PlayMaker
 	{
 		public TooltipAttribute(string text)
 		{
-			Text = text;
 		}
-
-		public string Text { get; private set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
@@ -63,10 +56,7 @@ namespace HutongGames.PlayMaker
 	{
 		public CheckForComponentAttribute(Type type)
 		{
-			Type = type;
 		}
-
-		public Type Type { get; private set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
@@ -74,10 +64,7 @@ namespace HutongGames.PlayMaker
 	{
 		public NoteAttribute(string text)
 		{
-			Text = text;
 		}
-
-		public string Text { get; private set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = false)]
@@ -85,9 +72,6 @@ namespace HutongGames.PlayMaker
 	{
 		public ActionSectionAttribute(string section)
 		{
-			Section = section;
 		}
-
-		public string Section { get; private set; }
 	}
 }

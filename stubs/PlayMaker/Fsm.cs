@@ -73,7 +73,6 @@ namespace HutongGames.PlayMaker
 		public FsmVariables Variables
 		{
 			get { return variables; }
-			set { variables = value; }
 		}
 
 		public bool RestartOnEnable

@@ -29,7 +29,6 @@ namespace HutongGames.PlayMaker
 		public string Name
 		{
 			get { return name; }
-			set { name = value; }
 		}
 
 		public static FsmEvent Finished

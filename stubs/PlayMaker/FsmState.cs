@@ -9,12 +9,6 @@ namespace HutongGames.PlayMaker
 		public FsmEvent fsmEvent;
 		public string toState;
 
-		public FsmEvent FsmEvent
-		{
-			get { return fsmEvent; }
-			set { fsmEvent = value; }
-		}
-
 		public string EventName
 		{
 			get { return fsmEvent == null ? null : fsmEvent.Name; }
@@ -23,7 +17,6 @@ namespace HutongGames.PlayMaker
 		public string ToState
 		{
 			get { return toState; }
-			set { toState = value; }
 		}
 	}
 
@@ -40,19 +33,16 @@ namespace HutongGames.PlayMaker
 		public string Name
 		{
 			get { return name; }
-			set { name = value; }
 		}
 
 		public FsmStateAction[] Actions
 		{
 			get { return actions; }
-			set { actions = value; }
 		}
 
 		public FsmTransition[] Transitions
 		{
 			get { return transitions; }
-			set { transitions = value; }
 		}
 
 		public Fsm Fsm

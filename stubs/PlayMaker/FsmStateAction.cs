@@ -37,7 +37,6 @@ namespace HutongGames.PlayMaker
 		public bool Enabled
 		{
 			get { return enabled; }
-			set { enabled = value; }
 		}
 
 		public bool Finished

@@ -8,7 +8,7 @@
 //               "transitions": [FsmTransition...] }
 // FsmTransition: { "fsmEvent": { "name": "NEXT" }, "toState": "<state name>" }   (FINISHED = all actions finished)
 // FsmVariables:  { "intVariables": [{ "name": "Count", "value": 0 }], "boolVariables": [...], "stringVariables": [...],
-//                  "floatVariables": [...], "gameObjectVariables": [{ "name": "Go" }], "objectVariables": [{ "name": "Obj" }] }
+//                  "gameObjectVariables": [{ "name": "Go" }], "objectVariables": [{ "name": "Obj" }] }
 // An action field of a variable type is a value, { "value": 3 }, or a reference to the FSM's (or the global)
 // variable of that name, { "useVariable": true, "name": "Count" }. An absent field is an empty variable.
 // Example:

@@ -8,7 +8,6 @@ namespace HutongGames.PlayMaker
 	[Serializable]
 	public class FsmVariables
 	{
-		public FsmFloat[] floatVariables = new FsmFloat[0];
 		public FsmInt[] intVariables = new FsmInt[0];
 		public FsmBool[] boolVariables = new FsmBool[0];
 		public FsmString[] stringVariables = new FsmString[0];
@@ -21,26 +20,21 @@ namespace HutongGames.PlayMaker
 			get { return PlayMakerGlobals.Instance.Variables; }
 		}
 
-
 		public FsmInt[] IntVariables
 		{
 			get { return intVariables; }
-			set { intVariables = value; }
 		}
 
 		public FsmBool[] BoolVariables
 		{
 			get { return boolVariables; }
-			set { boolVariables = value; }
 		}
 
 		public FsmString[] StringVariables
 		{
 			get { return stringVariables; }
-			set { stringVariables = value; }
 		}
 
-		public FsmFloat FindFsmFloat(string name) { return Find(floatVariables, name); }
 		public FsmInt FindFsmInt(string name) { return Find(intVariables, name); }
 		public FsmBool FindFsmBool(string name) { return Find(boolVariables, name); }
 		public FsmString FindFsmString(string name) { return Find(stringVariables, name); }
@@ -78,7 +72,7 @@ namespace HutongGames.PlayMaker
 
 		public IEnumerable<NamedVariable> GetAllVariables()
 		{
-			foreach (NamedVariable[] set in new NamedVariable[][] { floatVariables, intVariables, boolVariables, stringVariables, gameObjectVariables, objectVariables })
+			foreach (NamedVariable[] set in new NamedVariable[][] { intVariables, boolVariables, stringVariables, gameObjectVariables, objectVariables })
 			{
 				if (set == null)
 				{
@@ -109,7 +103,6 @@ namespace HutongGames.PlayMaker
 			if (field is FsmInt) return FindFsmInt(field.Name);
 			if (field is FsmBool) return FindFsmBool(field.Name);
 			if (field is FsmString) return FindFsmString(field.Name);
-			if (field is FsmFloat) return FindFsmFloat(field.Name);
 			if (field is FsmGameObject) return FindFsmGameObject(field.Name);
 			if (field is FsmObject) return FindFsmObject(field.Name);
 			return null;

@@ -14,7 +14,6 @@ namespace HutongGames.PlayMaker
 		public string Name
 		{
 			get { return name; }
-			set { name = value; }
 		}
 
 		public bool UseVariable
@@ -81,38 +80,6 @@ namespace HutongGames.PlayMaker
 	}
 
 	[Serializable]
-	public class FsmFloat : NamedVariable
-	{
-		public float value;
-
-		public FsmFloat()
-		{
-		}
-
-		public FsmFloat(float value)
-		{
-			this.value = value;
-		}
-
-		public float Value
-		{
-			get { return value; }
-			set { this.value = value; }
-		}
-
-		public override object RawValue
-		{
-			get { return value; }
-			set { this.value = value == null ? 0f : Convert.ToSingle(value); }
-		}
-
-		public static implicit operator FsmFloat(float value)
-		{
-			return new FsmFloat(value);
-		}
-	}
-
-	[Serializable]
 	public class FsmBool : NamedVariable
 	{
 		public bool value;
@@ -170,10 +137,6 @@ namespace HutongGames.PlayMaker
 			set { this.value = value == null ? null : value.ToString(); }
 		}
 
-		public static implicit operator FsmString(string value)
-		{
-			return new FsmString(value);
-		}
 	}
 
 	[Serializable]
@@ -233,7 +196,6 @@ namespace HutongGames.PlayMaker
 
 		public Type ObjectType
 		{
-			get { return typeName == null ? typeof(UnityEngine.Object) : (FindType(typeName) ?? typeof(UnityEngine.Object)); }
 			set { typeName = value == null ? null : value.FullName; }
 		}
 
@@ -241,19 +203,6 @@ namespace HutongGames.PlayMaker
 		{
 			get { return value; }
 			set { this.value = value as UnityEngine.Object; }
-		}
-
-		private static Type FindType(string fullName)
-		{
-			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(fullName, false);
-				if (t != null)
-				{
-					return t;
-				}
-			}
-			return null;
 		}
 	}
 
@@ -273,13 +222,11 @@ namespace HutongGames.PlayMaker
 		public OwnerDefaultOption OwnerOption
 		{
 			get { return ownerOption; }
-			set { ownerOption = value; }
 		}
 
 		public FsmGameObject GameObject
 		{
 			get { return gameObject; }
-			set { gameObject = value; }
 		}
 	}
 }

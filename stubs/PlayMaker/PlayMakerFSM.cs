@@ -41,11 +41,6 @@ public class PlayMakerFSM : MonoBehaviour
 		get { return fsm.Variables; }
 	}
 
-	public FsmTemplate FsmTemplate
-	{
-		get { return fsmTemplate; }
-	}
-
 	// Replaces the FSM by a copy of the template's (a name set before, other than the default, is kept).
 	public void SetFsmTemplate(FsmTemplate template)
 	{

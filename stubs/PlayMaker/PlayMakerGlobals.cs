@@ -55,6 +55,5 @@ public class PlayMakerGlobals : ScriptableObject
 	public FsmVariables Variables
 	{
 		get { return variables; }
-		set { variables = value; }
 	}
 }
