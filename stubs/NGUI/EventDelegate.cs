@@ -15,8 +15,6 @@ public class EventDelegate
 	// Removed from its list after it has run once.
 	public bool oneShot;
 
-	public EventDelegate() { }
-
 	public EventDelegate(Callback call)
 	{
 		mCallback = call;

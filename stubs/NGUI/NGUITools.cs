@@ -11,14 +11,6 @@ public static class NGUITools
 		return go;
 	}
 
-	// Creates an empty child object under the parent.
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject("GameObject");
-		Attach(parent, go);
-		return go;
-	}
-
 	static void Attach(GameObject parent, GameObject go)
 	{
 		if (go == null || parent == null)

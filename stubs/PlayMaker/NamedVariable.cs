@@ -120,11 +120,6 @@ namespace HutongGames.PlayMaker
 		{
 		}
 
-		public FsmString(string value)
-		{
-			this.value = value;
-		}
-
 		public string Value
 		{
 			get { return value; }
@@ -181,11 +176,6 @@ namespace HutongGames.PlayMaker
 
 		public FsmObject()
 		{
-		}
-
-		public FsmObject(UnityEngine.Object value)
-		{
-			this.value = value;
 		}
 
 		public UnityEngine.Object Value

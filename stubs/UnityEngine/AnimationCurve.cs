@@ -10,7 +10,6 @@ namespace UnityEngine
 		public float value;
 		public float inTangent;
 		public float outTangent;
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
 		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 	}
 
@@ -19,9 +18,7 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 
-		public AnimationCurve() { keys = new Keyframe[0]; }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-
 
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

@@ -6,12 +6,9 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Out.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.Out.WriteLine("[Warning] " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Console.Out.WriteLine("[Error] " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
 		public static void LogException(Exception exception)
@@ -19,7 +16,5 @@ namespace UnityEngine
 			Host.Exceptions.Add(exception);
 			Console.Out.WriteLine("[Error] " + exception);
 		}
-
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 	}
 }

@@ -96,12 +96,10 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				Type req = rc.m_Type0;
+				if (req != null && req != typeof(Transform) && GetComponent(req) == null)
 				{
-					if (req != null && req != typeof(Transform) && GetComponent(req) == null)
-					{
-						AddComponent(req);
-					}
+					AddComponent(req);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);

@@ -80,11 +80,6 @@ namespace UnityEngine
 			return (T)Cloner.Clone(original, null, false, new Pose(position, rotation));
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, false, null);
-		}
-
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
 		{
 			return (T)Cloner.Clone(original, parent, worldPositionStays, null);

@@ -57,14 +57,11 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Put(Data.ints, key, value); }
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
 
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Put(Data.strings, key, value ?? ""); }
 	}
