@@ -5,8 +5,6 @@ public class UIDragObject : MonoBehaviour
 {
 	public enum DragEffect
 	{
-		None,
-		Momentum,
 		MomentumAndSpring,
 	}
 

@@ -4,13 +4,6 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	// Cells per line (0 = one line).
@@ -49,16 +42,14 @@ public class UIGrid : MonoBehaviour
 		Reposition();
 	}
 
-	// Cell i goes to (x, -y) * cell size, filling lines along the arrangement.
+	// Cell i goes to (x, -y) * cell size, filling lines from left to right.
 	public void Reposition()
 	{
 		List<Transform> children = UITable.GetLayoutChildren(transform, hideInactive);
 		for (int i = 0; i < children.Count; i++)
 		{
-			int along = maxPerLine > 0 ? i % maxPerLine : i;
-			int across = maxPerLine > 0 ? i / maxPerLine : 0;
-			int x = arrangement == Arrangement.Horizontal ? along : across;
-			int y = arrangement == Arrangement.Horizontal ? across : along;
+			int x = maxPerLine > 0 ? i % maxPerLine : i;
+			int y = maxPerLine > 0 ? i / maxPerLine : 0;
 			Vector3 pos = children[i].localPosition;
 			pos.x = cellWidth * x;
 			pos.y = -cellHeight * y;

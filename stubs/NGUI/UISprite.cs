@@ -4,9 +4,7 @@ public abstract class UIBasicSprite : UIWidget
 	public enum Flip
 	{
 		Nothing,
-		Horizontally,
 		Vertically,
-		Both,
 	}
 
 	public Flip flip = Flip.Nothing;

@@ -4,15 +4,8 @@ using UnityEngine;
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction
-	{
-		Down,
-		Up,
-	}
-
 	// Children per row (0 = one row).
 	public int columns;
-	public Direction direction = Direction.Down;
 	public Vector2 padding = Vector2.zero;
 	public bool hideInactive = true;
 	public bool repositionNow;
@@ -76,7 +69,6 @@ public class UITable : MonoBehaviour
 			widths[i % cols] = Mathf.Max(widths[i % cols], size.x);
 			heights[i / cols] = Mathf.Max(heights[i / cols], size.y);
 		}
-		float sign = direction == Direction.Down ? -1f : 1f;
 		for (int i = 0; i < children.Count; i++)
 		{
 			int col = i % cols;
@@ -93,7 +85,7 @@ public class UITable : MonoBehaviour
 			}
 			Vector3 pos = children[i].localPosition;
 			pos.x = x + widths[col] * 0.5f;
-			pos.y = sign * (y + heights[row] * 0.5f);
+			pos.y = -(y + heights[row] * 0.5f);
 			children[i].localPosition = pos;
 		}
 	}

@@ -5,36 +5,16 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
-		Escape = 27,
-		Space = 32,
 		BackQuote = 96,
-		A = 97,
-		Delete = 127,
-		KeypadEnter = 271,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
 		RightShift = 303,
 		LeftShift = 304,
-		RightControl = 305,
-		LeftControl = 306,
-		Mouse0 = 323,
-		Mouse1 = 324,
-		Mouse2 = 325
+		Mouse0 = 323
 	}
 
 	public enum TouchPhase
 	{
 		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 
 	public struct Touch

@@ -10,7 +10,6 @@ namespace UnityEngine
 		sealed class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -38,12 +37,11 @@ namespace UnityEngine
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, new JsonSerializerOptions { WriteIndented = true }));
 		}
 
-		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
+		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key); }
 
 		public static void DeleteKey(string key)
 		{
 			Data.ints.Remove(key);
-			Data.floats.Remove(key);
 			Data.strings.Remove(key);
 			Save();
 		}
@@ -51,7 +49,6 @@ namespace UnityEngine
 		static void Put<T>(Dictionary<string, T> table, string key, T value)
 		{
 			Data.ints.Remove(key);
-			Data.floats.Remove(key);
 			Data.strings.Remove(key);
 			table[key] = value;
 			Save();
@@ -59,8 +56,6 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Put(Data.ints, key, value); }
-
-		public static float GetFloat(string key, float defaultValue) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
 
 		public static string GetString(string key, string defaultValue) { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Put(Data.strings, key, value ?? ""); }
