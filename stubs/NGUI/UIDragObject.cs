@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIDragObject: only its DragEffect setting, which the game's draggable camera reads.
+// Stand-in for NGUI's UIDragObject: only its DragEffect value, which the game's draggable camera uses.
 using UnityEngine;
 
 public class UIDragObject : MonoBehaviour
@@ -7,6 +7,4 @@ public class UIDragObject : MonoBehaviour
 	{
 		MomentumAndSpring,
 	}
-
-	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
 }
