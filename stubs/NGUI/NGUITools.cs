@@ -11,14 +11,6 @@ public static class NGUITools
 		return go;
 	}
 
-	// Creates an empty child object under the parent.
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject("GameObject");
-		Attach(parent, go);
-		return go;
-	}
-
 	static void Attach(GameObject parent, GameObject go)
 	{
 		if (go == null || parent == null)
@@ -51,14 +43,6 @@ public static class NGUITools
 	public static bool GetActive(Behaviour mb)
 	{
 		return mb != null && mb.enabled && mb.gameObject.activeInHierarchy;
-	}
-
-	public static void SetActive(GameObject go, bool state)
-	{
-		if (go != null)
-		{
-			go.SetActive(state);
-		}
 	}
 
 	// The first T on the object or one of its parents.

@@ -1,14 +1,10 @@
-// Stand-in for NGUI's UIDragObject: only its DragEffect setting, which the game's draggable camera reads.
+// Stand-in for NGUI's UIDragObject: only its DragEffect value, which the game's draggable camera uses.
 using UnityEngine;
 
 public class UIDragObject : MonoBehaviour
 {
 	public enum DragEffect
 	{
-		None,
-		Momentum,
 		MomentumAndSpring,
 	}
-
-	public DragEffect dragEffect = DragEffect.MomentumAndSpring;
 }

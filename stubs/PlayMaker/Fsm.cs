@@ -70,15 +70,9 @@ namespace HutongGames.PlayMaker
 			get { return states; }
 		}
 
-		public FsmTransition[] GlobalTransitions
-		{
-			get { return globalTransitions; }
-		}
-
 		public FsmVariables Variables
 		{
 			get { return variables; }
-			set { variables = value; }
 		}
 
 		public bool RestartOnEnable

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		readonly byte[] m_Bytes;
 
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
@@ -20,8 +19,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
 			}
 		}
-
-		public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
 
 		public override string ToString() { return text; }
 	}
@@ -82,10 +79,8 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
 		public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
 		public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
 		public void SetTextureOffset(string name, Vector2 value) { m_Offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) { Vector2 v; return m_Offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
 	}
 }

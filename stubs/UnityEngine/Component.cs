@@ -21,17 +21,8 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 
@@ -66,7 +57,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
 	}
 }

@@ -5,42 +5,22 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
-		Escape = 27,
-		Space = 32,
 		BackQuote = 96,
-		A = 97,
-		Delete = 127,
-		KeypadEnter = 271,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
 		RightShift = 303,
 		LeftShift = 304,
-		RightControl = 305,
-		LeftControl = 306,
-		Mouse0 = 323,
-		Mouse1 = 324,
-		Mouse2 = 325
+		Mouse0 = 323
 	}
 
 	public enum TouchPhase
 	{
 		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 
 	public struct Touch
 	{
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
+		public Vector2 position { get; }
+		public TouchPhase phase { get; }
 	}
 
 	public static class Input
@@ -63,7 +43,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
 
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 

@@ -23,8 +23,6 @@ namespace UnityEngine
 		internal virtual string GetName() { return m_Name; }
 		internal virtual void SetName(string value) { m_Name = value ?? ""; }
 
-		public int GetInstanceID() { return m_Id; }
-
 		static bool IsNull(Object o)
 		{
 			return ReferenceEquals(o, null) || o.m_Destroyed;
@@ -80,11 +78,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Cloner.Clone(original, null, false, new Pose(position, rotation));
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, false, null);
 		}
 
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object

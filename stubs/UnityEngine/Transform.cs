@@ -38,11 +38,6 @@ namespace UnityEngine
 			set { m_LocalRotation = (m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value).Normalized(); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
 
 		public Vector3 lossyScale
 		{
@@ -50,8 +45,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		// Exact composition of the local translate/rotate/scale of each ancestor.
 		public Vector3 TransformPoint(Vector3 p)
@@ -73,9 +66,6 @@ namespace UnityEngine
 
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-
-		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 
 		public Transform parent
 		{
@@ -146,8 +136,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_Children[index]; }
 
-		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null)
@@ -158,8 +146,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), this);
 		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
