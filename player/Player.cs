@@ -46,7 +46,7 @@ public static class Player
 		return reached;
 	}
 
-	// One typed line: `Component.Method [args]` calls that public handler of the loaded scene's component,
+	// One typed line: `Component.Method [args]` presses the button wired to that handler of the loaded scene's component (or calls the public handler),
 	// anything else goes to the game's command line. Then runs until the game settles and prints the labels that changed.
 	public static string Type(string line)
 	{
@@ -113,6 +113,7 @@ public static class Player
 	}
 
 	// `Component#N.Method` presses the handler of the N-th such component (active ones first, in the order they were made), e.g. the second investigator slot.
+	// The button wired to that handler is clicked as a tap would click it (a hidden or disabled one refuses); a public handler with no button is called directly.
 	static string CallHandler(Type type, int index, string methodName, string argText)
 	{
 		string[] args = argText.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -120,6 +121,16 @@ public static class Player
 		if (target == null)
 		{
 			return Print("[player] No " + type.Name + " in the loaded scenes");
+		}
+		Component button = args.Length == 0 ? WiredButton(target, methodName) : null;
+		if (button != null)
+		{
+			if (!button.gameObject.activeInHierarchy || (button.GetComponent<UIButton>() != null && !button.GetComponent<UIButton>().isEnabled))
+			{
+				return Print("[player] " + button.name + " is not available");
+			}
+			UICamera.HostClick(button.gameObject);
+			return string.Empty;
 		}
 		MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(mi => mi.Name == methodName && mi.GetParameters().Length == args.Length);
 		if (method == null)
@@ -145,6 +156,15 @@ public static class Player
 			Debug.LogException(e.InnerException);
 			return string.Empty;
 		}
+	}
+
+	// The button wired to a component's handler (private ones too): a UIButton whose onClick calls it, or a GameViewButton whose Clicked does; shown ones first.
+	static Component WiredButton(Component target, string methodName)
+	{
+		EventDelegate wired = new EventDelegate(target as MonoBehaviour, methodName);
+		return Live(typeof(UIButton)).Where(b => ((UIButton)b).onClick.Contains(wired))
+			.Concat(Live(typeof(FENVIBEX.MoM.GameViewButton)).Where(b => SceneKit.Get(b, "Clicked") is Delegate d && d.GetInvocationList().Any(h => h.Target == target && h.Method.Name == methodName)))
+			.OrderBy(b => b.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
 	}
 
 	// The command line's input field submits the line; with no command line loaded, its command runs as the field would run it.

@@ -15,6 +15,7 @@ public static class TitleJobs
 		Credits(root.GetComponentInChildren<Credits>(true));
 		OtherApps(root.GetComponentInChildren<MenuOtherApps>(true));
 		Indicator(root.GetComponentInChildren<DownloadIndicator>(true));
+		TitleSetupPath.Continue(root);
 	}
 
 	static T Widget<T>(GameObject parent, string name) where T : Component
@@ -75,7 +76,10 @@ public static class TitleJobs
 			OnChange(toggle.onChange, options, "OnToggle" + name + "Changed");
 			SceneKit.Set(options, name == "SoundFx" ? "ToggleSoundFX" : "Toggle" + name, toggle);
 		}
-		SceneKit.Set(options, "DialogLanguageConfirm", SceneKit.Hidden(go, "DialogLanguageConfirm"));
+		GameObject dialog = SceneKit.Hidden(go, "DialogLanguageConfirm");
+		SceneKit.Set(options, "DialogLanguageConfirm", dialog);
+		TitleSetupPath.Button(dialog, "ButtonConfirm", options, "OnLanguageChangeConfirmed");
+		TitleSetupPath.Button(dialog, "ButtonCancel", options, "OnLanguageChangeCanceled");
 	}
 
 	// One display per product line (the figures with the 2nd edition), all opening one product popup.

@@ -69,6 +69,9 @@ public class NewGameFlowTests
 		UICamera.HostClick(slots[0].MyButton.gameObject);
 		Assert.False(manager.ButtonNext.isEnabled);
 		Assert.False(manager.PartyInvestigators[0].isSelected);
+		// With one investigator the typed Next refuses as its button would.
+		Assert.Contains("[player] ButtonNext is not available", Player.Type("SetupViewController.ContinueFromInvestigator"));
+		Assert.False(Play.Find<SetupStartingItems>().gameObject.activeSelf);
 		Assert.Empty(Host.Exceptions);
 	}
 

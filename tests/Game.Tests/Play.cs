@@ -48,7 +48,7 @@ public static class Play
 	// The HUD's end-phase button and its confirm (Setup → Investigator → Mythos …).
 	public static void EndPhase()
 	{
-		Click((Component)SceneKit.Get(Find<MoM_GameViewManager>(), "_buttonEndPhase"));
+		Player.Type("MoM_GameViewManager.OnButtonEndPhaseClicked");
 		Click(Popup().ButtonConfirm);
 	}
 

@@ -343,6 +343,7 @@ public class TitleJobsTests
 		FENVIBEX_UIPopupList popup = (FENVIBEX_UIPopupList)SceneKit.Get(options, "PopupLanguage");
 		GameObject dialog = Field(options, "DialogLanguageConfirm");
 		UILabel loading = Get<DownloadIndicator>().GetComponentInChildren<UILabel>(true);
+		Assert.Contains("not available", Player.Type("MenuOptions.OnLanguageChangeConfirmed"));
 
 		popup.value = "Français";
 		Assert.True(dialog.activeSelf);
