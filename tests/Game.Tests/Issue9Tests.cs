@@ -347,19 +347,18 @@ public class Issue9Tests
 		MoM_MenuMessageView monsters = (MoM_MenuMessageView)SceneKit.Get(MenuViewManager<MoM_NodeMonster>.Instance, "_messageView");
 		MoM_MenuMessageView items = (MoM_MenuMessageView)SceneKit.Get(MenuViewManager<MoM_NodeItem>.Instance, "_messageView");
 		int logged = Log().Length;
-		PlayMakerFSM fsm = Story(S("Open", "FINISHED", "Note", new SetMenuVisibility { IsVisible = true, Menu = MenuType.Monster }),
-			S("Note", "NEXT", "Choose", new ShowMenuMessage { Menu = MenuType.Monster, LockMenu = true, Message = new MoM_LocalizationPacket { Key = "MNR_INTRO" } }),
-			S("Choose", "B", "Count", new SetMenuVisibility { IsVisible = true, Menu = MenuType.Item }, new ShowMenuMessageMultipleChoice { Menu = MenuType.Item, LockMenu = true, Message = new MoM_LocalizationPacket { Key = "MNR_SEARCH_DESK" },
+		PlayMakerFSM fsm = Story(S("Note", "NEXT", "Choose", new ShowMenuMessage { Menu = MenuType.Monster, LockMenu = true, Message = new MoM_LocalizationPacket { Key = "MNR_INTRO" } }),
+			S("Choose", "B", "Count", new ShowMenuMessageMultipleChoice { Menu = MenuType.Item, LockMenu = true, Message = new MoM_LocalizationPacket { Key = "MNR_SEARCH_DESK" },
 				Choices = new[] { new MessageChoiceItem { Localization = new LocalizationPacket("UI_NEXT"), Event = new FsmEvent("A") }, new MessageChoiceItem { Localization = new LocalizationPacket("UI_CONFIRM"), Event = new FsmEvent("B") } } }),
 			S("Count", "HIGH", "Done", new ShowMenuMessageChallenge { Menu = MenuType.Monster, LockMenu = true, Message = new MoM_LocalizationPacket { Key = "MNR_OBJECTIVE" }, Sum = 0,
 				ResultPairs = new[] { new DisplayMessageChallenge.ChallengeResultPairs { Sum = 1, Event = new FsmEvent("LOW") }, new DisplayMessageChallenge.ChallengeResultPairs { Sum = 9, Event = new FsmEvent("HIGH") } } }),
 			S("Done"));
-		Assert.True(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
+		Assert.True(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked && MenuViewManager<MoM_NodeMonster>.IsVisible);
 		Assert.StartsWith("The front door stands open.", Shown(monsters));
 		Play.Click(monsters.ButtonContinue);
 
 		Assert.False(MoM_MenuViewManager<MoM_NodeMonster>.IsLocked);
-		Assert.True(MoM_MenuViewManager<MoM_NodeItem>.IsLocked);
+		Assert.True(MoM_MenuViewManager<MoM_NodeItem>.IsLocked && MenuViewManager<MoM_NodeItem>.IsVisible);
 		Assert.StartsWith("The desk drawers", Shown(items));
 		Play.Click(items.ChoiceTable.GetComponentsInChildren<GameViewButton>().Where(b => b.gameObject.activeInHierarchy).ElementAt(1));
 

@@ -4,9 +4,9 @@ using FENVIBEX.Common;
 namespace FENVIBEX.MoM
 {
 	/// <summary>
-	/// Side menu that can also show a message in its own message view. The message view closes
-	/// when the player answers, before the answer is passed on. While locked, mini views cannot
-	/// be selected.
+	/// Side menu that can also show a message in its own message view, opening the menu if it is
+	/// closed. The message view closes when the player answers, before the answer is passed on.
+	/// While locked, mini views cannot be selected.
 	/// </summary>
 	public class MoM_MenuViewManager<T> : MenuViewManager<T>
 	{
@@ -31,6 +31,7 @@ namespace FENVIBEX.MoM
 				return;
 			}
 
+			Show();
 			mgr._isShowingMessage = true;
 			mgr._messageView.ShowNormalMessage(message, new PopupStyle(), MenuPlacement, delegate()
 			{
@@ -50,6 +51,7 @@ namespace FENVIBEX.MoM
 				return;
 			}
 
+			Show();
 			mgr._isShowingMessage = true;
 			mgr._messageView.ShowConfirmCancelMessage(message, new ConfirmCancelLocalization(confirm, cancel), new PopupStyle(), MenuPlacement, delegate(bool confirmed)
 			{
@@ -69,6 +71,7 @@ namespace FENVIBEX.MoM
 				return;
 			}
 
+			Show();
 			mgr._isShowingMessage = true;
 			mgr._messageView.ShowMultipleChoiceMessage(message, new PopupStyle(), MenuPlacement, choices, cancelChoice, delegate(MessageChoiceItem item)
 			{
@@ -98,6 +101,7 @@ namespace FENVIBEX.MoM
 				return;
 			}
 
+			Show();
 			mgr._isShowingMessage = true;
 			mgr._messageView.ShowChallengeMessage(message, new PopupStyle(), MenuPlacement, delegate()
 			{
