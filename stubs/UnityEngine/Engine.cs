@@ -247,26 +247,27 @@ namespace UnityEngine
 						}
 					}
 				}
-				foreach (MonoBehaviour mb in list)
-				{
-					if (Live(mb) && mb.m_Started)
-					{
-						Messages.Call(mb, "Update");
-					}
-				}
+				Send(list, "FixedUpdate");
+				Send(list, "Update");
 				Coroutines.Run(false);
-				foreach (MonoBehaviour mb in list)
-				{
-					if (Live(mb) && mb.m_Started)
-					{
-						Messages.Call(mb, "LateUpdate");
-					}
-				}
+				Send(list, "LateUpdate");
 				EndOfFrame();
 			}
 			finally
 			{
 				s_InFrame = false;
+			}
+		}
+
+		// A fixed-step message goes once a frame step, as the frame time is itself a fixed step.
+		static void Send(MonoBehaviour[] list, string message)
+		{
+			foreach (MonoBehaviour mb in list)
+			{
+				if (Live(mb) && mb.m_Started)
+				{
+					Messages.Call(mb, message);
+				}
 			}
 		}
 

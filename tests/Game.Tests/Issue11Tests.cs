@@ -223,6 +223,7 @@ public class Issue11Tests
 		void Closed_Enter() { Calls.Add("Closed_Enter"); }
 		void Closed_Exit() { Calls.Add("Closed_Exit"); }
 		void Closed_Update() { Calls.Add("Closed_Update"); }
+		void Closed_FixedUpdate() { Calls.Add("Closed_FixedUpdate"); }
 		IEnumerator Open_Enter() { Calls.Add("Open_Enter"); yield return null; Calls.Add("Open_Entered"); }
 		void Open_LateUpdate() { Calls.Add("Open_LateUpdate"); }
 	}
@@ -241,7 +242,7 @@ public class Issue11Tests
 		door.Change(Door.Open);
 		Host.Step();
 		Host.Step();
-		Assert.Equal(new[] { "Closed_Enter", "Closed_Update", "Closed_Exit", "Open_Enter", "Open_Entered", "Open_LateUpdate", "Open_LateUpdate" }, door.Calls);
+		Assert.Equal(new[] { "Closed_Enter", "Closed_FixedUpdate", "Closed_Update", "Closed_Exit", "Open_Enter", "Open_Entered", "Open_LateUpdate", "Open_LateUpdate" }, door.Calls);
 		Assert.Throws<ArgumentException>(() => door.Change((Door)7));
 	}
 }
