@@ -226,7 +226,7 @@ public class MapMonsterItemTests
 		InGame();
 		Hall.Reveal(true, false);
 		MonsterModel hound = Monster("MON_GRAVE_HOUND");
-		int copies = Left(hound), logged = MasterMessageCache.Messages.Count;
+		int copies = Left(hound), logged = MasterMessageCache.GetMessages(GameData.Round).Count;
 		SpawnMonster spawn = new SpawnMonster { RequiredTraits = MonsterTraits.Beast, Message = NameOfMostRecent() };
 		// The only Large monster is Unique: a random pick never takes it, and the story goes on.
 		PlayMakerFSM story = Story(State("Unique", "NEXT", "Spawn", new SpawnMonster { RequiredTraits = MonsterTraits.Large }), State("Spawn", "NEXT", "Again", spawn), State("Again", "NEXT", "Done", new SpawnMonster { Monster = hound, Message = NameOfMostRecent() }), State("Done"));
@@ -243,7 +243,7 @@ public class MapMonsterItemTests
 		Assert.Same(monsters[1], MoM_MonsterManager.MostRecentMonster);
 		Assert.Equal(copies - 2, Left(hound));
 		Assert.Equal(2, GameData.MonsterCount);
-		Assert.Equal(logged + 2, MasterMessageCache.Messages.Count);
+		Assert.Equal(logged + 2, MasterMessageCache.GetMessages(GameData.Round).Count);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -103,7 +103,7 @@ public class UiClassTests : IDisposable
 		MoM_MasterMessageCache.AddMessage(2, packet);
 		MoM_MasterMessageCache.AddMessage(3, "T_DOOR");
 		MasterMessageCache.CloseLogStream();
-		Assert.Empty(MasterMessageCache.Messages);
+		Assert.Empty(MasterMessageCache.GetMessages(3));
 
 		// A saved game's log is read back, then continued.
 		MasterMessageCache.Load(path);
@@ -111,8 +111,8 @@ public class UiClassTests : IDisposable
 		MoM_MasterMessageCache.AddMessage(3, "T_RUN");
 		MasterMessageCache.CloseLogStream();
 		MasterMessageCache.Load(path);
-		Assert.Equal(new[] { "Found 3 x a lamp", "A door", "Run" }, MasterMessageCache.Messages.Select(m => m.Message));
-		Assert.Equal(new[] { 2, 3, 3 }, MasterMessageCache.Messages.Select(m => m.Data));
+		Assert.Equal("Found 3 x a lamp", MasterMessageCache.GetMessages(2).Single().Message);
+		Assert.Equal(new[] { "A door", "Run" }, MasterMessageCache.GetMessages(3).Select(m => m.Message));
 
 		Localization.language = "French";
 		MasterMessageCache.Reload(path);

@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
-using UnityEngine;
 
 namespace FENVIBEX.MoM
 {
@@ -32,7 +30,6 @@ namespace FENVIBEX.MoM
 		}
 
 		private static readonly JsonSerializerOptions s_jsonOptions = new JsonSerializerOptions { IncludeFields = true };
-		private static readonly object s_lock = new object();
 		private static readonly List<LoggedMessage> s_messages = new List<LoggedMessage>();
 		// How many of s_messages are already in the file.
 		private static int s_writtenCount;
@@ -44,37 +41,17 @@ namespace FENVIBEX.MoM
 		}
 
 		/// <summary>
-		/// Every logged message in order: Message is the text, Data the round.
-		/// </summary>
-		public static List<LogMessage> Messages
-		{
-			get
-			{
-				lock (s_lock)
-				{
-					List<LogMessage> messages = new List<LogMessage>(s_messages.Count);
-					foreach (LoggedMessage message in s_messages)
-						messages.Add(new LogMessage { Message = message.Text, Data = message.Turn });
-					return messages;
-				}
-			}
-		}
-
-		/// <summary>
 		/// The messages of one round in order: Message is the text, Data the phase (1 Mythos, 0 otherwise).
 		/// </summary>
 		public static List<LogMessage> GetMessages(int turn)
 		{
-			lock (s_lock)
+			List<LogMessage> messages = new List<LogMessage>();
+			foreach (LoggedMessage message in s_messages)
 			{
-				List<LogMessage> messages = new List<LogMessage>();
-				foreach (LoggedMessage message in s_messages)
-				{
-					if (message.Turn == turn)
-						messages.Add(new LogMessage { Message = message.Text, Data = message.Phase });
-				}
-				return messages;
+				if (message.Turn == turn)
+					messages.Add(new LogMessage { Message = message.Text, Data = message.Phase });
 			}
+			return messages;
 		}
 
 		public static void AddMessage(string key, int turn, int phase)
@@ -126,27 +103,21 @@ namespace FENVIBEX.MoM
 		/// </summary>
 		public static void OpenLogStream(string path, bool append)
 		{
-			lock (s_lock)
-			{
-				CloseWriter();
-				string folder = Path.GetDirectoryName(path);
-				if (!string.IsNullOrEmpty(folder))
-					Directory.CreateDirectory(folder);
+			CloseWriter();
+			string folder = Path.GetDirectoryName(path);
+			if (!string.IsNullOrEmpty(folder))
+				Directory.CreateDirectory(folder);
 
-				s_writer = new StreamWriter(path, append);
-				if (!append)
-					s_writtenCount = 0;
-				WritePending();
-			}
+			s_writer = new StreamWriter(path, append);
+			if (!append)
+				s_writtenCount = 0;
+			WritePending();
 		}
 
 		public static void FlushLogStream()
 		{
-			lock (s_lock)
-			{
-				if (s_writer != null)
-					s_writer.Flush();
-			}
+			if (s_writer != null)
+				s_writer.Flush();
 		}
 
 		/// <summary>
@@ -154,12 +125,9 @@ namespace FENVIBEX.MoM
 		/// </summary>
 		public static void CloseLogStream()
 		{
-			lock (s_lock)
-			{
-				CloseWriter();
-				s_messages.Clear();
-				s_writtenCount = 0;
-			}
+			CloseWriter();
+			s_messages.Clear();
+			s_writtenCount = 0;
 		}
 
 		/// <summary>
@@ -167,12 +135,9 @@ namespace FENVIBEX.MoM
 		/// </summary>
 		public static void Load(string path)
 		{
-			lock (s_lock)
-			{
-				s_messages.Clear();
-				s_messages.AddRange(ReadFile(path));
-				s_writtenCount = s_messages.Count;
-			}
+			s_messages.Clear();
+			s_messages.AddRange(ReadFile(path));
+			s_writtenCount = s_messages.Count;
 		}
 
 		/// <summary>
@@ -181,32 +146,22 @@ namespace FENVIBEX.MoM
 		/// </summary>
 		public static void Reload(string path)
 		{
-			lock (s_lock)
-			{
-				if (s_writer != null)
-					s_writer.Flush();
+			if (s_writer != null)
+				s_writer.Flush();
 
-				List<LoggedMessage> pending = s_messages.GetRange(s_writtenCount, s_messages.Count - s_writtenCount);
-				List<LoggedMessage> loaded = ReadFile(path);
-				if (loaded.Count == 0 && s_writtenCount > 0)
-					loaded = s_messages.GetRange(0, s_writtenCount);
-
-				s_messages.Clear();
-				s_messages.AddRange(loaded);
-				s_writtenCount = s_messages.Count;
-				s_messages.AddRange(pending);
-				foreach (LoggedMessage message in s_messages)
-					message.Text = BuildText(message);
-			}
+			List<LoggedMessage> pending = s_messages.GetRange(s_writtenCount, s_messages.Count - s_writtenCount);
+			s_messages.Clear();
+			s_messages.AddRange(ReadFile(path));
+			s_writtenCount = s_messages.Count;
+			s_messages.AddRange(pending);
+			foreach (LoggedMessage message in s_messages)
+				message.Text = BuildText(message);
 		}
 
 		private static void Add(LoggedMessage message)
 		{
-			lock (s_lock)
-			{
-				s_messages.Add(message);
-				WritePending();
-			}
+			s_messages.Add(message);
+			WritePending();
 		}
 
 		private static void WritePending()
@@ -244,19 +199,9 @@ namespace FENVIBEX.MoM
 			{
 				if (string.IsNullOrWhiteSpace(line))
 					continue;
-				try
-				{
-					LoggedMessage message = JsonSerializer.Deserialize<LoggedMessage>(line, s_jsonOptions);
-					if (message != null && !string.IsNullOrEmpty(message.Key))
-					{
-						message.Text = BuildText(message);
-						messages.Add(message);
-					}
-				}
-				catch (JsonException e)
-				{
-					Debug.LogWarning("Skipping a damaged message log line: " + e.Message);
-				}
+				LoggedMessage message = JsonSerializer.Deserialize<LoggedMessage>(line, s_jsonOptions);
+				message.Text = BuildText(message);
+				messages.Add(message);
 			}
 			return messages;
 		}
@@ -283,14 +228,7 @@ namespace FENVIBEX.MoM
 					key = message.Key + "_ALT";
 			}
 
-			try
-			{
-				return string.Format(Localization.Get(key), (object[])values);
-			}
-			catch (FormatException)
-			{
-				return message.Key;
-			}
+			return string.Format(Localization.Get(key), (object[])values);
 		}
 	}
 }
