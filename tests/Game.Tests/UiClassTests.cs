@@ -131,6 +131,7 @@ public class UiClassTests : IDisposable
 	public void MonsterMenuAddsRemovesAndSelectsMiniViewsUnlessLocked()
 	{
 		MoM_MonsterMenuViewManager menu = SceneKit.Make<MoM_MonsterMenuViewManager>(null, "MonsterMenu");
+		SceneKit.Set(menu, "_miniViewPrefab", SceneKit.Prefab<MoM_MonsterMiniView>("MiniView").gameObject);
 		SceneKit.FillAll();
 		Host.RunFrames(1);
 		MoM_NodeMonster ghoul = Monster("Ghoul");

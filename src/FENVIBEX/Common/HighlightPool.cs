@@ -83,23 +83,10 @@ namespace FENVIBEX.Common
 
 			if (highlight == null)
 			{
-				GameObject highlightObj;
-				if (_highlightPrefab != null)
-				{
-					_highlightPrefab.gameObject.SetActive(false);
-					highlightObj = Instantiate(_highlightPrefab.gameObject);
-				}
-				else
-				{
-					highlightObj = new GameObject();
-				}
-				highlightObj.name = "Highlight";
-				highlightObj.transform.SetParent(transform);
-				highlight = highlightObj.GetComponent<GameViewHighlight>();
-				if (highlight == null)
-				{
-					highlight = highlightObj.AddComponent<GameViewHighlight>();
-				}
+				_highlightPrefab.gameObject.SetActive(false);
+				highlight = Instantiate(_highlightPrefab);
+				highlight.name = "Highlight";
+				highlight.transform.SetParent(transform);
 			}
 
 			highlight.transform.position = node.transform.position;

@@ -89,37 +89,19 @@ namespace FENVIBEX.Common
 		}
 
 		/// <summary>
-		/// Copies the mini view prefab into the list (or builds a bare object without one).
+		/// Copies the mini view prefab into the list.
 		/// </summary>
 		protected V CreateNewView<V>() where V : MiniViewBase
 		{
-			GameObject parent = _grid != null ? _grid.gameObject : gameObject;
-			GameObject viewObj;
-			if (_miniViewPrefab != null)
-			{
-				// The template stays hidden; only its copies are listed.
-				_miniViewPrefab.SetActive(false);
-				viewObj = NGUITools.AddChild(parent, _miniViewPrefab);
-				viewObj.SetActive(true);
-			}
-			else
-			{
-				viewObj = new GameObject(typeof(V).Name);
-				viewObj.transform.SetParent(parent.transform);
-			}
+			// The template stays hidden; only its copies are listed.
+			_miniViewPrefab.SetActive(false);
+			GameObject viewObj = NGUITools.AddChild(_grid.gameObject, _miniViewPrefab);
+			viewObj.SetActive(true);
 
 			V view = viewObj.GetComponent<V>();
-			if (view == null)
-			{
-				view = viewObj.AddComponent<V>();
-			}
 			view.ViewClicked += OnMiniViewClicked;
 			_miniViews.Add(view);
-
-			if (_grid != null)
-			{
-				_grid.Reposition();
-			}
+			_grid.Reposition();
 			return view;
 		}
 
@@ -143,11 +125,7 @@ namespace FENVIBEX.Common
 			_miniViews.Remove(view);
 			view.gameObject.SetActive(false);
 			Destroy(view.gameObject);
-
-			if (_grid != null)
-			{
-				_grid.Reposition();
-			}
+			_grid.Reposition();
 		}
 
 		protected virtual void OnMiniViewClicked(MiniViewBase miniView)

@@ -351,32 +351,13 @@ namespace FENVIBEX.MoM
 		private GameViewButton CreateChoiceButton(MessageChoiceItem choice, int index)
 		{
 			GameObject parent = ChoiceTable != null ? ChoiceTable.gameObject : gameObject;
-			GameObject buttonObj;
-			if (ChoiceButtonPrefab != null)
-			{
-				// The template stays hidden; only its copies are shown.
-				ChoiceButtonPrefab.gameObject.SetActive(false);
-				buttonObj = NGUITools.AddChild(parent, ChoiceButtonPrefab.gameObject);
-			}
-			else
-			{
-				buttonObj = new GameObject();
-				buttonObj.transform.SetParent(parent.transform);
-			}
+			// The template stays hidden; only its copies are shown.
+			ChoiceButtonPrefab.gameObject.SetActive(false);
+			GameObject buttonObj = NGUITools.AddChild(parent, ChoiceButtonPrefab.gameObject);
 			buttonObj.name = "Choice" + index;
 			buttonObj.SetActive(true);
-			if (buttonObj.GetComponentInChildren<LocalizedTextNGUI>(true) == null)
-			{
-				GameObject labelObj = new GameObject("Label");
-				labelObj.transform.SetParent(buttonObj.transform);
-				labelObj.AddComponent<LocalizedTextNGUI>();
-			}
 
 			GameViewButton button = buttonObj.GetComponent<GameViewButton>();
-			if (button == null)
-			{
-				button = buttonObj.AddComponent<GameViewButton>();
-			}
 			button.SetLocalization(choice.Localization);
 			button.Clicked += OnChoiceClicked;
 			return button;
