@@ -186,13 +186,7 @@ public class Scenario : ModelBase
 	/// </summary>
 	public string GetSKU()
 	{
-	#if UNITY_IOS
-		return _sku.IOS;
-	#elif UNITY_ANDROID
-		return FENVIBEXTools.IsAmazon() ? _sku.AndroidAmazon : _sku.AndroidGooglePlay;
-	#else
 		return _sku.Steam;
-	#endif
 	}
 
 	/// <summary>
