@@ -52,11 +52,6 @@ namespace HutongGames.PlayMaker
 			return Find(boolVariables, name) ?? Missing(new FsmBool { name = name });
 		}
 
-		public FsmString GetFsmString(string name)
-		{
-			return Find(stringVariables, name) ?? Missing(new FsmString { name = name });
-		}
-
 		// Any variable of that name, whatever its type.
 		public NamedVariable GetVariable(string name)
 		{

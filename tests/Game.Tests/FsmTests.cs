@@ -71,7 +71,7 @@ public class FsmTests
 		fsm.SendEvent("NEXT");
 		fsm.FsmVariables.GetFsmInt("Knocks").Value = 3;
 		fsm.FsmVariables.GetFsmBool("Locked").Value = false;
-		fsm.FsmVariables.GetFsmString("Note").Value = "ajar";
+		fsm.FsmVariables.FindFsmString("Note").Value = "ajar";
 		SavedFsm[] data = saved.Save();
 		UnityEngine.Object.Destroy(saved.gameObject);
 
@@ -83,7 +83,7 @@ public class FsmTests
 		Assert.Equal("Open", restored.ActiveStateName);
 		Assert.Equal(3, restored.FsmVariables.GetFsmInt("Knocks").Value);
 		Assert.False(restored.FsmVariables.GetFsmBool("Locked").Value);
-		Assert.Equal("ajar", restored.FsmVariables.GetFsmString("Note").Value);
+		Assert.Equal("ajar", restored.FsmVariables.FindFsmString("Note").Value);
 		restored.SendEvent("NEXT");
 		Assert.Equal("Shut", restored.ActiveStateName);
 		Assert.Empty(Host.Exceptions);

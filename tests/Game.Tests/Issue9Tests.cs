@@ -245,7 +245,7 @@ public class Issue9Tests
 			+ State("Done") + State("Wrong"), Child(),
 			"{ 'intVariables': [ { 'name': 'N', 'value': 3 } ], 'stringVariables': [ { 'name': 'S', 'value': '' } ], 'gameObjectVariables': [ { 'name': 'P' } ] }".Replace('\'', '"'));
 		Assert.Equal("Done", fsm.ActiveStateName);
-		Assert.Equal("MNR_INTRO", fsm.FsmVariables.GetFsmString("S").Value);
+		Assert.Equal("MNR_INTRO", fsm.FsmVariables.FindFsmString("S").Value);
 		Assert.Null(fsm.transform.parent);
 		Assert.Empty(Host.Exceptions);
 	}

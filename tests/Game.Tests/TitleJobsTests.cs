@@ -314,7 +314,8 @@ public class TitleJobsTests
 		{
 			((UIToggle)SceneKit.Get(options, toggle)).value = false;
 		}
-		((FENVIBEX_UIPopupList)SceneKit.Get(options, "PopupFont")).SelectItem(1);
+		UIPopupList font = (UIPopupList)SceneKit.Get(options, "PopupFont");
+		font.value = font.items[1];
 		Player.Type("MenuOptions.Hide");
 		Assert.False(FENVIBEXPlayerPrefs.GetBool("PREF_NARRATION", true));
 		Assert.False(FENVIBEXPlayerPrefs.GetBool("PREF_SOUNDFX", true));
