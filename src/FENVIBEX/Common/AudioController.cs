@@ -37,7 +37,7 @@ namespace FENVIBEX.Common
 			if (!FENVIBEXPlayerPrefs.GetBool("PREF_SOUNDFX", true))
 				return;
 
-			// None is skipped before its description is parsed as a number.
+			// Invalid is skipped before its description is parsed as a number.
 			if (id == SoundID.Invalid)
 				return;
 			
