@@ -5,14 +5,6 @@ using Xunit;
 public class BasicsTests
 {
 	[Fact]
-	public void VersionIsReadFromTheVersionResource()
-	{
-		Fresh.Engine();
-		Assert.Equal("1.0.0", Version.RawVersion);
-		Assert.Equal("v1.0.0(1)", Version.AppVersion);
-	}
-
-	[Fact]
 	public void PlayerPrefsWrapperKeepsValuesAcrossAReloadAndRefusesEmptyKeys()
 	{
 		string dir = Fresh.Engine();

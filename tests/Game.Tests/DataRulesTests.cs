@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The owned collection and what it makes available: products are built in code and put in a database
-// of the test's own, so the shipped database is not needed. The session's database is put back afterwards.
+// of the test's own, so the shipped database is not needed. The boot's database is put back afterwards.
 public class DataRulesTests : IDisposable
 {
 	const BindingFlags kAny = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
@@ -38,7 +38,7 @@ public class DataRulesTests : IDisposable
 		throw new MissingFieldException(field);
 	}
 
-	// Makes these products the session's database, as the boot does with the shipped one.
+	// Makes these products the boot's database, as the boot does with the shipped one.
 	static void UseDatabase(params ProductModel[] products)
 	{
 		MoMDatabase db = ScriptableObject.CreateInstance<MoMDatabase>();

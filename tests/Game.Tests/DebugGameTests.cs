@@ -6,11 +6,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// M2: a scenario scene loaded directly (the editor's path) builds its debug game from the scene's name.
+// A scenario scene loaded directly (the editor's path) builds its debug game from the scene's name.
 public class DebugGameTests
 {
 	[Fact]
-	public void M2_ScenarioSceneLoadedDirectlyBuildsAndRunsItsDebugGame()
+	public void ScenarioSceneLoadedDirectlyBuildsAndRunsItsDebugGame()
 	{
 		Fresh.Engine();
 		Player.Boot();
@@ -32,7 +32,7 @@ public class DebugGameTests
 	}
 
 	[Fact]
-	public void A_SceneNoScenarioHasLogsTheErrorAndBuildsNoGame()
+	public void ASceneNoScenarioHasLogsTheErrorAndBuildsNoGame()
 	{
 		Fresh.Engine();
 		Player.Boot();

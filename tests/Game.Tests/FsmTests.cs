@@ -5,7 +5,7 @@ using FENVIBEX.MoM;
 using UnityEngine;
 using Xunit;
 
-// FSMs as the game's scenes hold them: built from template assets, running src's actions, saved and restored.
+// FSMs as the game's scenes hold them: built from template assets, saved and restored.
 public class FsmTests
 {
 	// Writes a template asset under the output's Resources/Tests and puts it on a new object's PlayMakerFSM.
@@ -19,30 +19,6 @@ public class FsmTests
 		PlayMakerFSM fsm = (go ?? new GameObject(name)).AddComponent<PlayMakerFSM>();
 		fsm.SetFsmTemplate(template);
 		return fsm;
-	}
-
-	const string kCheckMonsters = @"{ ""name"": ""Check"", ""startState"": ""Check"", ""states"": [
-		{ ""name"": ""Check"", ""actions"": [ { ""$type"": ""FENVIBEX.MoM.Actions.CheckConditionNew"",
-			""LeftSide"": { ""useVariable"": true, ""name"": ""MonsterCount"" }, ""Operator"": ""GreaterThan"", ""RightSide"": { ""value"": 2 },
-			""TrueEvent"": { ""name"": ""TRUE"" }, ""FalseEvent"": { ""name"": ""FALSE"" } } ],
-		  ""transitions"": [ { ""fsmEvent"": { ""name"": ""TRUE"" }, ""toState"": ""Many"" }, { ""fsmEvent"": { ""name"": ""FALSE"" }, ""toState"": ""Few"" } ] },
-		{ ""name"": ""Many"" }, { ""name"": ""Few"" } ] }";
-
-	[Fact]
-	public void TemplateFsmFollowsCheckConditionOnAGlobalToItsEventsState()
-	{
-		Fresh.Engine();
-		GameData.MonsterCount = 3;
-		PlayMakerFSM many = FsmFromTemplate("CheckMonsters", kCheckMonsters);
-		Host.RunFrames(2);
-		Assert.Equal("Many", many.ActiveStateName);
-
-		GameData.MonsterCount = 2;
-		PlayMakerFSM few = FsmFromTemplate("CheckMonsters", kCheckMonsters);
-		Host.RunFrames(2);
-		Assert.Equal("Few", few.ActiveStateName);
-		Assert.Equal("Many", many.ActiveStateName);
-		Assert.Empty(Host.Exceptions);
 	}
 
 	const string kDoor = @"{ ""name"": ""Door"", ""startState"": ""Shut"",

@@ -6,7 +6,7 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the board in a running game — camera, taps, tiles and nodes, spawn points, monsters and items.
+// The board in a running game — camera, taps, tiles and nodes, spawn points, monsters and items.
 public class MapMonsterItemTests
 {
 	static MoM_MapTile Hall { get { return GameMap.Tile("TILE_GRAND_HALL"); } }

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 // Mythos events, messages and the condition and wait actions, run by FSMs inside a game begun from the title.
-public class Issue9Tests
+public class MythosAndMessageTests
 {
 	// An FSM from a template asset (written under the output's Resources/Tests) on an object of the running game.
 	static PlayMakerFSM Fsm(string name, string states, GameObject go = null, string variables = "{}")
