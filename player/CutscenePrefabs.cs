@@ -1,4 +1,5 @@
 // The cutscene prefabs the game loads from "Cutscenes/<Cutscene>": story labels revealed in turn, and the narration clip's base name.
+using System;
 using FENVIBEX.MoM;
 using UnityEngine;
 
@@ -6,6 +7,11 @@ public static class CutscenePrefabs
 {
 	public static void Register()
 	{
+		// A story may name any cutscene: where no text ships, a blank one (one empty label, as the item reveals from its first).
+		foreach (Cutscene cutscene in Enum.GetValues(typeof(Cutscene)))
+		{
+			Add(cutscene, cutscene.ToString(), string.Empty);
+		}
 		Add(Cutscene.All_InvestigatorDeath, "InvestigatorDeath", "CUTSCENE_INVESTIGATOR_DEATH_1");
 		foreach (Scenario scenario in MoMDBManager.DB.GetAvailableScenarios(false))
 		{

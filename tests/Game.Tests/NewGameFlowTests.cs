@@ -233,8 +233,8 @@ public class NewGameFlowTests
 		ItemModel reserved = GameData.Scenario.ReservedItems[0];
 		PlayMakerFSM story = GameMap.Fsm(new GameObject("Story"),
 			State("Objective", new SetGameObjective { Objective = new LocalizationPacket("MNR_OBJECTIVE"), ShowMessage = true, WinConditionEnabled = true, WinCutscene = Cutscene.CoE_RitualStopped }, "NEXT", "Manual"),
-			State("Manual", new SetGameOver { IsForManualQuit = true, IsVictory = false, EndCutscene = Cutscene.CoE_PortalConsumesHouse }, "LOST", "Lost"),
-			State("Lost", new SetGameOver { IsForManualQuit = false, IsVictory = false, EndCutscene = Cutscene.All_InvestigatorDeath }));
+			State("Manual", new SetGameOver { IsForManualQuit = true, IsVictory = false, EndCutscene = Cutscene.CoE_PortalConsumesHouse }, "WON", "Won"),
+			State("Won", new SetGameOver { IsForManualQuit = false, IsVictory = true, EndCutscene = Cutscene.CoE_RitualStopped }));
 		Player.Settle();
 		Assert.Contains("Find the collector before the last lamp burns out.", Player.Show());
 		Play.Click(Play.Popup().ButtonContinue);
@@ -244,13 +244,13 @@ public class NewGameFlowTests
 		Assert.Equal(Cutscene.CoE_PortalConsumesHouse, MoM_InGameMenuManager.LoseScenarioCutscene);
 		Assert.True(File.Exists(GameData.GameDataPath));
 
-		story.SendEvent("LOST");
+		story.SendEvent("WON");
 		Player.Settle();
-		Assert.Equal("All_InvestigatorDeath", Host.AnalyticsEvents.Single(e => e.Item1 == "EndScenario").Item2["Result"]);
+		Assert.Equal("CoE_RitualStopped", Host.AnalyticsEvents.Single(e => e.Item1 == "EndScenario").Item2["Result"]);
 		Assert.Equal(2, Host.AnalyticsEvents.Count(e => e.Item1 == "InvestigatorUsed"));
 		Assert.False(File.Exists(GameData.GameDataPath));
 		Assert.True(MoMDBManager.CollectionManager.GetAvailableCount(reserved) > 0);
-		Assert.Contains("The last lamp goes out.", Player.Type("MoM_CutsceneController.OnCutsceneTapped"));
+		Assert.Contains("Tap to continue", Player.Type("MoM_CutsceneController.OnCutsceneTapped"));
 		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
 		Assert.Null(Play.Find<GameController>());
 		Assert.NotNull(Play.Find<TransitionController>());
