@@ -301,6 +301,11 @@ public class TitleJobsTests
 		Player.Type("CollectionProductMenu.ToggleProduct");
 		Assert.DoesNotContain("EXP01", FENVIBEXPlayerPrefs.GetString("PREF_USER_COLLECTION"));
 		Assert.False(ScenarioNamed("SCENARIO_OBSERVATORY").IsAvailable());
+
+		Player.Type("MenuCollectionManager.ShowMenu Edition1stMenu");
+		collection.Edition1stMenu.GetComponentInChildren<CollectionProduct>().ProductTapped();
+		Assert.Equal(Localization.Get("PRODUCT_NAME_FIRST01"), menu.ProductTitle.text);
+		Assert.False(menu.StoreButton.activeSelf);
 		Assert.Empty(Host.Exceptions);
 	}
 
