@@ -73,5 +73,15 @@ public static class TitleScene
 		SceneKit.Make<MoM_AudioController>(null, "AudioController");
 
 		TitleJobs.Build(root);
+		root.AddComponent<SettingsLoader>();
+	}
+
+	// The title's own controller (not in src) applies the saved settings as the title loads.
+	class SettingsLoader : MonoBehaviour
+	{
+		void Start()
+		{
+			GetComponentInChildren<MenuOptions>(true).LoadSettingsFromDisk();
+		}
 	}
 }

@@ -331,11 +331,13 @@ public class TitleJobsTests
 		Host.SetDataPath(dir);
 		StoreStandIn.Reset();
 		Assert.True(Player.Boot());
+		Player.Type("TransitionController.TransitionToSetup");
+		Player.Type("TransitionController.TransitionToTitle");
+		Assert.All(Loops(), a => Assert.Equal(0f, a.volume));
 		Player.Type("MenuOptions.Show");
 		options = Get<MenuOptions>();
 		Assert.All(new[] { "ToggleNarration", "ToggleSoundFX", "ToggleMusic" }, t => Assert.False(((UIToggle)SceneKit.Get(options, t)).value));
 		Assert.Equal(Localization.Get("UI_LARGE_TEXTSIZE"), ((UILabel)SceneKit.Get(options, "LabelSelectedFont")).text);
-		Assert.All(Loops(), a => Assert.Equal(0f, a.volume));
 		Assert.Empty(Host.Exceptions);
 	}
 
