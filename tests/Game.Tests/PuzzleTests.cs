@@ -109,12 +109,16 @@ public class PuzzleTests
 		Assert.Equal("Solved", fsm.ActiveStateName);
 	}
 
-	[Fact]
-	public void TowerPuzzleSolvedByStacking()
+	// Each height's model holds 0 and 2 in the first zone over the rest in the second: the same six moves solve it.
+	[Theory]
+	[InlineData("Height_4")]
+	[InlineData("Height_5")]
+	[InlineData("Height_6")]
+	public void TowerPuzzleSolvedByStacking(string size)
 	{
 		Fresh.Engine();
 		Play.NewGame();
-		PlayMakerFSM fsm = Open("DisplayTowerPuzzle", @"""Size"": ""Height_4"", ""DifficultyMin"": 0, ""DifficultyMax"": 5, ""UseUniqueImage"": { ""value"": false }");
+		PlayMakerFSM fsm = Open("DisplayTowerPuzzle", @"""Size"": """ + size + @""", ""DifficultyMin"": 0, ""DifficultyMax"": 5, ""UseUniqueImage"": { ""value"": false }");
 		TowerPuzzleZone[] zones = Play.All<TowerPuzzleZone>().OrderBy(z => z.name).ToArray();
 		Func<int, TowerPuzzlePiece> piece = n => Play.All<TowerPuzzlePiece>().First(p => p.TowerPieceNum == n);
 		foreach (int[] m in new[] { new[] { 1, 2 }, new[] { 0, 2 }, new[] { 2, 1 }, new[] { 0, 0 }, new[] { 1, 1 }, new[] { 0, 1 } })
