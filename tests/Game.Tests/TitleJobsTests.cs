@@ -301,6 +301,11 @@ public class TitleJobsTests
 		Player.Type("CollectionProductMenu.ToggleProduct");
 		Assert.DoesNotContain("EXP01", FENVIBEXPlayerPrefs.GetString("PREF_USER_COLLECTION"));
 		Assert.False(ScenarioNamed("SCENARIO_OBSERVATORY").IsAvailable());
+
+		Player.Type("MenuCollectionManager.ShowMenu Edition1stMenu");
+		collection.Edition1stMenu.GetComponentInChildren<CollectionProduct>().ProductTapped();
+		Assert.Equal(Localization.Get("PRODUCT_NAME_FIRST01"), menu.ProductTitle.text);
+		Assert.False(menu.StoreButton.activeSelf);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -327,11 +332,13 @@ public class TitleJobsTests
 		Host.SetDataPath(dir);
 		StoreStandIn.Reset();
 		Assert.True(Player.Boot());
+		Player.Type("TransitionController.TransitionToSetup");
+		Player.Type("TransitionController.TransitionToTitle");
+		Assert.All(Loops(), a => Assert.Equal(0f, a.volume));
 		Player.Type("MenuOptions.Show");
 		options = Get<MenuOptions>();
 		Assert.All(new[] { "ToggleNarration", "ToggleSoundFX", "ToggleMusic" }, t => Assert.False(((UIToggle)SceneKit.Get(options, t)).value));
 		Assert.Equal(Localization.Get("UI_LARGE_TEXTSIZE"), ((UILabel)SceneKit.Get(options, "LabelSelectedFont")).text);
-		Assert.All(Loops(), a => Assert.Equal(0f, a.volume));
 		Assert.Empty(Host.Exceptions);
 	}
 
