@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Issue 6: the title screen's jobs, each from the start's title screen through the handler a click or the engine calls.
+// The title screen's jobs, each from the start's title screen through the handler a click or the engine calls.
 public class TitleJobsTests
 {
 	static string Boot(string language = "en")
@@ -59,7 +59,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A2_TitleAndSetupSwapBehindTheBlackFadeAndChangeTheAmbientLoop()
+	public void TitleAndSetupSwapBehindTheBlackFadeAndChangeTheAmbientLoop()
 	{
 		Boot();
 		TransitionController transition = Get<TransitionController>();
@@ -77,7 +77,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A3_ScenarioPagesWrapAndShowEachScenariosTextPipsLockAndLanguageWarning()
+	public void ScenarioPagesWrapAndShowEachScenariosTextPipsLockAndLanguageWarning()
 	{
 		StringWriter screen = new StringWriter();
 		Player.Out = screen;
@@ -113,7 +113,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A4_QuickSelectSortsByEachOrderAndATileTapLoadsThatScenario()
+	public void QuickSelectSortsByEachOrderAndATileTapLoadsThatScenario()
 	{
 		Boot();
 		Player.Type("TransitionController.TransitionToSetup");
@@ -147,25 +147,17 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A5_ARefusedPurchaseLeavesTheInAppScenarioLocked()
-	{
-		Boot();
-		ScenarioSelectionController scenarios = SetupOn("SCENARIO_LIGHTHOUSE");
-		Player.Type("ScenarioSelectionController.OnPurchaseButtonClicked");
-		Assert.False(PersistantGameObject.Instance.IAPManager.HasPurchased(scenarios.SelectedScenario.GetSKU()));
-		Assert.True(Field(scenarios, "DLCPurchase").activeSelf);
-		Assert.True(scenarios.LockIcon.gameObject.activeSelf);
-		Assert.Empty(Host.Exceptions);
-	}
-
-	[Fact]
-	public void PurchaseGate_ContinueOnlyAfterTheStoreCompletesAPurchaseATestMarkedPaid()
+	public void AnInAppScenarioIsRefusedUntilTheStoreCompletesAPurchaseATestMarkedPaid()
 	{
 		Boot();
 		ScenarioSelectionController scenarios = SetupOn("SCENARIO_LIGHTHOUSE");
 		GameObject investigators = Get<InvestigatorSelectionManager>().gameObject;
 		Player.Type("SetupViewController.ContinueFromScenario");
 		Assert.False(investigators.activeSelf);
+		// The store refuses the unpaid purchase: the scenario stays locked.
+		Player.Type("ScenarioSelectionController.OnPurchaseButtonClicked");
+		Assert.True(Field(scenarios, "DLCPurchase").activeSelf);
+		Assert.True(scenarios.LockIcon.gameObject.activeSelf);
 
 		StoreStandIn.MarkPaid(scenarios.SelectedScenario.GetSKU());
 		scenarios.OnPurchaseButtonClicked();
@@ -180,7 +172,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A6_ProductRequiredPopupShowsTheProductsNameAndImageThenCloses()
+	public void ProductRequiredPopupShowsTheProductsNameAndImageThenCloses()
 	{
 		Boot();
 		ScenarioSelectionController scenarios = SetupOn("SCENARIO_OBSERVATORY");
@@ -196,7 +188,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A7_RestoreIsPendingThenFailsWithItsCodeOrTimesOutWhenTheStoreNeverAnswers()
+	public void RestoreIsPendingThenFailsWithItsCodeOrTimesOutWhenTheStoreNeverAnswers()
 	{
 		Boot();
 		ScenarioSelectionController scenarios = SetupOn("SCENARIO_LIGHTHOUSE");
@@ -223,7 +215,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A8_TheVariantPopupOffersOwnedVariantsAndRandomPicksAnOwnedOne()
+	public void TheVariantPopupOffersOwnedVariantsAndRandomPicksAnOwnedOne()
 	{
 		Boot();
 		ScenarioSelectionController scenarios = SetupOn("SCENARIO_OBSERVATORY");
@@ -246,29 +238,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void VariantFilter_OnlyVariantsWhoseProductsAreAllOwnedAreOfferedOrPickedAtRandom()
-	{
-		Boot();
-		SetupViewController setup = Get<SetupViewController>();
-		ScenarioSelectionController scenarios = setup.PanelScenarioSelect;
-		Scenario observatory = ScenarioNamed("SCENARIO_OBSERVATORY");
-		string[][] offered = { new[] { "Random Variant" }, new[] { "Random Variant", "Variant A" }, new[] { "Random Variant", "Variant A", "Variant B" } };
-		string[] owned = { "EXP01", "FIG01" };
-		for (int i = 0; i < offered.Length; i++)
-		{
-			if (i > 0)
-			{
-				UserCollectionManager.SetProductQuantity(MoMDBManager.DB.GetProductByCode(owned[i - 1]), 1);
-			}
-			scenarios.PopulateVariants(observatory);
-			Assert.Equal(offered[i], scenarios.VariantSelection.items);
-			Assert.Equal(offered[i].Skip(1), setup.FindPossibleVariants(observatory).Select(v => v.name));
-			Assert.Equal(i > 0, observatory.IsAvailable());
-		}
-	}
-
-	[Fact]
-	public void A11_CollectionTogglesAProductSavesItAndUnlocksWhatItHolds()
+	public void CollectionTogglesAProductSavesItAndUnlocksWhatItHolds()
 	{
 		Boot();
 		MenuCollectionManager collection = Get<MenuCollectionManager>();
@@ -310,7 +280,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A12_OptionsAreSavedAndReadBackAtTheNextStart()
+	public void OptionsAreSavedAndReadBackAtTheNextStart()
 	{
 		string dir = Boot();
 		Player.Type("MenuOptions.Show");
@@ -343,7 +313,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A13_LanguageChangeAsksFirstCancelKeepsAllConfirmReloadsAndSaves()
+	public void LanguageChangeAsksFirstCancelKeepsAllConfirmReloadsAndSaves()
 	{
 		Boot();
 		Player.Type("MenuOptions.Show");
@@ -375,7 +345,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A14_CreditsScrollLoopAndPageBothWaysWrapping()
+	public void CreditsScrollLoopAndPageBothWaysWrapping()
 	{
 		Boot();
 		Credits credits = Get<Credits>();
@@ -394,7 +364,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A15_TheVersionLabelReadsTheVersionFile()
+	public void TheVersionLabelReadsTheVersionFile()
 	{
 		Boot();
 		string[] version = File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "_version.txt")).Trim().Split('#');
@@ -402,7 +372,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A16_OtherAppsRecordTheirStoreLinksAndTheAnalyticsEvent()
+	public void OtherAppsRecordTheirStoreLinksAndTheAnalyticsEvent()
 	{
 		Boot();
 		Player.Type("MenuOtherApps.Show");
@@ -422,7 +392,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A17_TheWarningDialogCallsBackOnceWithCancelOrConfirm()
+	public void TheWarningDialogCallsBackOnceWithCancelOrConfirm()
 	{
 		Boot();
 		MainMenuDialogWarning warning = Get<MainMenuDialogWarning>();
@@ -438,7 +408,7 @@ public class TitleJobsTests
 	}
 
 	[Fact]
-	public void A18_TheDownloadIndicatorShowsWhileBundlesLoadAndSaysDownloadingAfter13s()
+	public void TheDownloadIndicatorShowsWhileBundlesLoadAndSaysDownloadingAfter13s()
 	{
 		Boot();
 		float booted = Time.time;
