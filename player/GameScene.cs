@@ -29,8 +29,6 @@ public static class GameScene
 		SceneKit.Make<MoM_PuzzleManager>(root, "PuzzleManager");
 		GameObject map = SceneKit.Child(root, "Map");
 		SceneKit.Add<MoM_Map>(map);
-		SceneKit.Add<MoM_NodeSerializer>(map);
-		SceneKit.Add<MoM_TileSerializer>(map);
 		SceneKit.Make<InputController>(root, "InputController");
 		SceneKit.Make<HighlightPool>(root, "HighlightPool");
 		GameObject camera = SceneKit.Child(root, "Main Camera");
