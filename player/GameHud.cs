@@ -1,4 +1,5 @@
-// The scenario scene's HUD as the inspector wires it: the side menus' panels, and the HUD's buttons in place before it registers them.
+// The scenario scene's HUD as the inspector wires it: the side menus' panels and fades, the HUD's buttons in place before it
+// registers them, and the pause menu's save-and-quit button.
 using FENVIBEX.MoM;
 using UnityEngine;
 
@@ -6,18 +7,32 @@ public static class GameHud
 {
 	public static void Build(GameObject ui)
 	{
-		SceneKit.Add<UIPanel>(ui.GetComponentInChildren<MoM_ItemMenuViewManager>(true).gameObject);
-		SceneKit.Add<UIPanel>(ui.GetComponentInChildren<MoM_MonsterMenuViewManager>(true).gameObject);
+		// Each side menu fades its own panel.
+		MoM_ItemMenuViewManager items = ui.GetComponentInChildren<MoM_ItemMenuViewManager>(true);
+		SceneKit.Add<UIPanel>(items.gameObject);
+		items.ItemMainMenuView = SceneKit.Add<TweenAlpha>(items.gameObject);
+		MoM_MonsterMenuViewManager monsters = ui.GetComponentInChildren<MoM_MonsterMenuViewManager>(true);
+		SceneKit.Add<UIPanel>(monsters.gameObject);
+		monsters.MonsterMainMenuView = SceneKit.Add<TweenAlpha>(monsters.gameObject);
 
 		// The HUD hooks its buttons up as it is enabled: fill them first, then enable it again.
 		MoM_GameViewManager hud = ui.GetComponentInChildren<MoM_GameViewManager>(true);
 		SceneKit.Fill(hud, 0);
 		hud.gameObject.SetActive(false);
 		hud.gameObject.SetActive(true);
+		// The monster and item buttons glow while their menu is open.
+		foreach (string button in new[] { "_buttonMonsterMenu", "_buttonItemsMenu" })
+		{
+			GameObject glow = SceneKit.Hidden(((Component)SceneKit.Get(hud, button)).gameObject, "Glow");
+			glow.AddComponent<UISprite>();
+			glow.AddComponent<TweenAlpha>();
+		}
 
 		// The phase banners are widgets that fade; the pause menu fades its own panel.
 		MoM_GamePhaseTransition banner = (MoM_GamePhaseTransition)SceneKit.Get(hud, "_phaseTransitioner");
 		SceneKit.Fill(banner, 1);
+		// Each investigator's card on the Investigator-phase banner shows the portrait.
+		banner.InvestigatorPrefab.AddComponent<UITexture>();
 		foreach (TweenAlpha tween in new[] { banner.TweenInvestigator, banner.TweenMythos })
 		{
 			tween.gameObject.AddComponent<UISprite>();
@@ -31,5 +46,8 @@ public static class GameHud
 		SceneKit.Set(frame.AddComponent<MoM_HUDTinter>(), "_widgetToTint", frame.AddComponent<UISprite>());
 		MoM_InGameMenuManager menu = ui.GetComponentInChildren<MoM_InGameMenuManager>(true);
 		menu.PanelTween = SceneKit.Add<TweenAlpha>(menu.gameObject);
+		menu.MainMenu = SceneKit.Child(menu.gameObject, "MainMenu");
+		menu.ButtonSaveAndQuit = SceneKit.Child(menu.MainMenu, "ButtonSaveAndQuit").AddComponent<UIButton>();
+		menu.ButtonSaveAndQuit.onClick.Add(new EventDelegate(menu, "QuitScenarioClicked"));
 	}
 }

@@ -43,6 +43,7 @@ public class Issue11Tests
 		}
 		Player.Type("SetupViewController.ContinueFromInvestigator");
 		Player.Type("TransitionController.TransitionToLoadingScreen");
+		Assert.NotNull(Play.Find<TransitionController>().TextureBackground.mainTexture);
 		return Player.Type("TransitionController.LoadGameScene");
 	}
 

@@ -369,6 +369,8 @@ public class MapMonsterItemTests
 		Assert.Equal(Hall.GetComponentInChildren<MoM_SpawnPoint>().transform.position, items[0].transform.position);
 		Assert.Equal(starting.Length + 3, Play.All<MoM_ItemMiniView>().Length);
 
+		// The end-phase button closed the item menu: the HUD opens it again.
+		Play.Click((Component)SceneKit.Get(Play.Find<MoM_GameViewManager>(), "_buttonItemsMenu"));
 		UICamera.HostClick(Play.All<MoM_ItemMiniView>().Single(v => v.Model == letter).gameObject);
 		Assert.Equal("Read", letter.GetComponent<PlayMakerFSM>().ActiveStateName);
 		Assert.Empty(Host.Exceptions);

@@ -63,6 +63,7 @@ public class NewGameFlowTests
 		UICamera.HostClick(slots[0].MyButton.gameObject);
 		Assert.False(manager.ButtonNext.isEnabled);
 		Assert.Equal(0.3f, slots[0].InvestigatorPortrait.color.r, 3);
+		Assert.All(slots, s => Assert.True(s.InvestigatorPortrait.mainTexture != null && s.Icon != null));
 		UICamera.HostClick(slots[1].MyButton.gameObject);
 		Assert.True(manager.ButtonNext.isEnabled);
 		Assert.Same(slots[1], manager.PartyInvestigators[1].myInvestigator);
@@ -84,6 +85,8 @@ public class NewGameFlowTests
 		Assert.Equal(1, GameData.Round);
 		Assert.True(File.Exists(GameData.GameDataPath));
 		Assert.Contains("Investigator Phase", Player.Show() + PhaseLabel());
+		Assert.StartsWith("GameViewAtmosphere_", GameObject.Find("AudioController").GetComponents<AudioSource>().Single(s => s.isPlaying).clip.name);
+		Assert.Equal(2, Play.Find<MoM_GamePhaseTransition>().InvestigatorTable.GetComponentsInChildren<UITexture>().Count(t => t.mainTexture != null));
 		GameController.EndCurrentPhase();
 		Player.Settle();
 		Assert.Equal(Color.red, Play.Find<MoM_HUDTinter>().Tint);
@@ -124,13 +127,17 @@ public class NewGameFlowTests
 		Assert.Equal(GamePhase.Mythos, GameController.CurrentPhase);
 		Click(popup, "ButtonContinue");
 
+		GameObject monsters = Play.Find<MoM_MonsterMenuViewManager>().gameObject, items = Play.Find<MoM_ItemMenuViewManager>().gameObject;
+		GameObject glow = ((Component)SceneKit.Get(hud, "_buttonItemsMenu")).GetComponentInChildren<TweenAlpha>(true).gameObject;
 		Click(hud, "_buttonMonsterMenu");
 		Assert.True(MoM_MonsterMenuViewManager.IsVisible);
 		Click(hud, "_buttonItemsMenu");
-		Assert.True(MoM_ItemMenuViewManager.IsVisible);
-		Assert.False(MoM_MonsterMenuViewManager.IsVisible);
+		Assert.True(MoM_ItemMenuViewManager.IsVisible && items.activeSelf && glow.activeSelf);
+		Assert.False(MoM_MonsterMenuViewManager.IsVisible || monsters.activeSelf);
 		Click(hud, "_buttonItemsMenu");
-		Assert.False(MoM_ItemMenuViewManager.IsVisible);
+		Assert.False(MoM_ItemMenuViewManager.IsVisible || items.activeSelf || glow.activeSelf);
+		Click(hud, "_buttonMonsterMenu");
+		Assert.True(monsters.activeSelf);
 
 		GameController.InputDelay = 5f;
 		Assert.Equal(2f, GameController.InputDelay);
@@ -154,6 +161,8 @@ public class NewGameFlowTests
 		Click(Play.Find<MoM_GameViewManager>(), "_buttonMainMenu");
 		Assert.True(menu.gameObject.activeSelf);
 		Assert.False(menu.ButtonSaveAndQuit.isEnabled);
+		Play.Click(menu.ButtonSaveAndQuit);
+		Assert.False(menu.ConfirmationDialogue.activeSelf);
 		Player.Type("MoM_InGameMenuManager.OnButtonSetFireClicked");
 		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
 		Assert.True(PlayMakerGlobals.Instance.Variables.GetFsmBool("FEATURE/FIRE").Value);
@@ -164,10 +173,13 @@ public class NewGameFlowTests
 		Player.Type("MoM_InGameMenuManager.MessageLogClose");
 		Player.Type("MoM_InGameMenuManager.ResumeClicked");
 
+		TextWriter console = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
 		GameController.EndCurrentPhase();
 		Player.Type("MoM_InGameMenuManager.ShowMenu");
 		Assert.True(menu.ButtonSaveAndQuit.isEnabled);
-		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
+		Play.Click(menu.ButtonSaveAndQuit);
 		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
 		Assert.NotNull(Play.Find<TransitionController>());
 		Assert.True(File.Exists(GameData.GameDataPath));
@@ -175,6 +187,9 @@ public class NewGameFlowTests
 		Assert.Equal(ErrorCode.NO_ERROR, Play.Continue());
 		Assert.Equal(2, GameData.Round);
 		Assert.Equal(GamePhase.Investigator, GameController.CurrentPhase);
+		Player.Type("cl_save");
+		System.Console.SetOut(console);
+		Assert.DoesNotContain("[Error]", log.ToString());
 	}
 
 	[Fact]
