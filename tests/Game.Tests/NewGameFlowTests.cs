@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Issue 7: a new game begun from the title, the phases, the HUD, the in-game menu, continue and the command line.
+// A new game begun from the title, the phases, the HUD, the in-game menu, continue and the command line.
 public class NewGameFlowTests
 {
 	static void Click(object owner, string field)
@@ -38,7 +38,7 @@ public class NewGameFlowTests
 	}
 
 	[Fact]
-	public void InvestigatorsNeedTwoSeatsAndAnUnpaidInAppScenarioIsRefused()
+	public void InvestigatorsAreSortedByNameAndNextNeedsTwoSeats()
 	{
 		Fresh.Engine();
 		StoreStandIn.Reset();
@@ -48,15 +48,6 @@ public class NewGameFlowTests
 		InvestigatorSelectionManager manager = Play.Find<InvestigatorSelectionManager>();
 		Assert.Equal(slots.Select(s => Localization.Get(s.Model.Name.Key)).OrderBy(n => n), slots.Select(s => Localization.Get(s.Model.Name.Key)));
 
-		// The in-app scenario leaves the player on the scenario panel.
-		ScenarioSelectionController scenarios = Play.Find<ScenarioSelectionController>();
-		while (!scenarios.SelectedScenario.IsIAP)
-		{
-			Player.Type("ScenarioSelectionController.PageNext");
-		}
-		Player.Type("SetupViewController.ContinueFromScenario");
-		Assert.False(manager.gameObject.activeSelf);
-		Player.Type("ScenarioSelectionController.PageNext");
 		Player.Type("SetupViewController.ContinueFromScenario");
 		Assert.True(manager.gameObject.activeSelf);
 

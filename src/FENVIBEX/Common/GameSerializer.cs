@@ -392,8 +392,6 @@ namespace FENVIBEX.Common
 
 			MoM.MasterMessageCache.FlushLogStream();
 
-			ThreadPool.QueueUserWorkItem(Thread_WriteToDisk, filePath);
-
 			using(FileStream file = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None))
 			{
 #if !UNITY_PS3 && !UNITY_METRO

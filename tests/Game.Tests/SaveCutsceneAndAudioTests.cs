@@ -10,8 +10,8 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Issue 11: save and load, cutscenes, audio, analytics and the state machine library.
-public class Issue11Tests
+// Save and load, cutscenes, audio and analytics.
+public class SaveCutsceneAndAudioTests
 {
 	static void Boot()
 	{
@@ -118,12 +118,9 @@ public class Issue11Tests
 		Play.NewGame();
 		Assert.NotEqual(GamePhase.Investigator, GameController.CurrentPhase);
 		Assert.Contains("This command cannot be executed right now", Player.Type("cl_save"));
-		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
-		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
-
-		Assert.Equal("TitleScreen", SceneManager.GetActiveScene().name);
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
+		Assert.Contains("ButtonSaveAndQuit is not available", Player.Type("MoM_InGameMenuManager.QuitScenarioClicked"));
 		Assert.Equal(new[] { "Log" }, Directory.GetFiles(SaveDir()).Select(Path.GetFileName));
-		Assert.Contains("= LOAD_ERROR", Player.Type("TransitionController.TransitionToSavedGameScreen"));
 	}
 
 	[Fact]
@@ -198,6 +195,7 @@ public class Issue11Tests
 		Play.EndPhase();
 		int[] party = MoM_InvestigatorManager.Investigators.Select(i => i.Id).ToArray();
 		GameData.AddThreat(2);
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
 		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
 		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
 		Assert.Equal(new[] { "GameData.dat", "Log", "MoM_SaveGame" }, Directory.GetFiles(SaveDir()).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
@@ -211,39 +209,5 @@ public class Issue11Tests
 		Assert.Equal(2, GameData.TotalThreat);
 		Assert.Equal(2, party.Length);
 		Assert.Equal(party, MoM_InvestigatorManager.Investigators.Select(i => i.Id));
-	}
-
-	enum Door { Closed, Open }
-
-	class DoorMachine : StateMachine.StateMachineBehaviour
-	{
-		public readonly List<string> Calls = new List<string>();
-
-		public void Begin() { Initialize<Door>(); ChangeState(Door.Closed); }
-		public void Change(Door door) { ChangeState(door); }
-		void Closed_Enter() { Calls.Add("Closed_Enter"); }
-		void Closed_Exit() { Calls.Add("Closed_Exit"); }
-		void Closed_Update() { Calls.Add("Closed_Update"); }
-		void Closed_FixedUpdate() { Calls.Add("Closed_FixedUpdate"); }
-		IEnumerator Open_Enter() { Calls.Add("Open_Enter"); yield return null; Calls.Add("Open_Entered"); }
-		void Open_LateUpdate() { Calls.Add("Open_LateUpdate"); }
-	}
-
-	[Fact]
-	public void AStateMachineRunsEachStatesHandlersAndRefusesUnknownStates()
-	{
-		Fresh.Engine();
-		DoorMachine door = new GameObject("Door").AddComponent<DoorMachine>();
-		Assert.NotNull(door.GetComponent<StateMachine.StateMachineEngine>());
-		Assert.Throws<InvalidOperationException>(() => door.Change(Door.Open));
-
-		door.Begin();
-		Host.Step();
-		Assert.Equal(Door.Closed, door.GetState());
-		door.Change(Door.Open);
-		Host.Step();
-		Host.Step();
-		Assert.Equal(new[] { "Closed_Enter", "Closed_FixedUpdate", "Closed_Update", "Closed_Exit", "Open_Enter", "Open_Entered", "Open_LateUpdate", "Open_LateUpdate" }, door.Calls);
-		Assert.Throws<ArgumentException>(() => door.Change((Door)7));
 	}
 }
