@@ -47,7 +47,6 @@ public static class GameHud
 		MoM_InGameMenuManager menu = ui.GetComponentInChildren<MoM_InGameMenuManager>(true);
 		menu.PanelTween = SceneKit.Add<TweenAlpha>(menu.gameObject);
 		menu.MainMenu = SceneKit.Child(menu.gameObject, "MainMenu");
-		menu.ButtonSaveAndQuit = SceneKit.Child(menu.MainMenu, "ButtonSaveAndQuit").AddComponent<UIButton>();
-		menu.ButtonSaveAndQuit.onClick.Add(new EventDelegate(menu, "QuitScenarioClicked"));
+		menu.ButtonSaveAndQuit = SceneKit.Button(menu.MainMenu, "ButtonSaveAndQuit", menu, "QuitScenarioClicked");
 	}
 }

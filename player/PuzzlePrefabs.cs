@@ -34,7 +34,7 @@ public static class PuzzlePrefabs
 
 	static void Button(GameObject parent, MonoBehaviour target, string handler)
 	{
-		SceneKit.Child(parent, "Button" + handler).AddComponent<UIButton>().onClick.Add(new EventDelegate(target, handler));
+		SceneKit.Button(parent, "Button" + handler, target, handler);
 	}
 
 	// A piece at a grid cell (column right, row down) that the finger can hit.

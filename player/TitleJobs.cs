@@ -78,8 +78,8 @@ public static class TitleJobs
 		}
 		GameObject dialog = SceneKit.Hidden(go, "DialogLanguageConfirm");
 		SceneKit.Set(options, "DialogLanguageConfirm", dialog);
-		TitleSetupPath.Button(dialog, "ButtonConfirm", options, "OnLanguageChangeConfirmed");
-		TitleSetupPath.Button(dialog, "ButtonCancel", options, "OnLanguageChangeCanceled");
+		SceneKit.Button(dialog, "ButtonConfirm", options, "OnLanguageChangeConfirmed");
+		SceneKit.Button(dialog, "ButtonCancel", options, "OnLanguageChangeCanceled");
 	}
 
 	// One display per product line (the figures with the 2nd edition), all opening one product popup.

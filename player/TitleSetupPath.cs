@@ -30,8 +30,8 @@ public static class TitleSetupPath
 		}
 		// The panel's Next and Back go on to the starting items and back to the scenario.
 		SetupViewController controller = setup.GetComponent<SetupViewController>();
-		investigators.ButtonNext = Button(investigators.gameObject, "ButtonNext", controller, "ContinueFromInvestigator");
-		investigators.ButtonBack = Button(investigators.gameObject, "ButtonBack", controller, "BackFromInvestigator");
+		investigators.ButtonNext = SceneKit.Button(investigators.gameObject, "ButtonNext", controller, "ContinueFromInvestigator");
+		investigators.ButtonBack = SceneKit.Button(investigators.gameObject, "ButtonBack", controller, "BackFromInvestigator");
 		// A starting item's card is hidden until the panel reveals it.
 		StartingItem card = SceneKit.Prefab<StartingItem>("StartingItemPrefab");
 		card.ItemImage.alpha = 0f;
@@ -42,14 +42,6 @@ public static class TitleSetupPath
 	public static void Continue(GameObject root)
 	{
 		SetupStartingItems items = root.GetComponentInChildren<SetupStartingItems>(true);
-		items.ContinueButton = Button(items.gameObject, "ContinueButton", root.GetComponentInChildren<TransitionController>(true), "TransitionToLoadingScreen");
-	}
-
-	// A button that calls a handler when clicked, as the inspector wires one.
-	public static UIButton Button(GameObject parent, string name, MonoBehaviour target, string handler)
-	{
-		UIButton button = SceneKit.Child(parent, name).AddComponent<UIButton>();
-		button.onClick.Add(new EventDelegate(target, handler));
-		return button;
+		items.ContinueButton = SceneKit.Button(items.gameObject, "ContinueButton", root.GetComponentInChildren<TransitionController>(true), "TransitionToLoadingScreen");
 	}
 }
