@@ -230,7 +230,7 @@ public class MapMonsterItemTests
 		SpawnMonster spawn = new SpawnMonster { RequiredTraits = MonsterTraits.Beast, Message = NameOfMostRecent() };
 		// The only Large monster is Unique: a random pick never takes it, and the story goes on.
 		PlayMakerFSM story = Story(State("Unique", "NEXT", "Spawn", new SpawnMonster { RequiredTraits = MonsterTraits.Large }), State("Spawn", "NEXT", "Again", spawn), State("Again", "NEXT", "Done", new SpawnMonster { Monster = hound, Message = NameOfMostRecent() }), State("Done"));
-		Assert.Contains("MessageView/_messagePopup/LabelMessage/_label: Grave Hound", Player.Show());
+		Assert.Contains("MessageView/_messagePopup/LabelMessage: Grave Hound", Player.Show());
 		Assert.Equal("Spawn", story.ActiveStateName);
 		Continue();
 		Continue();

@@ -33,7 +33,7 @@ public class MythosAndMessageTests
 	static string Shown(MoM_MessagePopup popup)
 	{
 		Assert.True(popup.gameObject.activeInHierarchy);
-		return ((UILabel)SceneKit.Get(popup.LabelMessage, "_label")).text;
+		return popup.LabelMessage.GetComponent<UILabel>().text;
 	}
 
 	static string[] Log()

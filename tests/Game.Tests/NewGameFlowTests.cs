@@ -248,7 +248,7 @@ public class NewGameFlowTests
 		Assert.Contains("Find the collector before the last lamp burns out.", Player.Show());
 		Play.Click(Play.Popup().ButtonContinue);
 		MoM_InGameMenuManager menu = Play.Find<MoM_InGameMenuManager>();
-		Assert.Equal("Find the collector before the last lamp burns out.", ((UILabel)SceneKit.Get(menu.LabelObjectiveDescription, "_label")).text);
+		Assert.Equal("Find the collector before the last lamp burns out.", menu.LabelObjectiveDescription.GetComponent<UILabel>().text);
 		Assert.Equal(Cutscene.CoE_RitualStopped, GameController.CurrentWinCutscene);
 		Assert.Equal(Cutscene.CoE_PortalConsumesHouse, MoM_InGameMenuManager.LoseScenarioCutscene);
 		Assert.True(File.Exists(GameData.GameDataPath));

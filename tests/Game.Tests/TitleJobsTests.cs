@@ -309,6 +309,10 @@ public class TitleJobsTests
 		options = Get<MenuOptions>();
 		Assert.All(new[] { "ToggleNarration", "ToggleSoundFX", "ToggleMusic" }, t => Assert.False(((UIToggle)SceneKit.Get(options, t)).value));
 		Assert.Equal(Localization.Get("UI_LARGE_TEXTSIZE"), ((UILabel)SceneKit.Get(options, "LabelSelectedFont")).text);
+		Player.Type("MenuOptions.Hide");
+		Play.NewGame();
+		Player.Type("MoM_GameViewManager.OnButtonEndPhaseClicked");
+		Assert.Equal(Play.Find<MoM_UIController>().LargeFontSize, Play.Popup().LabelMessage.GetComponent<UILabel>().fontSize);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -9,7 +9,6 @@ namespace FENVIBEX.MoM
 	[RequireComponent(typeof(UILabel))]
 	public class LocalizedTextNGUI : MonoBehaviour, ILanguageChangedListener
 	{
-		[SerializeField]
 		private UILabel _label;
 
 		private LocalizationPacket _packet;

@@ -12,6 +12,12 @@ namespace FENVIBEX.MoM
 		public int DefaultFontSize = 24;
 		public int LargeFontSize = 30;
 
+		// The saved font option is applied once as the UI loads.
+		private void Start()
+		{
+			SetMessageFontSize(FENVIBEXPlayerPrefs.GetString(MenuOptions.kPrefFont, null));
+		}
+
 		public void SetMessageFontSize(string fontSize)
 		{
 			int size = (fontSize == MenuOptions.s_AllFontCodes[1]) ? LargeFontSize : DefaultFontSize;
