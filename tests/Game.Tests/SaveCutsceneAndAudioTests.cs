@@ -138,6 +138,17 @@ public class SaveCutsceneAndAudioTests
 		Assert.Equal("MainMenu_01", main.clip.name);
 		Assert.Equal(1f, main.volume);
 
+		// A track asked for while another still fades in takes its place in that fade; a track played once ends.
+		AudioController.PlayAmbient(LoopID.Ambient_Setup);
+		AudioController.PlayAmbient(LoopID.Ambient_MainMenu);
+		Player.Settle();
+		main = loops.Single(s => s.isPlaying);
+		Assert.Equal("MainMenu_01", main.clip.name);
+		Assert.Equal(1f, main.volume);
+		AudioController.PlayAmbient(LoopID.Ambient_GameViewAtmosphere, false);
+		Host.RunFrames(20);
+		Assert.DoesNotContain(loops, s => s.isPlaying);
+
 		Player.Type("MenuOptions.Show");
 		MenuOptions options = GameObject.Find("TitleScreen/TitleScreenView/Options").GetComponent<MenuOptions>();
 		((UIToggle)SceneKit.Get(options, "ToggleMusic")).value = false;

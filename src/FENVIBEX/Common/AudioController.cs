@@ -23,6 +23,7 @@ namespace FENVIBEX.Common
 		protected AudioSource[] _audioSources 	= new AudioSource[2];
 		private AudioSource _currBG;
 		private AudioSource _nextBG;
+		private Coroutine _crossFade;
 		
 		private bool _looping;
 		
@@ -317,8 +318,13 @@ namespace FENVIBEX.Common
 				_nextBG.clip = clip;
 				_nextBG.volume = 0f;
 				_nextBG.Play();
+				_looping = looping;
+				_nextBG.loop = _looping;
 				
-				StartCoroutine(CrossFade());
+				// A fade still under way goes on with the new clip in place of the one it faded in.
+				if (_crossFade != null)
+					StopCoroutine(_crossFade);
+				_crossFade = StartCoroutine(CrossFade());
 			}
 		}
 		
@@ -352,6 +358,8 @@ namespace FENVIBEX.Common
 				}
 				yield return null;
 			}
+			// A fade taken over partway ends before the new track is up, so it is set to full.
+			_nextBG.volume = _BGVolume;
 			
 			// Once the fade ends, the roles swap so the new track is current. A later PlayBG then
 			// fades it out, and the old source is stopped.
