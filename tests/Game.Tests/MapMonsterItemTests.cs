@@ -58,6 +58,12 @@ public class MapMonsterItemTests
 		Player.Settle();
 		Assert.Equal(Kitchen.transform.position, Focus);
 		Assert.False(CameraController.IsCameraMoving);
+		// A move begun by another move's end reports its own end.
+		bool back = false;
+		CameraController.MoveCameraTo(Hall.transform.position, 1f, () => CameraController.MoveCameraTo(Kitchen.transform.position, 1f, () => back = true));
+		Player.Settle();
+		Assert.True(back);
+		Assert.Equal(Kitchen.transform.position, Focus);
 		UICamera.HostDrag(null, new Vector2(-100f, 0f));
 		UICamera.HostDrag(null, new Vector2(-100f, 0f));
 		UICamera.HostPress(null, false);

@@ -278,8 +278,9 @@ namespace FENVIBEX.Common
 					}
 				}
 				
-				// The loop can end just short of the target, so the final position is set exactly.
+				// The loop can end just short of the target, so the final position and zoom are set exactly.
 				_focusPoint.position = worldPos;
+				ImplForceZoom(zoomPercentage);
 				
 				// This is cleared before the callback, so IsCameraMoving is false inside it and
 				// the callback can start a new move.
@@ -288,8 +289,10 @@ namespace FENVIBEX.Common
 			
 			if (_callbackFinished != null)
 			{
-				_callbackFinished();
+				// Cleared before the call, so a move the callback starts keeps its own callback.
+				CameraMoveFinishedDelegate callback = _callbackFinished;
 				_callbackFinished = null;
+				callback();
 			}
 		}
 	}
