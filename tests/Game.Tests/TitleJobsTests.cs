@@ -276,6 +276,14 @@ public class TitleJobsTests
 		collection.Edition1stMenu.GetComponentInChildren<CollectionProduct>().ProductTapped();
 		Assert.Equal(Localization.Get("PRODUCT_NAME_FIRST01"), menu.ProductTitle.text);
 		Assert.False(menu.StoreButton.activeSelf);
+
+		// A popup with fewer slots than the Core Box has scenarios and investigators fills what fits and still lists its monsters.
+		menu.ScenarioLabels = menu.ScenarioLabels.Take(1).ToArray();
+		menu.InvestigatorsLabels = menu.InvestigatorsLabels.Take(1).ToArray();
+		Player.Type("MenuCollectionManager.ShowMenu Edition2ndMenu");
+		tiles[0].ProductTapped();
+		Assert.Equal(Localization.Get(tiles[0].Model.Investigators[0].name), menu.InvestigatorsLabels[0].text);
+		Assert.Equal(Localization.Get(tiles[0].Model.Monsters[0].monster.name), menu.MonstersLabels[0].text);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -131,8 +131,10 @@ namespace FENVIBEX.Common
 				// Set the name of the game object; for debugging
 				collectionButton.gameObject.name = "CollectionProduct_" + product.ProductName;
 			}
-			// Finally, reposition the last page
-			listPage.Reposition();
+			// Finally, reposition the last page (a line with no products has none)
+			if (listPage != null) {
+				listPage.Reposition();
+			}
 
 			// Reset the scroll view position
 			ProductScrollView.ResetPosition();

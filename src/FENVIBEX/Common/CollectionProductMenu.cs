@@ -127,7 +127,7 @@ namespace FENVIBEX.Common {
 				VariantsLabel.gameObject.SetActive(true);
 			}
 
-			for (int i = 0; i < _curModel.Scenarios.Length; i++) {
+			for (int i = 0; i < _curModel.Scenarios.Length && i < ScenarioLabels.Length; i++) {
 				// Label arrays limit how many entries are shown; when a slot is null the whole
 				// method returns early, skipping the lists below it and the table reposition.
 				if (ScenarioLabels[i] == null) {
@@ -137,14 +137,14 @@ namespace FENVIBEX.Common {
 				ScenarioLabels[i].text = Localization.Get(_curModel.Scenarios[i].Key);
 			}
 
-			for (int i = 0; i < _curModel.Investigators.Count; i++) {
+			for (int i = 0; i < _curModel.Investigators.Count && i < InvestigatorsLabels.Length; i++) {
 				if (InvestigatorsLabels[i] == null) {
 					return;
 				}
 				InvestigatorsLabels[i].text = Localization.Get(_curModel.Investigators[i].name);
 			}
 
-			for (int i = 0; i < _curModel.Monsters.Count; i++) {
+			for (int i = 0; i < _curModel.Monsters.Count && i < MonstersLabels.Length; i++) {
 				if (MonstersLabels[i] == null) {
 					return;
 				}
