@@ -107,16 +107,14 @@ namespace FENVIBEX.Common
             {
                 return;
             }
-            // The language handler is unsubscribed before the font popup check, so an early return
-            // there leaves it unsubscribed while the menu stays open until Show runs again.
-            if (PopupLanguage != null)
-            {
-                PopupLanguage.IsItemSelectable -= IsItemSelectable;
-            }
 
             if (PopupFont != null && PopupFont.isOpen == true)
             {
                 return;
+            }
+            if (PopupLanguage != null)
+            {
+                PopupLanguage.IsItemSelectable -= IsItemSelectable;
             }
             if (PopupFont != null)
             {

@@ -312,7 +312,7 @@ namespace FENVIBEX.Common
             locFile = abRequest != null ? abRequest.GetAsset<TextAsset>() : null;
             if (locFile != null)
             {
-                Localization.LoadCSV(locFile, true);
+                Localization.LoadCSV(locFile, merge);
                 _loadedLocalizationFiles.AddUniqueItem(assetName); // Only load once. Localization garbles them without.
             }
             // Free up the asset bundle
