@@ -210,4 +210,31 @@ public class SaveCutsceneAndAudioTests
 		Assert.Equal(2, party.Length);
 		Assert.Equal(party, MoM_InvestigatorManager.Investigators.Select(i => i.Id));
 	}
+
+	[Fact]
+	public void ASaveThatCannotBeReadEndsItsLoadAndTheNextGameStillSaves()
+	{
+		Fresh.Engine();
+		StoreStandIn.Reset();
+		Play.NewGame();
+		Play.EndPhase();
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
+		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		string save = Path.Combine(SaveDir(), "MoM_SaveGame");
+		File.WriteAllBytes(save, new byte[0]);
+
+		// The damaged save fails to load; the player ends that game and the next one is saved.
+		Assert.Equal(ErrorCode.NO_ERROR, Play.Continue());
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
+		Player.Type("MoM_InGameMenuManager.GameOverClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.False(File.Exists(save));
+		Play.NewGame();
+		Play.EndPhase();
+		Player.Type("MoM_InGameMenuManager.ShowMenu");
+		Player.Type("MoM_InGameMenuManager.QuitScenarioClicked");
+		Player.Type("MoM_InGameMenuManager.ConfirmationConfirm");
+		Assert.True(File.Exists(save));
+	}
 }

@@ -445,11 +445,21 @@ namespace FENVIBEX.Common
 			s_serializedGame = new SerializedGame();
 			SerializedGame loadedGame = null;
 
-			using(FileStream file = File.OpenRead(kFilePath))
+			try
 			{
+				using(FileStream file = File.OpenRead(kFilePath))
+				{
 #if !UNITY_PS3 && !UNITY_METRO
-				loadedGame = (SerializedGame)s_binaryFormatter.Deserialize(file);
+					loadedGame = (SerializedGame)s_binaryFormatter.Deserialize(file);
 #endif
+				}
+			}
+			catch(Exception e)
+			{
+				// A missing or unreadable save ends the load; later saves and loads still run.
+				Debug.LogException(e);
+				s_isLoading = false;
+				yield break;
 			}
 
 			yield return null;
@@ -493,7 +503,7 @@ namespace FENVIBEX.Common
 			foreach(KeyValuePair<string, SavedTile> pair in loadedGame.TileSaveData)
 			{
 				obj = FindGameObject(pair.Key, pair.Value);
-				if(obj != null)
+				if(obj != null && s_dictTileSerializers.ContainsKey(obj))
 				{
 					s_dictTileSerializers[obj].Load(pair.Value);
 					s_serializedGame.TileSaveData.Add(FENVIBEXTools.GetFullName(obj), pair.Value);
