@@ -56,6 +56,9 @@ namespace FENVIBEX.Common
 
         protected IEnumerator CoroutinePlayCutscene(Cutscene cutsceneID)
         {
+            _cutsceneCompleted = false;
+            _showingSkip = false;
+
             string prefabResourcePath = GetPrefabResourcePathForCutscene(cutsceneID);
             if (prefabResourcePath == String.Empty)
                 yield break;

@@ -544,9 +544,9 @@ namespace FENVIBEX.Common
         }
 
         /// <summary>
-        /// Copies by position. Existing arrays keep their length and only their Value fields are
-        /// overwritten, so existing names stay as they were. New arrays take the length of other's
-        /// arrays.
+        /// Copies by position. Existing entries keep their names and only their Value fields are
+        /// overwritten. Missing or shorter arrays grow to the length of other's arrays, and the
+        /// added entries take other's names and values.
         /// </summary>
         public void Copy(SavedFsm other)
         {
@@ -559,9 +559,9 @@ namespace FENVIBEX.Common
                 //Update bool Values
                 if (other.BoolVars != null)
                 {
-                    if (BoolVars == null)
+                    if (BoolVars == null || BoolVars.Length < other.BoolVars.Length)
                     {
-                        BoolVars = new SavedFsmBool[other.BoolVars.Length];
+                        Array.Resize(ref BoolVars, other.BoolVars.Length);
                     }
 
                     for (int i = 0; i < other.BoolVars.Length; i++)
@@ -580,9 +580,9 @@ namespace FENVIBEX.Common
                 //Update int Values
                 if (other.IntVars != null)
                 {
-                    if (IntVars == null)
+                    if (IntVars == null || IntVars.Length < other.IntVars.Length)
                     {
-                        IntVars = new SavedFsmInt[other.IntVars.Length];
+                        Array.Resize(ref IntVars, other.IntVars.Length);
                     }
 
                     for (int i = 0; i < other.IntVars.Length; i++)
@@ -601,9 +601,9 @@ namespace FENVIBEX.Common
                 //Update string Values
                 if (other.StringVars != null)
                 {
-                    if (StringVars == null)
+                    if (StringVars == null || StringVars.Length < other.StringVars.Length)
                     {
-                        StringVars = new SavedFsmString[other.StringVars.Length];
+                        Array.Resize(ref StringVars, other.StringVars.Length);
                     }
 
                     for (int i = 0; i < other.StringVars.Length; i++)

@@ -70,8 +70,8 @@ namespace FENVIBEX.Common
 		
 		private void RaycastScreen(Vector3 positionScreenCoords)
 		{
-			// Clicks over NGUI widgets or during camera moves do not select tiles.
-			if (UICamera.isOverUI || CameraController.IsCameraMoving || UICamera.Raycast(positionScreenCoords)) return;
+			// Clicks while input is disabled, over NGUI widgets or during camera moves do not select tiles.
+			if (!_isEnabled || UICamera.isOverUI || CameraController.IsCameraMoving || UICamera.Raycast(positionScreenCoords)) return;
 			
 			Ray ray = Camera.main.ScreenPointToRay (positionScreenCoords);
 			

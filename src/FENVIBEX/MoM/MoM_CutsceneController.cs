@@ -42,6 +42,8 @@ namespace FENVIBEX.MoM
 			if ( instance != null )
 			{
 				instance._isNewGame = isNewGame;
+				instance._cutsceneCompleted = false;
+				instance._showingSkip = false;
 				instance.StartCoroutine( instance.CoroutineFullTransitionAndPlay( cutsceneID ) );
 			}
 		}
@@ -74,6 +76,8 @@ namespace FENVIBEX.MoM
 			if ( instance != null )
 			{
 				instance._isNewGame = isNewGame;
+				instance._cutsceneCompleted = false;
+				instance._showingSkip = false;
 				instance.StartCoroutine( instance.CoroutineHalfTransitionAndPlay( cutsceneID ) );
 			}
 		}
