@@ -25,16 +25,18 @@ public class PuzzleTests
 	const string kLock = @"""DifficultyMin"": 1, ""DifficultyMax"": 5";
 	const string kPicture = @"""Size"": ""Puzzle3x2"", ""DifficultyMin"": 0, ""DifficultyMax"": 5";
 	const string kCode = @"""SolutionSize"": 3, ""SymbolSize"": 6, ""PredeterminedSolution"": { ""value"": ""402"" }";
+	const string kTower = @"""Size"": ""Height_4"", ""DifficultyMin"": 0, ""DifficultyMax"": 5, ""UseUniqueImage"": { ""value"": false }";
 
-	// A node of the running scenario whose FSM runs the puzzle action in its "Open" state, entered on OPEN.
-	static PlayMakerFSM Node(string action, string fields)
+	// A node of the running scenario whose FSM runs the puzzle action in its "Open" state, entered on OPEN;
+	// its "Failed" state may hold more (e.g. actions).
+	static PlayMakerFSM Node(string action, string fields, string failed = "")
 	{
 		string fsm = @"{ ""fsm"": { ""name"": ""Puzzle"", ""startState"": ""Idle"", ""states"": [
 			{ ""name"": ""Idle"", ""transitions"": [ { ""fsmEvent"": { ""name"": ""OPEN"" }, ""toState"": ""Open"" } ] },
 			{ ""name"": ""Open"", ""actions"": [ { ""$type"": ""FENVIBEX.MoM.Actions." + action + @""", " + fields + @",
 				""FailEvent"": { ""name"": ""FAILED"" }, ""CompletedEvent"": { ""name"": ""SOLVED"" } } ],
 			  ""transitions"": [ { ""fsmEvent"": { ""name"": ""SOLVED"" }, ""toState"": ""Solved"" }, { ""fsmEvent"": { ""name"": ""FAILED"" }, ""toState"": ""Failed"" } ] },
-			{ ""name"": ""Solved"" }, { ""name"": ""Failed"", ""transitions"": [ { ""fsmEvent"": { ""name"": ""OPEN"" }, ""toState"": ""Open"" } ] } ] } }";
+			{ ""name"": ""Solved"" }, { ""name"": ""Failed"", " + failed + @"""transitions"": [ { ""fsmEvent"": { ""name"": ""OPEN"" }, ""toState"": ""Open"" } ] } ] } }";
 		string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "Tests");
 		Directory.CreateDirectory(folder);
 		File.WriteAllText(Path.Combine(folder, action + ".asset"), fsm);
@@ -75,6 +77,8 @@ public class PuzzleTests
 		Assert.Empty(Host.Exceptions);
 		LockPuzzlePiece[] pieces = Play.All<LockPuzzlePiece>().OrderBy(p => p.PieceNum).ToArray();
 		Assert.Equal(5, pieces.Length);
+		// The manager lists each piece once.
+		Assert.Equal(pieces, ((System.Collections.Generic.List<LockPuzzlePiece>)SceneKit.Get(Play.All<LockPuzzleManager>().Single(), "_puzzlePieces")).OrderBy(p => p.PieceNum));
 		Drag(pieces[2], -200, 0);
 		Drag(pieces[1], 0, -200);
 		Drag(pieces[3], 0, 200);
@@ -232,6 +236,29 @@ public class PuzzleTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A puzzle that the closing one's report starts (its machine goes on to it) stays open and reports in turn.
+	[Fact]
+	public void APuzzleStartedAsAnotherClosesStaysOpenAndReports()
+	{
+		Fresh.Engine();
+		Play.NewGame();
+		PlayMakerFSM fsm = Node("DisplayLockPuzzle", kLock, @"""actions"": [ { ""$type"": ""FENVIBEX.MoM.Actions.DisplaySlidePuzzle"", " + kPicture + @", ""FailEvent"": { ""name"": ""OPEN"" } } ], ");
+		Wait();
+		Reopen(fsm);
+		Click("Hide");
+		Assert.Equal("Failed", fsm.ActiveStateName);
+		Assert.True(PuzzleViewController.IsVisible);
+		Assert.Empty(Play.All<LockPuzzleView>());
+		Assert.Single(Play.All<PicturePuzzleView>());
+
+		// Closing the picture puzzle sends the machine back to the lock.
+		Click("Hide");
+		Assert.Equal("Open", fsm.ActiveStateName);
+		Assert.Empty(Play.All<PicturePuzzleView>());
+		Assert.Single(Play.All<LockPuzzleView>());
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Fact]
 	public void IllegalMovesAreRefused()
 	{
@@ -315,6 +342,9 @@ public class PuzzleTests
 		PlayMakerFSM pictureFsm = Open("DisplaySlidePuzzle", kPicture);
 		Swap(Play.All<PicturePuzzlePiece>().First(p => p.Index == 0), Play.All<PicturePuzzlePiece>().First(p => p.Index == 1));
 		Click("Hide");
+		PlayMakerFSM towerFsm = Open("DisplayTowerPuzzle", kTower);
+		Swap(Play.All<TowerPuzzlePiece>().Single(p => p.TowerPieceNum == 0), Play.All<TowerPuzzleZone>().OrderBy(z => z.name).Last());
+		Click("Hide");
 		GameController.Save();
 		Wait();
 		Assert.True(GameSerializer.DoesSaveFileExist());
@@ -332,6 +362,7 @@ public class PuzzleTests
 				lockFsm = Node("DisplayLockPuzzle", kLock);
 				codeFsm = Node("DisplayCodePuzzle", kCode);
 				pictureFsm = Node("DisplaySlidePuzzle", kPicture);
+				towerFsm = Node("DisplayTowerPuzzle", kTower);
 			}
 		};
 		Assert.Equal(ErrorCode.NO_ERROR, Play.Find<TransitionController>().TransitionToSavedGameScreen());
@@ -345,6 +376,10 @@ public class PuzzleTests
 		Click("Hide");
 		Reopen(pictureFsm);
 		Assert.Equal(new[] { 4, 1, 2, 0, 5, 3 }, Play.All<PicturePuzzlePiece>().OrderBy(p => p.Index).Select(p => p.StartingPieceNum));
+		Click("Hide");
+		Reopen(towerFsm);
+		Assert.Equal(new[] { "2", "1,3", "0" }, Play.All<TowerPuzzleZone>().OrderBy(z => z.name).Select(z => string.Join(",", z.GetTowerPieces())));
+		Assert.Equal("1", Play.All<TowerPuzzleView>().Single().LabelTotalMoves.text);
 		Assert.Empty(Host.Exceptions);
 	}
 }

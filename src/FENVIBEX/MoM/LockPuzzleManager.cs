@@ -147,10 +147,9 @@ namespace FENVIBEX.MoM {
 					// Runs after CreateNewPuzzlePiece so the key sprite replaces the length-based
 					// sprite set there.
 					puzzlePiece.PuzzleSprite.spriteName = string.Format("Piece_{0}_Key", _puzzleData.PuzzleSkin);
-					_puzzlePieces.Add(puzzlePiece);
 
 				} else {
-					_puzzlePieces.Add(CreateNewPuzzlePiece(puzzlePieces[i], i));
+					CreateNewPuzzlePiece(puzzlePieces[i], i);
 				}
 			}
 		}

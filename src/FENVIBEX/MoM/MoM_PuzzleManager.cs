@@ -174,10 +174,20 @@ namespace FENVIBEX.MoM
 					puzzleData.Solution = displayAction.Solution;
 					puzzleData.GuessHistory = displayAction.GuessHistory;
 				}
+				// Save off TowerPuzzle Data
+				else if (kvp.Key is DisplayTowerPuzzle)
+				{
+					DisplayTowerPuzzle displayAction = kvp.Key as DisplayTowerPuzzle;
+					SavedTowerPuzzle puzzleData = kvp.Value as SavedTowerPuzzle;
+
+					puzzleData.TotalMoves = displayAction.TotalMoves;
+					puzzleData.Completed = displayAction.Completed;
+					puzzleData.CurrentLayout = displayAction.CurrentLayout;
+				}
 				else
 				{
-					// Tower puzzles and plain puzzles land here too, so their records are still
-					// returned but with no state copied into them.
+					// Plain puzzles land here too, so their records are still returned but with no
+					// state copied into them.
 					DebugBehaviour.LogError("Unknown puzzle type detected: " + kvp);
 				}
 			}
@@ -248,7 +258,8 @@ namespace FENVIBEX.MoM
 				DisplayPuzzleBase puzzle = state.Actions.FirstOrDefault(action => action.Enabled && 
 															 (action is DisplaySlidePuzzle ||
 															  action is DisplayLockPuzzle || 
-															  action is DisplayCodePuzzle)) as DisplayPuzzleBase;
+															  action is DisplayCodePuzzle ||
+															  action is DisplayTowerPuzzle)) as DisplayPuzzleBase;
 
 				if (puzzle != null)
 				{
@@ -264,6 +275,10 @@ namespace FENVIBEX.MoM
 					else if (puzzle is DisplayCodePuzzle)
 					{
 						(puzzle as DisplayCodePuzzle).InitializeData(savedPuzzleData[i] as SavedPuzzleCode);
+					}
+					else if (puzzle is DisplayTowerPuzzle)
+					{
+						(puzzle as DisplayTowerPuzzle).InitializeData(savedPuzzleData[i] as SavedTowerPuzzle);
 					}
 
 					// Add would throw if two records resolve to the same action, so each state may

@@ -31,7 +31,7 @@ namespace FENVIBEX.MoM
             GameObject newPuzzle = null;
 
             // With no save data, no puzzle is created and _picturePuzzle stays null, which
-            // CoroutineHide would later dereference.
+            // CoroutineHide reports as not solved.
             if (saveData == null)
             {
                 DebugBehaviour.LogError("SlidePuzzle has no save data - Missing database entry?");
@@ -112,7 +112,7 @@ namespace FENVIBEX.MoM
             // The closed event fires only after the reverse tween ends, and it reports whether the
             // puzzle was solved.
             yield return StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(ViewTween));
-            PuzzleClosedEvent(_picturePuzzle.IsComplete);
+            PuzzleClosedEvent(_picturePuzzle != null && _picturePuzzle.IsComplete);
 
         }
 

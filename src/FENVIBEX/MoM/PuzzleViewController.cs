@@ -347,7 +347,8 @@ namespace FENVIBEX.MoM
 
         /// <summary>
         /// Restores the game view, reports the result, then destroys the puzzle. The callback runs
-        /// before destruction, so it can still look at CurrentPuzzle.
+        /// before destruction, so it can still look at CurrentPuzzle; a puzzle it starts keeps its
+        /// own callback and view.
         /// </summary>
         public void OnPuzzleClosed(bool completed)
         {
@@ -355,16 +356,21 @@ namespace FENVIBEX.MoM
             {
                 MoM_GameViewManager.Show(true);
 
-                if (_callback != null)
-                {
-                    _callback(completed);
-                }
+                PuzzleClosedDelegate callback = _callback;
+                PuzzleViewBase closedPuzzle = CurrentPuzzle;
                 _callback = null;
-
-                Destroy(CurrentPuzzle.gameObject);
-                CurrentPuzzle = null;
-
                 puzzleClosed = true;
+
+                if (callback != null)
+                {
+                    callback(completed);
+                }
+
+                Destroy(closedPuzzle.gameObject);
+                if (CurrentPuzzle == closedPuzzle)
+                {
+                    CurrentPuzzle = null;
+                }
 
             }
           
