@@ -144,7 +144,11 @@ public class PuzzleTests
 		Wait();
 		Swap(slot(8), slot(5));
 		UICamera.HostClick(right);
+		Wait(1.1f);
+		// Once solved, a further turn during the completion display is not taken.
+		UICamera.HostClick(right);
 		Wait();
+		Assert.Equal("3", Play.All<PipePuzzleView>().Single().LabelTotalMoves.text);
 		WaitClosed();
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("Solved", fsm.ActiveStateName);
@@ -190,6 +194,10 @@ public class PuzzleTests
 		CodePuzzleGuessSocket first = Play.All<CodePuzzleGuessSocket>().First();
 		UICamera.HostDrag(symbol(4).gameObject, new Vector2(0, 100));
 		UICamera.HostPress(first.gameObject, false);
+		// A socketed symbol dropped back onto its own socket stays there.
+		UICamera.HostDrag(first.SocketedPiece.gameObject, new Vector2(0, 100));
+		UICamera.HostPress(first.gameObject, false);
+		Assert.Equal(4, first.SocketValue);
 		UICamera.HostClick(symbol(0).gameObject);
 		UICamera.HostClick(symbol(2).gameObject);
 		UICamera.HostClick(guess);

@@ -107,9 +107,9 @@ namespace FENVIBEX.MoM
 
 			var hoveredLayer = UICamera.hoveredObject;
 
-			// This assumes something is hovered when the drag ends.
-			CodePuzzleGuessSocket hoveredGuessSocket = hoveredLayer.GetComponent<CodePuzzleGuessSocket>();
-			CodePuzzleCodePiece		hoveredCodePiece = hoveredLayer.GetComponent<CodePuzzleCodePiece>();
+			// A drag that ends over nothing counts as dragged off the puzzle.
+			CodePuzzleGuessSocket hoveredGuessSocket = hoveredLayer != null ? hoveredLayer.GetComponent<CodePuzzleGuessSocket>() : null;
+			CodePuzzleCodePiece		hoveredCodePiece = hoveredLayer != null ? hoveredLayer.GetComponent<CodePuzzleCodePiece>() : null;
 
 			// Dragged off puzzle
 			if(hoveredGuessSocket == null && hoveredCodePiece == null) {
@@ -140,13 +140,13 @@ namespace FENVIBEX.MoM
 			
 			if(hoveredGuessSocket != null) {
 			 
-				// The copy is made before the old socket is cleared, so when the drop is onto the
-				// piece's own socket, the new copy is the one removed.
+				// The copy is made before the old socket is cleared, so a drop onto the piece's own
+				// socket leaves that socket alone, as the copy has already replaced the piece.
 				CreateCodePieceOnSocket(hoveredGuessSocket, codePiece.CodePieceValue, codePiece.Skin);
 
 				AudioController.PlaySound(SoundID.Puzzles_Move);
 
-				if(codePiece.IsSocketed) {
+				if(codePiece.IsSocketed && codePiece.CurSocket != hoveredGuessSocket) {
 					codePiece.CurSocket.RemoveCodePiece();
 				}
 

@@ -41,7 +41,7 @@ namespace FENVIBEX.MoM
 			GuessSocketManager.SetUpSockets(_puzzleData.SolutionSize);
 
 			if(_puzzleData.GuessHistory == null)
-				return;
+				_puzzleData.GuessHistory = new List<CodePuzzleGuessAttempt.CodePuzzleGuessData>();
 
 			for(int i = 0; i < _puzzleData.GuessHistory.Count; i++) {
 				CreateGuessAttempt(_puzzleData.GuessHistory[i]);
@@ -120,7 +120,7 @@ namespace FENVIBEX.MoM
 
 			CreateGuessAttempt(guessData);
 
-			// GuessHistory must be non-null here, even though SetUpPuzzle accepts a null history.
+			// SetUpPuzzle gave a data without history an empty one, so GuessHistory is non-null here.
 			_puzzleData.GuessHistory.Add(guessData);
 
 			GuessScrollView.ResetPosition();

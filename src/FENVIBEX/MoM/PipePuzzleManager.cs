@@ -193,8 +193,9 @@ namespace FENVIBEX.MoM
 
         private void RotatePiece(PipePuzzlePiece piece, bool isClockwise)
         {
-            // Rotating a piece that is still moving is ignored and counts no move.
-            if (piece.IsTweening)
+            // Rotating a piece that is still moving, or once the puzzle is solved, is ignored and
+            // counts no move.
+            if (piece.IsTweening || _puzzleData.Completed)
             {
                 return;
             }
@@ -507,9 +508,9 @@ namespace FENVIBEX.MoM
 
         private void OnHoverPiece(PipePuzzlePiece puzzlePiece)
         {
-            // A hover counts as a swap target only while a piece is selected and the hovered piece
-            // is swappable.
-            if (puzzlePiece == null || !puzzlePiece.IsSwappablePiece || _curSelectedPiece == null)
+            // A hover counts as a swap target only while a piece is selected, the hovered piece is
+            // swappable and the puzzle is not yet solved.
+            if (puzzlePiece == null || !puzzlePiece.IsSwappablePiece || _curSelectedPiece == null || _puzzleData.Completed)
             {
                 _curHighlightedPiece = null;
                 _swapHighlight.gameObject.SetActive(false);

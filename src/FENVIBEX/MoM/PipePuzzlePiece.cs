@@ -170,9 +170,9 @@ namespace FENVIBEX.MoM
                 return;
             }
 
-            // When the drag leaves onto something that is not a tile, HoverPiece receives null to
-            // clear the hover target.
-            var hoveredPuzzlePiece = UICamera.hoveredObject.GetComponent<PipePuzzlePiece>();
+            // When the drag leaves onto something that is not a tile, or onto nothing, HoverPiece
+            // receives null to clear the hover target.
+            var hoveredPuzzlePiece = UICamera.hoveredObject != null ? UICamera.hoveredObject.GetComponent<PipePuzzlePiece>() : null;
             if (hoveredPuzzlePiece == null)
             {
                 HoverPiece(null);

@@ -100,7 +100,7 @@ namespace FENVIBEX.MoM
 			if(initialData.NumberOfSymbols < 6) 
 			{
 				// No point in figuring out a start index if we have all the elements of the dial
-				startIndex = Random.Range(0, initialData.NumberOfSymbols);
+				startIndex = Random.Range(0, _dialSize);
 			}
 
 			// Build out our number of Symbols we intend to have (based off of initial data)

@@ -105,8 +105,8 @@ namespace FENVIBEX.MoM
         {
             yield return StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(ViewTween));
             // The closed event fires only after the reverse tween ends, and it passes the
-            // completion state.
-            PuzzleClosedEvent(_rotatePuzzle.IsComplete);
+            // completion state (not complete when no puzzle was created).
+            PuzzleClosedEvent(_rotatePuzzle != null && _rotatePuzzle.IsComplete);
         }
     }
 }

@@ -90,15 +90,15 @@ namespace FENVIBEX.MoM.Actions
 				_data.AbilityType = this.AbilityType;
 				_data.PuzzleSkin = this.PuzzleSkin;
 
-				// A saved entry for this action takes priority. Only without one is a new solution
-				// made and registered.
+				// A saved entry for this action takes priority. Only without one, or when it
+				// holds no solution or history, is a new solution made (and registered, if new).
 				var lookup = MoM_PuzzleManager.GetSavedPuzzle(this);
 				if(lookup is SavedPuzzleCode)
 				{
 					SavedPuzzleCode d = lookup as SavedPuzzleCode;
 					InitializeData(d);
 				}
-				else
+				if(_data.PuzzleSolution == null)
 				{
 					_data.GuessHistory = new List<CodePuzzleGuessAttempt.CodePuzzleGuessData>();
 					_data.Completed = false;

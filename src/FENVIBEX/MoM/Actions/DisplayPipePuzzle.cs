@@ -95,11 +95,12 @@ namespace FENVIBEX.MoM.Actions
 			
 				PipePuzzleModel randomPuzzle = MoMDBManager.DB.GetRandomPipePuzzle(this.DifficultyMin, this.DifficultyMax);
 			
-				// When no puzzle matches, the action closes as not solved and nothing is
-				// registered.
+				// When no puzzle matches, the action closes as not solved, nothing is registered
+				// and no data is kept, so no puzzle opens and the next entry draws again.
 				if(randomPuzzle == null)
 				{
 					//No puzzle with the right parameters could be found ><
+					_data = null;
 					OnPuzzleClosed(false);
 					return;
 				}
@@ -117,6 +118,9 @@ namespace FENVIBEX.MoM.Actions
 		
 		protected override void StartPuzzle()
 		{
+			if(_data == null)
+				return;
+
 			// Multi-touch is switched off before the puzzle view opens, so the puzzle receives
 			// single touches only.
 			Input.multiTouchEnabled = false;
