@@ -177,8 +177,9 @@ public class UIDraggableCameraNew : MonoBehaviour
 			else if (mMomentum.magnitude > 0.01f)
 			{
 				// Returning here skips the unconditional dampening below, so momentum is only
-				// dampened once per frame.
+				// dampened once per frame; scroll momentum still decays as it does below.
 				CameraController.Drag(NGUIMath.SpringDampen(ref mMomentum, 9f, delta));
+				mScrollMomentum = NGUIMath.SpringLerp(mScrollMomentum, 0f, 20f, delta);
 				return;
 			}
 		}

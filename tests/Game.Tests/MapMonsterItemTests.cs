@@ -84,6 +84,15 @@ public class MapMonsterItemTests
 		UICamera.HostScroll(null, -1f);
 		Player.Settle();
 		Assert.True(CameraController.ZoomPercentage < 1f && cameraParent.position.z < near);
+		// A scroll while a released pan still drifts zooms as far as the same scroll at rest.
+		float atRest = CameraController.ZoomPercentage;
+		CameraController.ForceZoom(1f);
+		UICamera.HostDrag(null, new Vector2(-100f, 0f));
+		UICamera.HostDrag(null, new Vector2(-100f, 0f));
+		UICamera.HostPress(null, false);
+		UICamera.HostScroll(null, -1f);
+		Player.Settle();
+		Assert.Equal(atRest, CameraController.ZoomPercentage, 2);
 		CameraController.ForceZoom(-3f);
 		Assert.Equal(0f, CameraController.ZoomPercentage);
 
