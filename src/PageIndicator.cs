@@ -69,10 +69,11 @@ public class PageIndicator : MonoBehaviour
         if (IndicatorType == PageIndicatorType.Pips)
         {
             // With zero or one page the pips, highlight and arrows are hidden because there is
-            // nothing to page through; _curPageLength is left unchanged.
+            // nothing to page through; the count is kept so a later count rebuilds the pips.
             if (numOfPages == 1 || numOfPages == 0)
             {
                 DestroyPipIndicators();
+                _curPageLength = numOfPages;
                 TogglePageArrows(false);
                 SpriteHighlight.alpha = 0;
                 return;
@@ -130,6 +131,7 @@ public class PageIndicator : MonoBehaviour
 				// Entries are assumed non-null here, unlike in SetIndicatorsVisible.
 				GameObject.Destroy(EmptyPageSprites[i].gameObject);
 			}
+			EmptyPageSprites = null;
 		}
 	}
 	
