@@ -120,6 +120,7 @@ public class Credits : MonoBehaviour
 		{
 			return;
 		}
+		_isHiding = true;
 		AudioController.PlaySound(SoundID.UI_Button1);
 		StartCoroutine(CoroutineHide());
 	}

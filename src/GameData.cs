@@ -129,9 +129,11 @@ public class GameData : SingletonBehaviour<GameData>
 			{
 				return;
 			}
-			// Needs s_model to be set whenever the instance exists, because s_model is written
-			// before the FSM variable.
-			s_model.TotalThreat = value;
+			// s_model is written before the FSM variable; with no model yet only the FSM variable is.
+			if (s_model != null)
+			{
+				s_model.TotalThreat = value;
+			}
 			if (gameData._cachedTotalThreat == null)
 			{
 				gameData._cachedTotalThreat = PlayMakerGlobals.Instance.Variables.GetFsmInt("TotalThreat");
@@ -166,7 +168,10 @@ public class GameData : SingletonBehaviour<GameData>
 			{
 				return;
 			}
-			s_model.UnspentThreat = value;
+			if (s_model != null)
+			{
+				s_model.UnspentThreat = value;
+			}
 			if (gameData._cachedUnspentThreat == null)
 			{
 				gameData._cachedUnspentThreat = PlayMakerGlobals.Instance.Variables.GetFsmInt("UnspentThreat");
@@ -324,9 +329,11 @@ public class GameData : SingletonBehaviour<GameData>
 					stringBuilder.AppendFormat("{0},", GameData.s_model.Investigators[i].Id);
 				}
 			}
-			// Removes the trailing comma. With no non-null investigators the builder is empty, and
-			// this throws.
-			stringBuilder.Remove(stringBuilder.Length - 1, 1);
+			// Removes the trailing comma. With no non-null investigators the builder stays empty.
+			if (stringBuilder.Length > 0)
+			{
+				stringBuilder.Remove(stringBuilder.Length - 1, 1);
+			}
 			GameData.s_model.InvestigatorIds = stringBuilder.ToString();
 		}
 		GameData.WriteGameDataToDisk(GameData.s_model, GameData.GameDataPath);
@@ -427,7 +434,10 @@ public class GameData : SingletonBehaviour<GameData>
 		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
 		if (gameData != null)
 		{
-			s_model.Round = value;
+			if (s_model != null)
+			{
+				s_model.Round = value;
+			}
 			if (notifyChange && gameData.RoundChanged != null)
 			{
 				gameData.RoundChanged(value);
@@ -562,8 +572,8 @@ public class GameData : SingletonBehaviour<GameData>
 							text = text + investigatorModel.Id + ",";
 						}
 					}
-					// When no name matches, text is empty and Substring throws.
-					text = text.Substring(0, text.Length - 1);
+					// When no name matches, text stays empty.
+					text = text.TrimEnd(',');
 				}
 				gameDataModel.InvestigatorIds = text;
 			}

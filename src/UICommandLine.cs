@@ -124,6 +124,7 @@ public class UICommandLine : MonoBehaviour
 						{
 							return "Successfully spawned a " + monsterModel.name;
 						}
+						return "Unable to spawn a " + monsterModel.name;
 					}
 				}
 			}
@@ -161,6 +162,10 @@ public class UICommandLine : MonoBehaviour
 					if(int.TryParse(args[1], out showDebug))
 					{
 						FENVIBEX.MoM.MoM_GameViewManager.ShowDebugInfo = (showDebug > 0);
+					}
+					else
+					{
+						return string.Format("Unable to read {0} as a number.", args[1]);
 					}
 				}
 			}
