@@ -64,6 +64,28 @@ public class NewGameFlowTests
 		// With one investigator the typed Next refuses as its button would.
 		Assert.Contains("[player] ButtonNext is not available", Player.Type("SetupViewController.ContinueFromInvestigator"));
 		Assert.False(Play.Find<SetupStartingItems>().gameObject.activeSelf);
+
+		// A sixth investigator finds every seat full and is not counted: with four taken out again one is left, and Next stays off.
+		for (int i = 2; i <= 6; i++)
+		{
+			UICamera.HostClick(slots[i].MyButton.gameObject);
+		}
+		Assert.All(manager.PartyInvestigators, s => Assert.True(s.isSelected));
+		for (int i = 0; i < 4; i++)
+		{
+			UICamera.HostClick(manager.PartyInvestigators[i].MyButton.gameObject);
+		}
+		Assert.False(manager.ButtonNext.isEnabled);
+
+		// Back at the title and in again, the rebuilt list starts with an empty party and Next off.
+		UICamera.HostClick(slots[2].MyButton.gameObject);
+		Assert.True(manager.ButtonNext.isEnabled);
+		Player.Type("SetupViewController.BackFromInvestigator");
+		Player.Type("TransitionController.TransitionToTitle");
+		Player.Type("TransitionController.TransitionToSetup");
+		Player.Type("SetupViewController.ContinueFromScenario");
+		Assert.All(manager.PartyInvestigators, s => Assert.False(s.isSelected));
+		Assert.False(manager.ButtonNext.isEnabled);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -127,7 +127,8 @@ namespace FENVIBEX.MoM
 			InvPageIndicator.Initialize(ScrollViewChildren.Count);
 
 
-			// Empties every party seat on rebuild. _curNumSelected is not reset here.
+			// Empties every party seat on rebuild, and the selected count with them.
+			_curNumSelected = 0;
 			foreach (InvestigatorPartySlot partySlot in PartyInvestigators) {
 				partySlot.Unload();
 				RegisterPartySlot(partySlot);
@@ -282,20 +283,20 @@ namespace FENVIBEX.MoM
 
 			AudioController.PlaySound(SoundID.UI_Button2);
 
-			// The count goes up even when every seat is full and the loop below finds no free
-			// seat.
-			_curNumSelected++;
-
-			if (_curNumSelected >= 2) {
-				ButtonNext.isEnabled = true;
-			} else {
-				ButtonNext.isEnabled = false;
-			}
-
 			for (int i = 0; i < PartyInvestigators.Length; i++) {
 				// Fills the first free seat in array order and dims the chosen portrait to 0.3
 				// grey.
 				if (!PartyInvestigators[i].isSelected) {
+					// The count goes up only when a free seat takes the investigator; with every
+					// seat full the tap adds no one.
+					_curNumSelected++;
+
+					if (_curNumSelected >= 2) {
+						ButtonNext.isEnabled = true;
+					} else {
+						ButtonNext.isEnabled = false;
+					}
+
 					PartyInvestigators[i].Load(newInvestigator);
 					newInvestigator.InvestigatorPortrait.color = new Color(0.3f, 0.3f, 0.3f);
 					newInvestigator.InvestigatorFrame.color = new Color(0.3f, 0.3f, 0.3f);
