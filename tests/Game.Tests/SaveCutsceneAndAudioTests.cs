@@ -31,7 +31,7 @@ public class SaveCutsceneAndAudioTests
 		return Path.Combine(Application.persistentDataPath, "SavedGame");
 	}
 
-	// Play.NewGame's taps up to its prologue: title → setup → the Manor → two investigators → loading screen → tap.
+	// Play.NewGame's taps up to its prologue: title → setup → the Manor → two investigators → loading screen → a tap on Begin, given twice before the scene changes.
 	static string NewGame()
 	{
 		Boot();
@@ -44,6 +44,7 @@ public class SaveCutsceneAndAudioTests
 		Player.Type("SetupViewController.ContinueFromInvestigator");
 		Player.Type("TransitionController.TransitionToLoadingScreen");
 		Assert.NotNull(Play.Find<TransitionController>().TextureBackground.mainTexture);
+		Play.Find<TransitionController>().LoadGameScene();
 		return Player.Type("TransitionController.LoadGameScene");
 	}
 
@@ -65,6 +66,7 @@ public class SaveCutsceneAndAudioTests
 
 		Player.Type("MoM_CutsceneController.OnCutsceneTapped");
 		Assert.False(CutscenePlaying());
+		// Begin was tapped twice before the scene changed: the game begins once.
 		(string name, Dictionary<string, object> data) started = Host.AnalyticsEvents.Single(e => e.name == "StartNewScenario");
 		Assert.Equal("MNR", started.data["Scenario"]);
 		Assert.Equal(GameData.ScenarioVariant.SceneName, started.data["Variant"]);

@@ -138,9 +138,10 @@ namespace FENVIBEX.MoM
 
 		private IEnumerator CoroutineLoadGameScene()
 		{
-			// The same check repeats here because the coroutine can be started more than once
-			// before the scene changes.
+			// The first run clears the flag, so a second tap before the scene changes starts
+			// nothing.
 			if ( _loadingCompleted ) {
+				_loadingCompleted = false;
 				// A new game fades to black and begins with its prologue, while a saved game has
 				// already begun during preload.
 				if ( !GameData.IsSavedGame ) {
