@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using FENVIBEX.Common;
 using FENVIBEX.MoM;
@@ -346,6 +347,21 @@ public class MapMonsterItemTests
 		Assert.True(spawned == null);
 		Assert.Equal(copies, Left(hound));
 		Assert.Equal(0, GameData.MonsterCount);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AMonsterAndAnItemTheSceneHoldsWithNoModelYetAreSavedWithTheGame()
+	{
+		InGame();
+		GameMap.PlaceNode<MoM_NodeMonster>("Unset monster", Hall, Vector3.zero);
+		MoM_NodeItem item = GameMap.PlaceNode<MoM_NodeItem>("Unset item", Hall, Vector3.zero);
+		SceneKit.Set(item, "_interactions", new MoM_NodeItem.InteractionOption[0]);
+		Player.Settle();
+		string save = Path.Combine(Application.persistentDataPath, "SavedGame", "MoM_SaveGame");
+		File.Delete(save);
+		Player.Type("cl_save");
+		Assert.True(File.Exists(save));
 		Assert.Empty(Host.Exceptions);
 	}
 

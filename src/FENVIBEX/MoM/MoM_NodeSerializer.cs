@@ -228,7 +228,7 @@ namespace FENVIBEX.MoM
                     serializedMonster.MaxDamage = monster.Toughness;
                     serializedMonster.Cooldown = monster.Cooldown;
                     serializedMonster.WasGenerated = monster.WasGenerated;
-                    serializedMonster.MonsterName = monster.MonsterName.Key;
+                    serializedMonster.MonsterName = monster.MonsterName != null ? monster.MonsterName.Key : null;
                 }
             }
             else if (_serializedNode is MoM_SavedNodeItem)
@@ -261,7 +261,7 @@ namespace FENVIBEX.MoM
                     // manager.
                     itemData.HasBeenCollected = Manager<MoM_NodeItem>.FindItem(item => item == itemNode) != null;
 
-                    itemData.ItemName = itemNode.ItemName.Key;
+                    itemData.ItemName = itemNode.ItemName != null ? itemNode.ItemName.Key : null;
                     for (int i = 0, cap = itemData.InteractionKeys.Length; i < cap; ++i)
                     {
                         itemData.InteractionKeys[i] = null;
