@@ -28,8 +28,7 @@ namespace FENVIBEX.MoM
                 return 0;
             }
 
-            // thisRoundOnly is ignored here, so the count always comes from the all-time set.
-            return i._setAllFlaredRooms.Count;
+            return thisRoundOnly ? i._currentRooms.Count : i._setAllFlaredRooms.Count;
         }
 
         /// <summary>
