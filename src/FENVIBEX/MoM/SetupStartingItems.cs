@@ -128,8 +128,8 @@ namespace FENVIBEX.MoM
 				return ( itemB.Name == null ) ? 0 : 1;
 			}
 
-			if ( itemB == null )
-				return ( itemA == null ) ? 0 : -1;
+			if ( itemB.Name == null )
+				return ( itemA.Name == null ) ? 0 : -1;
 
 			// Names are compared as localized text, so the order depends on the current language.
 			return string.Compare(Localization.Get(itemA.Name.Key), Localization.Get(itemB.Name.Key));
