@@ -238,6 +238,21 @@ public class TitleJobsTests
 	}
 
 	[Fact]
+	public void NextWithNoOwnedVariantToPickBeginsNothingAndLeavesInputFree()
+	{
+		Boot();
+		SetupOn("SCENARIO_OBSERVATORY");
+		Player.Type("SetupViewController.ContinueFromScenario");
+		foreach (InvestigatorSelectionSlot slot in Play.All<InvestigatorSelectionSlot>().Take(2))
+		{
+			UICamera.HostClick(slot.MyButton.gameObject);
+		}
+		Player.Type("SetupViewController.ContinueFromInvestigator");
+		Assert.Null(GameData.ScenarioVariant);
+		Assert.False(Get<SetupViewController>().BlockInput.activeSelf);
+	}
+
+	[Fact]
 	public void CollectionTogglesAProductSavesItAndUnlocksWhatItHolds()
 	{
 		Boot();

@@ -157,18 +157,20 @@ namespace FENVIBEX.MoM {
 			if (scenario == null)
 			{
 				DebugBehaviour.LogError("Null scenario selected");
+				BlockInput.SetActive( false );
 				yield break;
 			}
 
 			ScenarioVariant variant = SelectedVariant;
 			// A missing selection or the "Random Variant" entry picks among owned variants only;
-			// an empty choice aborts with input still blocked.
+			// an empty choice aborts and allows input again.
 			if ( variant == null || variant.name == "Random Variant" )
 			{
 				variant = FENVIBEXTools.GetRandomElement(FindPossibleVariants(scenario));
 				if (variant == null)
 				{
 					DebugBehaviour.LogError("Null variant selected for scenario: " + scenario);
+					BlockInput.SetActive( false );
 					yield break;
 				}
 			}
