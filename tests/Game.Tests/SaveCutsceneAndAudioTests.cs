@@ -31,8 +31,8 @@ public class SaveCutsceneAndAudioTests
 		return Path.Combine(Application.persistentDataPath, "SavedGame");
 	}
 
-	// Play.NewGame's taps up to its prologue: title → setup → the Manor → two investigators → loading screen → a tap on Begin, given twice before the scene changes.
-	static string NewGame()
+	// Play.NewGame's taps up to its prologue: title → setup → the Manor → two investigators → loading screen → (beforeTap) → a tap on Begin, given twice before the scene changes.
+	static string NewGame(Action beforeTap = null)
 	{
 		Boot();
 		Player.Type("TransitionController.TransitionToSetup");
@@ -44,6 +44,7 @@ public class SaveCutsceneAndAudioTests
 		Player.Type("SetupViewController.ContinueFromInvestigator");
 		Player.Type("TransitionController.TransitionToLoadingScreen");
 		Assert.NotNull(Play.Find<TransitionController>().TextureBackground.mainTexture);
+		beforeTap?.Invoke();
 		Play.Find<TransitionController>().LoadGameScene();
 		return Player.Type("TransitionController.LoadGameScene");
 	}
@@ -70,6 +71,16 @@ public class SaveCutsceneAndAudioTests
 		(string name, Dictionary<string, object> data) started = Host.AnalyticsEvents.Single(e => e.name == "StartNewScenario");
 		Assert.Equal("MNR", started.data["Scenario"]);
 		Assert.Equal(GameData.ScenarioVariant.SceneName, started.data["Variant"]);
+	}
+
+	[Fact]
+	public void APrologueWhosePrefabIsMissingIsPassedOverAndTheGameBegins()
+	{
+		Fresh.Engine();
+		NewGame(() => Scenes.Prefabs.Remove(MoM_CutsceneController.GetPrefabResourcePathForCutscene(GameData.Scenario.PrologueCutscene)));
+		Assert.Single(Host.AnalyticsEvents, e => e.name == "StartNewScenario");
+		Assert.Equal(GamePhase.Setup, GameController.CurrentPhase);
+		Assert.Empty(Host.Exceptions);
 	}
 
 	static bool CutscenePlaying()

@@ -126,8 +126,9 @@ namespace FENVIBEX.MoM
 			// No asset found.
 			if ( newPrefab == null )
 			{
-				// Likewise this only waits a frame; a null prefab still reaches AddChild.
-				yield return null;
+				// Nothing to show: the cutscene ends as a tap past it would end it.
+				OnExitCutscene();
+				yield break;
 			}
 			
 			// Create our scenario cutscene.
