@@ -194,6 +194,8 @@ namespace FENVIBEX.MoM
 												 newCutsceneComponent.CutsceneAudioName,
 												 "EN" );
 
+						// The localized bundle is released before its name gives way to the English one.
+						AssetBundleManager.UnloadAssetBundle( _assetBundleName );
 						_assetBundleName = GetAudioAssetBundleName( ( isCutsceneGameOver ? null : GameData.Scenario ), "EN" );
 
 						abRequest = AssetBundleManager.LoadAssetAsync( _assetBundleName, clipName, typeof( AudioClip ) );
