@@ -28,8 +28,8 @@ namespace FENVIBEX.MoM
 		}
 
 		/// <summary>
-		/// The static data is reused for every save, so keys that are not rewritten, such as the
-		/// objective key, keep values from earlier saves.
+		/// The static data is reused for every save, so a key that a save does not rewrite keeps
+		/// its value from an earlier save.
 		/// </summary>
 		private static MoM_SerializedGame s_MoMData = null;
 		private static MoM_MythosManagerSerializer s_mythosSerializer = null;
@@ -71,6 +71,10 @@ namespace FENVIBEX.MoM
 			if(GameController.CurrentObjective != null)
 			{
 				s_MoMData.CurrentObjectiveKey = GameController.CurrentObjective.Key;
+			}
+			else
+			{
+				s_MoMData.CurrentObjectiveKey = null;
 			}
 
 			s_MoMData.WinCutsceneId = (int)GameController.CurrentWinCutscene;
