@@ -22,12 +22,12 @@ namespace FENVIBEX.MoM
                     DebugBehaviour.LogError("No tiles found for map");
                     return;
                 }
+            }
 
-                if (_nodes == null)
-                {
-                    DebugBehaviour.LogError("No nodes found for map");
-                    return;
-                }
+            if (_nodes == null)
+            {
+                DebugBehaviour.LogError("No nodes found for map");
+                return;
             }
 
             for (int i = 0; i < _tiles.Length; ++i)
