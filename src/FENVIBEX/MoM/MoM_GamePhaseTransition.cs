@@ -27,8 +27,7 @@ namespace FENVIBEX.MoM
 
 		private void Awake()
 		{
-			// The textures are freed in OnDestroy. This list is never filled, so nothing is
-			// unloaded there.
+			// The investigator card textures loaded in Start are kept here and freed in OnDestroy.
 			this._investigatorTextures = new List<Texture2D>(6);
 		}
 
@@ -62,7 +61,9 @@ namespace FENVIBEX.MoM
 				{
 					yield break;
 				}
-				cardTexture.mainTexture = MoM_InvestigatorManager.Investigators[i].LoadImage();
+				Texture2D image = MoM_InvestigatorManager.Investigators[i].LoadImage();
+				this._investigatorTextures.Add(image);
+				cardTexture.mainTexture = image;
 			}
 			this.InvestigatorTable.Reposition();
 			yield break;
