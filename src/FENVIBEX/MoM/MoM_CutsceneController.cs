@@ -130,8 +130,9 @@ namespace FENVIBEX.MoM
 			// No asset found.
 			if ( newPrefab == null )
 			{
-				// Likewise this only waits a frame; a null prefab still reaches AddChild.
-				yield return null;
+				// Nothing to show: the cutscene ends as a tap past it would end it.
+				OnExitCutscene();
+				yield break;
 			}
 			
 			// Create our scenario cutscene.
@@ -197,6 +198,8 @@ namespace FENVIBEX.MoM
 												 newCutsceneComponent.CutsceneAudioName,
 												 "EN" );
 
+						// The localized bundle is released before its name gives way to the English one.
+						AssetBundleManager.UnloadAssetBundle( _assetBundleName );
 						_assetBundleName = GetAudioAssetBundleName( ( isCutsceneGameOver ? null : GameData.Scenario ), "EN" );
 
 						abRequest = AssetBundleManager.LoadAssetAsync( _assetBundleName, clipName, typeof( AudioClip ) );
