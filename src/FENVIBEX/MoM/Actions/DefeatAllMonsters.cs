@@ -34,11 +34,11 @@ namespace FENVIBEX.MoM.Actions
 				// The loop relies on RemoveItem lowering Count, so index 0 is taken on every pass.
 				MoM_NodeMonster curMonster = Manager<MoM_NodeMonster>.GetItemAtIndex(0);
 
+				// This should trigger the death of the monster; a destroyed one is only taken out
+				Manager<MoM_NodeMonster>.RemoveItem(curMonster);
+
 				if(curMonster != null)
 				{
-					// This should trigger the death of the monster
-					Manager<MoM_NodeMonster>.RemoveItem(curMonster);
-
 					// Wait for the monster to fully finish the death sequence
 					while(curMonster != null && curMonster.IsExecutingDeathSequence)
 					{

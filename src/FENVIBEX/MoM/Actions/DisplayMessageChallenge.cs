@@ -57,11 +57,11 @@ namespace FENVIBEX.MoM.Actions
 		/// <summary>
 		/// Picks the first pair whose Sum is at or above the running sum, so pairs belong in
 		/// ascending order. Example: thresholds 2, 5, 8 and sum 6 give the event paired with 8. A
-		/// sum above every threshold falls through to the last pair.
+		/// sum above every threshold falls through to the last pair; no pairs give no event.
 		/// </summary>
 		public static FsmEvent GetResultEvent(ChallengeResultPairs[] pairs, int sum)
 		{
-			if(pairs != null)
+			if(pairs != null && pairs.Length > 0)
 			{
 				for(int i = 0; i < pairs.Length; ++i)
 				{

@@ -22,13 +22,14 @@ namespace FENVIBEX.MoM.Actions
 
 		
 		/// <summary>
-		/// A null Monster variable finishes the action without running an attack sequence.
+		/// A Monster variable that is null or holds no monster finishes the action without running
+		/// an attack sequence.
 		/// </summary>
 		public override void OnEnter() 
 		{
-			if(Monster != null) 
+			_monsterNode = Monster != null ? Monster.Value as MoM_NodeMonster : null;
+			if(_monsterNode != null) 
 			{
-				_monsterNode = Monster.Value as MoM_NodeMonster;
 				Fsm.Owner.StartCoroutine(CoroutineDisplayMonsterMovementSequence());
 			}
 			else

@@ -11,15 +11,19 @@ namespace FENVIBEX.MoM.Actions
 		protected MoM_NodeItem _item;
 
 		/// <summary>
-		/// PerformAction runs only when the item object carries a MoM_NodeItem.
+		/// PerformAction runs only when the item object carries a MoM_NodeItem. The action finishes
+		/// either way.
 		/// </summary>
 		public override void OnEnter()
 		{
-			if( Item == null || Item.Value == null ) return;
+			if( Item == null || Item.Value == null )
+			{
+				Finish();
+				return;
+			}
 
-			// The component is looked up once and cached. Later entries reuse it even if Item
-			// changes.
-			if( _item == null )
+			// The component is cached, and looked up again when Item points to another object.
+			if( _item == null || _item.gameObject != Item.Value )
 			{
 				_item = Item.Value.GetComponent< MoM_NodeItem >();
 			}

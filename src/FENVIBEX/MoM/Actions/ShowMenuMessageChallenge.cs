@@ -69,9 +69,9 @@ namespace FENVIBEX.MoM.Actions
 			MoM_MasterMessageCache.AddMessage( GameData.Round, this.Message );
 			this.ReleaseLocks();
 
-			// The final sum picks the event from ResultPairs. With no match, the state finishes
-			// without firing an event.
-			var resultEvent = DisplayMessageChallenge.GetResultEvent( this.ResultPairs, this.Sum.Value );
+			// The final sum (0 with no Sum variable) picks the event from ResultPairs. With no match,
+			// the state finishes without firing an event.
+			var resultEvent = DisplayMessageChallenge.GetResultEvent( this.ResultPairs, this.Sum != null ? this.Sum.Value : 0 );
 			if( resultEvent != null )
 			{
 				Fsm.Event( resultEvent );

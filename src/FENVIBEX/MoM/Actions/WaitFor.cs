@@ -64,6 +64,12 @@ namespace FENVIBEX.MoM.Actions
             }
         }
 
+        public override void OnExit()
+        {
+            // A state left before the condition holds stops receiving counter changes.
+            UnregisterHandler();
+        }
+
         private void RegisterHandler()
         {
             // Only four targets have change events. PlayerCount and ActivatingMonsterCount get no

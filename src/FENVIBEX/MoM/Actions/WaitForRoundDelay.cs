@@ -43,6 +43,7 @@ namespace FENVIBEX.MoM.Actions
                 }
                 else
                 {
+                    _currentRound = GameData.Round;
                     RegisterHandler();
                 }
             }
@@ -63,10 +64,9 @@ namespace FENVIBEX.MoM.Actions
         {
             if (Delay != null)
             {
-                // This counts down the FsmInt itself, so the delay is consumed. With Delay 2, it
-                // reaches 0 after two round changes, and the variable holds 0 afterwards.
-                this.Delay.Value--;
-                if (this.Delay.Value <= 0)
+                // The rounds are counted from the round at entry, so Delay itself stays as set.
+                // With Delay 2 entered in round 3, the wait is over when the round becomes 5.
+                if (changed - _currentRound >= this.Delay.Value)
                 {
                     // Stop receiving round changes once the wait is over.
                     UnregisterHandler();
@@ -80,6 +80,12 @@ namespace FENVIBEX.MoM.Actions
                     }
                 }
             }
+        }
+
+        public override void OnExit()
+        {
+            // A state left before the wait is over stops receiving round changes.
+            UnregisterHandler();
         }
 
         private void RegisterHandler()

@@ -61,6 +61,12 @@ namespace HutongGames.PlayMaker.Actions
             }
         }
 
+        public override void OnExit()
+        {
+            // A state left before the condition holds stops receiving counter changes.
+            UnregisterHandler();
+        }
+
         private void RegisterHandler()
         {
             // Only Round, MonsterCount, TotalThreat and UnspentThreat subscribe. For PlayerCount

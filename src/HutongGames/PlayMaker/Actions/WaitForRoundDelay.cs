@@ -30,6 +30,12 @@ namespace HutongGames.PlayMaker.Actions
             _currentRound = GameData.Round;
             // EqualTo means only the exact target round completes the wait.
             _condition = ConditionFactory.GetCondition(ConditionTarget.Round, ConditionOperator.EqualTo);
+            // With Delay 0 the target is the round at entry, which no round change brings, so it is
+            // checked at once.
+            if (Delay.Value == 0)
+            {
+                OnIntVarChanged(_currentRound);
+            }
         }
 
         public void OnIntVarChanged(int changed)
@@ -47,6 +53,12 @@ namespace HutongGames.PlayMaker.Actions
             {
                 UnityEngine.Debug.Log("Condition not satisfied we keep waiting.");
             }
+        }
+
+        public override void OnExit()
+        {
+            // A state left before the target round stops receiving round changes.
+            UnregisterHandler();
         }
 
         private void RegisterHandler()
