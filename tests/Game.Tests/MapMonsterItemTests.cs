@@ -260,7 +260,8 @@ public class MapMonsterItemTests
 		PlayMakerFSM story = Story(
 			State("Spawn", "NEXT", "Mark", new SpawnMonster { RequiredTraits = MonsterTraits.Humanoid, ExcludeTraits = MonsterTraits.Undead, Message = NameOfMostRecent() }),
 			State("Mark", "FINISHED", "Activate", new AssignMonsterID { MonsterID = MoM_NodeMonster.TokenType.Blue }, new SetMonsterHP { HitPoints = new FsmInt(9) }, new AddActivationDelay { Delay = new FsmInt(1) }, new ChangeMonsterCooldowns { Delta = new FsmInt(-1) }),
-			State("Activate", "FINISHED", "Done", new DisplayMonsterActivations { fsmTemplateControl = new FsmTemplateControl { fsmTemplate = activation } }),
+			State("Activate", "FINISHED", "Unset", new DisplayMonsterActivations { fsmTemplateControl = new FsmTemplateControl { fsmTemplate = activation } }),
+			State("Unset", "FINISHED", "Done", new DisplayMonsterMovementSequence { Monster = new FsmObject() }),
 			State("Done"));
 		string shown = Player.Type("MoM_MessagePopup.OnContinue");
 		MoM_NodeMonster monster = MoM_MonsterManager.MostRecentMonster;
@@ -350,6 +351,19 @@ public class MapMonsterItemTests
 	}
 
 	[Fact]
+	public void DefeatAllMonstersTakesOutAListedMonsterWhoseObjectIsGone()
+	{
+		InGame();
+		Hall.Reveal(true, false);
+		Object.Destroy(PlacedMonster(Monster("MON_HOODED_ZEALOT")).gameObject);
+		Player.Settle();
+		PlayMakerFSM story = Story(State("Defeat", "FINISHED", "Done", new DefeatAllMonsters()), State("Done"));
+		Assert.Equal("Done", story.ActiveStateName);
+		Assert.Equal(0, GameData.MonsterCount);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
 	public void ItemsSpawnOrAreCollectedIntoTheItemMenuAndASelectionActivatesThem()
 	{
 		InGame();
@@ -373,6 +387,34 @@ public class MapMonsterItemTests
 		Play.Click((Component)SceneKit.Get(Play.Find<MoM_GameViewManager>(), "_buttonItemsMenu"));
 		UICamera.HostClick(Play.All<MoM_ItemMiniView>().Single(v => v.Model == letter).gameObject);
 		Assert.Equal("Read", letter.GetComponent<PlayMakerFSM>().ActiveStateName);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AnItemInteractionGoesToTheItemItsVariableHoldsOnEachEntryAndFinishesWithNone()
+	{
+		InGame();
+		MoM_NodeItem[] items = new[] { "ITEM_SEALED_LETTER", "ITEM_LANTERN" }.Select(name =>
+		{
+			MoM_NodeItem item = GameMap.PlaceNode<MoM_NodeItem>(name, Hall, Vector3.zero);
+			item.Initialize(MoMDBManager.DB.Items.First(i => i.name == name), false);
+			return item;
+		}).ToArray();
+		FsmTemplate template = ScriptableObject.CreateInstance<FsmTemplate>();
+		template.fsm = new Fsm { name = "Story", startState = "Set", states = new[] {
+			State("Set", "FINISHED", "Wait", new SetItemInteraction { Item = new FsmGameObject { useVariable = true, name = "Item" }, Index = 1, InteractionName = new LocalizationPacket("UI_NEXT"), EventName = new FsmString { value = "READ" } }),
+			State("Wait", "NEXT", "Set") } };
+		template.fsm.variables.gameObjectVariables = new[] { new FsmGameObject { name = "Item", value = items[0].gameObject } };
+		PlayMakerFSM story = new GameObject("Story").AddComponent<PlayMakerFSM>();
+		story.SetFsmTemplate(template);
+		Player.Settle();
+		Assert.Equal("READ", items[0].Interactions[1].EventName);
+		story.FsmVariables.FindFsmGameObject("Item").Value = items[1].gameObject;
+		story.SendEvent("NEXT");
+		Assert.Equal("READ", items[1].Interactions[1].EventName);
+		story.FsmVariables.FindFsmGameObject("Item").Value = null;
+		story.SendEvent("NEXT");
+		Assert.Equal("Wait", story.ActiveStateName);
 		Assert.Empty(Host.Exceptions);
 	}
 }

@@ -266,13 +266,14 @@ public class MythosAndMessageTests
 		PlayMakerFSM other = Fsm("Other", State("Wait", "", "GO>End") + State("End"));
 		PlayMakerFSM fsm = Fsm("Waits",
 			State("Counter", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForCounter', 'variable': { 'useVariable': true, 'name': 'N' }, 'conditionOperator': 'GreaterThan', 'value': { 'value': 4 }, 'continueEvent': " + Ev("GO") + " }", "GO>Round")
-			+ State("Round", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForRoundDelay', 'Delay': { 'value': 1 }, 'continueEvent': " + Ev("GO") + " }", "GO>Threat")
-			+ State("Threat", "{ '$type': 'FENVIBEX.MoM.Actions.WaitFor', 'target': 'UnspentThreat', 'conditionOperator': 'GreaterThanOrEqualTo', 'value': { 'value': 2 }, 'continueEvent': " + Ev("GO") + " }", "GO>New")
+			+ State("Round", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForRoundDelay', 'Delay': { 'useVariable': true, 'name': 'D' }, 'continueEvent': " + Ev("GO") + " }", "GO>Threat")
+			+ State("Threat", "{ '$type': 'FENVIBEX.MoM.Actions.WaitFor', 'target': 'UnspentThreat', 'conditionOperator': 'GreaterThanOrEqualTo', 'value': { 'value': 2 }, 'continueEvent': " + Ev("GO") + " }", "GO>Now")
+			+ State("Now", "{ '$type': 'HutongGames.PlayMaker.Actions.WaitForRoundDelay', 'Delay': { 'value': 0 }, 'continueEvent': " + Ev("GO") + " }", "GO>New")
 			+ State("New", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForNew', 'LeftSide': { 'useVariable': true, 'name': 'N' }, 'Operator': 'EqualTo', 'RightSide': { 'value': 7 }, 'ContinueEvent': " + Ev("GO") + " }", "GO>Flag")
 			+ State("Flag", "{ '$type': 'FENVIBEX.Common.Actions.WaitForFlag', 'boolVariable': { 'useVariable': true, 'name': 'B' }, 'EventToFire': " + Ev("GO") + " }", "GO>Fsm")
 			+ State("Fsm", "{ '$type': 'FENVIBEX.Common.Actions.WaitForFSM', 'FsmToYieldOn': { 'useVariable': true, 'name': 'O' } }", "FINISHED>Done")
 			+ State("Done", "", "GO>Again") + State("Again"), null,
-			"{ 'intVariables': [ { 'name': 'N', 'value': 0 } ], 'boolVariables': [ { 'name': 'B', 'value': false } ], 'gameObjectVariables': [ { 'name': 'O' } ] }".Replace('\'', '"'));
+			"{ 'intVariables': [ { 'name': 'N', 'value': 0 }, { 'name': 'D', 'value': 1 } ], 'boolVariables': [ { 'name': 'B', 'value': false } ], 'gameObjectVariables': [ { 'name': 'O' } ] }".Replace('\'', '"'));
 		fsm.FsmVariables.FindFsmGameObject("O").Value = other.gameObject;
 		Assert.Equal("Counter", fsm.ActiveStateName);
 		fsm.FsmVariables.GetFsmInt("N").Value = 5;
@@ -283,6 +284,7 @@ public class MythosAndMessageTests
 		Assert.Equal("Round", fsm.ActiveStateName);
 		Play.EndPhase();
 		Assert.Equal("Threat", fsm.ActiveStateName);
+		Assert.Equal(1, fsm.FsmVariables.GetFsmInt("D").Value);
 		GameData.AddThreat(2);
 		Assert.Equal("New", fsm.ActiveStateName);
 		fsm.FsmVariables.GetFsmInt("N").Value = 7;
@@ -296,6 +298,30 @@ public class MythosAndMessageTests
 		Assert.Equal("Done", fsm.ActiveStateName);
 
 		GameData.AddThreat(1);
+		Play.EndPhase();
+		Play.Click(Play.Popup().ButtonContinue);
+		Play.EndPhase();
+		Assert.Equal("Done", fsm.ActiveStateName);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void WaitActionsLeftByAnotherEventSendNothingLater()
+	{
+		Fresh.Engine();
+		Play.NewGame(1);
+		Play.EndPhase();
+		PlayMakerFSM fsm = Fsm("Left",
+			State("Threat", "{ '$type': 'FENVIBEX.MoM.Actions.WaitFor', 'target': 'UnspentThreat', 'conditionOperator': 'GreaterThanOrEqualTo', 'value': { 'value': 2 }, 'continueEvent': " + Ev("GO") + " }", "GO>Wrong,SKIP>OldThreat")
+			+ State("OldThreat", "{ '$type': 'HutongGames.PlayMaker.Actions.WaitFor', 'target': 'UnspentThreat', 'conditionOperator': 'GreaterThanOrEqualTo', 'value': { 'value': 2 }, 'continueEvent': " + Ev("GO") + " }", "GO>Wrong,SKIP>Round")
+			+ State("Round", "{ '$type': 'FENVIBEX.MoM.Actions.WaitForRoundDelay', 'Delay': { 'value': 1 }, 'continueEvent': " + Ev("GO") + " }", "GO>Wrong,SKIP>OldRound")
+			+ State("OldRound", "{ '$type': 'HutongGames.PlayMaker.Actions.WaitForRoundDelay', 'Delay': { 'value': 1 }, 'continueEvent': " + Ev("GO") + " }", "GO>Wrong,SKIP>Done")
+			+ State("Done", "", "GO>Wrong") + State("Wrong"));
+		for (int i = 0; i < 4; i++)
+		{
+			fsm.SendEvent("SKIP");
+		}
+		GameData.AddThreat(2);
 		Play.EndPhase();
 		Play.Click(Play.Popup().ButtonContinue);
 		Play.EndPhase();
