@@ -364,6 +364,19 @@ public class MapMonsterItemTests
 	}
 
 	[Fact]
+	public void AMonsterActionEnteredAgainActsOnTheMonsterMostRecentThen()
+	{
+		InGame();
+		Hall.Reveal(true, false);
+		MoM_NodeMonster first = PlacedMonster(Monster("MON_HOODED_ZEALOT"));
+		PlayMakerFSM story = Story(State("Mark", "FINISHED", "Wait", new SetMonsterHP { HitPoints = new FsmInt(9) }), State("Wait", "NEXT", "Mark"));
+		MoM_NodeMonster second = PlacedMonster(Monster("MON_GRAVE_HOUND"));
+		story.SendEvent("NEXT");
+		Assert.Equal(new[] { 9, 9 }, new[] { first.Toughness, second.Toughness });
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
 	public void ItemsSpawnOrAreCollectedIntoTheItemMenuAndASelectionActivatesThem()
 	{
 		InGame();

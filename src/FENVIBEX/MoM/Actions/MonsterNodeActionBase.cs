@@ -7,26 +7,24 @@ namespace FENVIBEX.MoM.Actions
 	{
 		public override void OnEnter()
 		{
-			// The target is resolved once and cached, so later entries act on the same monster.
-			if( _monster == null )
+			// The target is resolved on each entry, so a later entry acts on the monster named then.
+			if( UseMostRecent == true )
 			{
-				if( UseMostRecent == true )
+				_monster = MoM_MonsterManager.MostRecentMonster;
+			}
+			else
+			{
+				_monster = null;
+				if( MonsterNode != null && MonsterNode.Value != null )
+				{
+					_monster = MonsterNode.GetComponent< MoM_NodeMonster >();
+				}
+
+				// If the node is missing or has no MoM_NodeMonster, the most recent monster is
+				// used instead.
+				if( _monster == null )
 				{
 					_monster = MoM_MonsterManager.MostRecentMonster;
-				}
-				else
-				{
-					if( MonsterNode != null && MonsterNode.Value != null )
-					{
-						_monster = MonsterNode.GetComponent< MoM_NodeMonster >();
-					}
-
-					// If the node is missing or has no MoM_NodeMonster, the most recent monster is
-					// used instead.
-					if( _monster == null )
-					{
-						_monster = MoM_MonsterManager.MostRecentMonster;
-					}
 				}
 			}
 
