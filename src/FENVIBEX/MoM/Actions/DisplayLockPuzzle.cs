@@ -75,12 +75,13 @@ namespace FENVIBEX.MoM.Actions
 					_data.AbilityType = this.AbilityType;
 					_data.PuzzleSkin = this.PuzzleSkin;
 
-					// If no lock model falls in the difficulty range, the puzzle is reported
-					// failed at once and nothing is registered.
+					// If no lock model can be drawn, the puzzle is reported failed at once, nothing
+					// is registered and no data is kept, so no puzzle opens.
 					LockPuzzleModel curModel = MoMDBManager.DB.GetRandomLockPuzzle(this.DifficultyMin, this.DifficultyMax);
 
 					if(curModel == null)
 					{
+						_data = null;
 						this.OnPuzzleClosed(false);
 					}
 					else
@@ -99,6 +100,9 @@ namespace FENVIBEX.MoM.Actions
 
 		protected override void StartPuzzle()
 		{
+			if(_data == null)
+				return;
+
 			// Multi-touch stays off while the puzzle is open. OnPuzzleClosed turns it back on.
 			Input.multiTouchEnabled = false;
 			PuzzleViewController.StartLockPuzzle( _data, new PuzzleViewController.PuzzleClosedDelegate(OnPuzzleClosed) );

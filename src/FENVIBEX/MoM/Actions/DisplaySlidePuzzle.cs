@@ -112,11 +112,12 @@ namespace FENVIBEX.MoM.Actions
 				
 				SlidePuzzleModel randomPuzzle = MoMDBManager.DB.GetRandomSlidePuzzle (this.Size, this.DifficultyMin, this.DifficultyMax);
 				
-				// When no puzzle matches, the action closes as not solved and nothing is
-				// registered.
+				// When no puzzle matches, the action closes as not solved, nothing is registered
+				// and no data is kept, so no puzzle opens and the next entry draws again.
 				if(randomPuzzle == null)
 				{
 					//No puzzle with the right parameters could be found ><
+					_data = null;
 					OnPuzzleClosed(false);
 					return;
 				}
@@ -132,6 +133,9 @@ namespace FENVIBEX.MoM.Actions
 		
 		protected override void StartPuzzle()
 		{
+			if(_data == null)
+				return;
+
 			Input.multiTouchEnabled = false;
 			PuzzleViewController.StartPicturePuzzle (_data, OnPuzzleClosed);
 		}
