@@ -108,46 +108,46 @@ namespace FENVIBEX.MoM
             {
                 return null;
             }
-            List<MythosEventModel> list = new List<MythosEventModel>();
-            List<MythosEventModel> list2 = new List<MythosEventModel>();
-            List<MythosEventModel> list3 = new List<MythosEventModel>();
+            List<MythosEventModel> invalidPassiveEvents = new List<MythosEventModel>();
+            List<MythosEventModel> validPassiveEvents = new List<MythosEventModel>();
+            List<MythosEventModel> validThreatEvents = new List<MythosEventModel>();
             foreach (MythosEventModel current in drawCards)
             {
                 if (current.ThreatCost <= 2)
                 {
                     if (FENVIBEX.MoM.MythosEventDeckManager.IsPassiveMythosEventValid(current))
                     {
-                        list2.Add(current);
+                        validPassiveEvents.Add(current);
                     }
                     else
                     {
-                        list.Add(current);
+                        invalidPassiveEvents.Add(current);
                     }
                 }
                 else
                 {
                     if (FENVIBEX.MoM.MythosEventDeckManager.IsMythosEventModelValid(current))
                     {
-                        list3.Add(current);
+                        validThreatEvents.Add(current);
                     }
                 }
             }
             // When no card at all is left over, the random pick gets an empty list, and the
             // returned card is moved to discard, which runs into this fallback.
-            if (list3 == null || list3.Count<MythosEventModel>() == 0)
+            if (validThreatEvents == null || validThreatEvents.Count<MythosEventModel>() == 0)
             {
-                if (list2.Count > 0)
+                if (validPassiveEvents.Count > 0)
                 {
-                    mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(list2);
+                    mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(validPassiveEvents);
                 }
                 else
                 {
-                    mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(list);
+                    mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(invalidPassiveEvents);
                 }
             }
             else
             {
-                mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(list3);
+                mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(validThreatEvents);
             }
             // The chosen card goes to discard, so it cannot be drawn again until the discard pile
             // is brought back.
