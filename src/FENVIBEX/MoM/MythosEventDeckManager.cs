@@ -62,7 +62,7 @@ namespace FENVIBEX.MoM
             MythosEventModel mythosEventModel = null;
             if (drawMythosIds != null)
             {
-                List<MythosEventModel> list = new List<MythosEventModel>();
+                List<MythosEventModel> drawEvents = new List<MythosEventModel>();
                 int i = 0;
                 // Ids with no matching database event are dropped without notice, so a restored
                 // pile can come back smaller than the saved list.
@@ -71,26 +71,26 @@ namespace FENVIBEX.MoM
                     mythosEventModel = MoMDBManager.DB.MythosEvents.FirstOrDefault((MythosEventModel mythosEvent) => { return mythosEvent.Id == drawMythosIds[i]; });
                     if (mythosEventModel != null)
                     {
-                        list.Add(mythosEventModel);
+                        drawEvents.Add(mythosEventModel);
                     }
                     i++;
                 }
-                _mythosEventDeck.AddDrawCards(list);
+                _mythosEventDeck.AddDrawCards(drawEvents);
             }
             if (discardedMythosIds != null)
             {
-                List<MythosEventModel> list = new List<MythosEventModel>();
+                List<MythosEventModel> discardEvents = new List<MythosEventModel>();
                 int i = 0;
                 while (i < discardedMythosIds.Count)
                 {
                     mythosEventModel = MoMDBManager.DB.MythosEvents.FirstOrDefault((MythosEventModel mythosEvent) => { return mythosEvent.Id == discardedMythosIds[i]; });
                     if (mythosEventModel != null)
                     {
-                        list.Add(mythosEventModel);
+                        discardEvents.Add(mythosEventModel);
                     }
                     i++;
                 }
-                _mythosEventDeck.AddDiscardCards(list);
+                _mythosEventDeck.AddDiscardCards(discardEvents);
             }
         }
 
