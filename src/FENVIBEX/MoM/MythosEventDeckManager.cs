@@ -115,7 +115,7 @@ namespace FENVIBEX.MoM
             {
                 if (current.ThreatCost <= 2)
                 {
-                    if (FENVIBEX.MoM.MythosEventDeckManager.IsPassiveMythosEventValid(current))
+                    if (IsPassiveMythosEventValid(current))
                     {
                         validPassiveEvents.Add(current);
                     }
@@ -126,7 +126,7 @@ namespace FENVIBEX.MoM
                 }
                 else
                 {
-                    if (FENVIBEX.MoM.MythosEventDeckManager.IsMythosEventModelValid(current))
+                    if (IsMythosEventModelValid(current))
                     {
                         validThreatEvents.Add(current);
                     }
@@ -157,7 +157,7 @@ namespace FENVIBEX.MoM
 
         private static bool IsPassiveMythosEventValid(MythosEventModel model)
         {
-            return !(model == null) && GameData.Round >= model.RequiredRound && FENVIBEX.MoM.MythosEventDeckManager.HasProductRequirements(model) && FENVIBEX.MoM.MythosEventDeckManager.HasMonsterRequirements(model) && FENVIBEX.MoM.MythosEventDeckManager.HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(new Func<ItemModel, bool>(MoM_ItemManager.IsItemInPlay))) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(new Func<string, bool>(MoM_Globals.CheckFsmGlobalFlag)));
+            return !(model == null) && GameData.Round >= model.RequiredRound && HasProductRequirements(model) && HasMonsterRequirements(model) && HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(new Func<ItemModel, bool>(MoM_ItemManager.IsItemInPlay))) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(new Func<string, bool>(MoM_Globals.CheckFsmGlobalFlag)));
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool IsMythosEventModelValid(MythosEventModel model)
         {
-            return !(model == null) && GameData.TotalThreat >= model.RequiredTotalThreat && Mathf.Abs(Mathf.Max(model.ThreatCost, 0) - GameData.Aggression) <= 1 && GameData.Round >= model.RequiredRound && FENVIBEX.MoM.MythosEventDeckManager.HasProductRequirements(model) && FENVIBEX.MoM.MythosEventDeckManager.HasMonsterRequirements(model) && FENVIBEX.MoM.MythosEventDeckManager.HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(new Func<ItemModel, bool>(MoM_ItemManager.IsItemInPlay))) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(new Func<string, bool>(MoM_Globals.CheckFsmGlobalFlag)));
+            return !(model == null) && GameData.TotalThreat >= model.RequiredTotalThreat && Mathf.Abs(Mathf.Max(model.ThreatCost, 0) - GameData.Aggression) <= 1 && GameData.Round >= model.RequiredRound && HasProductRequirements(model) && HasMonsterRequirements(model) && HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(new Func<ItemModel, bool>(MoM_ItemManager.IsItemInPlay))) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(new Func<string, bool>(MoM_Globals.CheckFsmGlobalFlag)));
         }
 
         /// <summary>
