@@ -157,7 +157,7 @@ namespace FENVIBEX.MoM
 
         private static bool IsPassiveMythosEventValid(MythosEventModel model)
         {
-            return !(model == null) && GameData.Round >= model.RequiredRound && HasProductRequirements(model) && HasMonsterRequirements(model) && HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(MoM_ItemManager.IsItemInPlay)) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(MoM_Globals.CheckFsmGlobalFlag));
+            return model != null && GameData.Round >= model.RequiredRound && HasProductRequirements(model) && HasMonsterRequirements(model) && HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(MoM_ItemManager.IsItemInPlay)) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(MoM_Globals.CheckFsmGlobalFlag));
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool IsMythosEventModelValid(MythosEventModel model)
         {
-            return !(model == null) && GameData.TotalThreat >= model.RequiredTotalThreat && Mathf.Abs(Mathf.Max(model.ThreatCost, 0) - GameData.Aggression) <= 1 && GameData.Round >= model.RequiredRound && HasProductRequirements(model) && HasMonsterRequirements(model) && HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(MoM_ItemManager.IsItemInPlay)) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(MoM_Globals.CheckFsmGlobalFlag));
+            return model != null && GameData.TotalThreat >= model.RequiredTotalThreat && Mathf.Abs(Mathf.Max(model.ThreatCost, 0) - GameData.Aggression) <= 1 && GameData.Round >= model.RequiredRound && HasProductRequirements(model) && HasMonsterRequirements(model) && HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(MoM_ItemManager.IsItemInPlay)) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(MoM_Globals.CheckFsmGlobalFlag));
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool HasProductRequirements(MythosEventModel model)
         {
-            return !(model == null) && (model.RequiredProducts == null || UserCollectionManager.IsAllOwned(model.RequiredProducts, true));
+            return model != null && (model.RequiredProducts == null || UserCollectionManager.IsAllOwned(model.RequiredProducts, true));
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool HasMonsterRequirements(MythosEventModel model)
         {
-            return !(model == null) && (model.RequiredMonsters == null || model.RequiredMonsters.Length == 0 || !model.RequiredMonsters.All((MonsterModel monster) => { return !MoM_MonsterManager.IsMonsterInPlay(monster); })) && (model.RequiredAvailableMonsterInCollection == null || MoMDBManager.CollectionManager.GetAvailableCount(model.RequiredAvailableMonsterInCollection) <= 0) && MoMDBManager.CollectionManager.Contains(model.RequiredAvailableMonsterTraitsInCollection, model.ForbiddenAvailableMonsterTraitsInCollection);
+            return model != null && (model.RequiredMonsters == null || model.RequiredMonsters.Length == 0 || !model.RequiredMonsters.All((MonsterModel monster) => { return !MoM_MonsterManager.IsMonsterInPlay(monster); })) && (model.RequiredAvailableMonsterInCollection == null || MoMDBManager.CollectionManager.GetAvailableCount(model.RequiredAvailableMonsterInCollection) <= 0) && MoMDBManager.CollectionManager.Contains(model.RequiredAvailableMonsterTraitsInCollection, model.ForbiddenAvailableMonsterTraitsInCollection);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool HasRoomRequirements(MythosEventModel model)
         {
-            return !(model == null) && MoM_RoomManager.GetRoomCount(false) >= model.MinimumRoomCount && (model.RequiredRooms == null || model.RequiredRooms.Length == 0 || !model.RequiredRooms.All((RoomModel room) => { return !MoM_RoomManager.CheckCurrentRoom(room, false); })) && (model.RequiredRoomNames == null || model.RequiredRoomNames.Length == 0 || !model.RequiredRoomNames.All((string roomName) => { return !MoM_RoomManager.CheckCurrentRoom(roomName, false); }));
+            return model != null && MoM_RoomManager.GetRoomCount(false) >= model.MinimumRoomCount && (model.RequiredRooms == null || model.RequiredRooms.Length == 0 || !model.RequiredRooms.All((RoomModel room) => { return !MoM_RoomManager.CheckCurrentRoom(room, false); })) && (model.RequiredRoomNames == null || model.RequiredRoomNames.Length == 0 || !model.RequiredRoomNames.All((string roomName) => { return !MoM_RoomManager.CheckCurrentRoom(roomName, false); }));
         }
     }
 }
