@@ -134,7 +134,7 @@ namespace FENVIBEX.MoM
             }
             // When no card at all is left over, the random pick gets an empty list, and the
             // returned card is moved to discard, which runs into this fallback.
-            if (validThreatEvents == null || validThreatEvents.Count<MythosEventModel>() == 0)
+            if (validThreatEvents.Count == 0)
             {
                 if (validPassiveEvents.Count > 0)
                 {
