@@ -15,10 +15,6 @@ namespace FENVIBEX.MoM
 
         public DiscardDeckGeneric<MythosEventModel> _mythosEventDeck;
 
-        public MythosEventDeckManager()
-        {
-        }
-
         /// <summary>
         /// Builds the deck from the scenario's event types. With no scenario, or no types, the deck
         /// is created empty so later calls still have an object to work on.
