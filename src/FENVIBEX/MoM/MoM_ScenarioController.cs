@@ -6,10 +6,6 @@ namespace FENVIBEX.MoM
 	{
 		private PlayMakerFSM _storyFsm;
 
-		public MoM_ScenarioController()
-		{
-		}
-
 		/// <summary>
 		/// Sends BEGIN SCENARIO to a PlayMakerFSM found on the same GameObject in Initialize.
 		/// </summary>
