@@ -223,7 +223,7 @@ namespace FENVIBEX.MoM
           if (intData >= 0 && intData < MoM_InvestigatorManager.Investigators.Count)
           {
             InvestigatorModel investigator = MoM_InvestigatorManager.Investigators[intData];
-            if ((UnityEngine.Object) investigator != (UnityEngine.Object) null)
+            if (investigator != null)
             {
               str = Localization.Get(investigator.Name.Key);
               break;
@@ -235,7 +235,7 @@ namespace FENVIBEX.MoM
             break;
         case LocalizationFilterType.SpecificInvestigatorId:
           InvestigatorModel specificInvestigator = MoM_InvestigatorManager.GetInvestigator(intData);
-          if ((UnityEngine.Object) specificInvestigator != (UnityEngine.Object) null)
+          if (specificInvestigator != null)
           {
             str = Localization.Get(specificInvestigator.Name.Key);
             break;
@@ -282,7 +282,7 @@ namespace FENVIBEX.MoM
           // be found.
           result = "(Random Investigator)";
           InvestigatorModel investigatorModel = this._investigatorPool == null || this._investigatorPool.Count <= 0 ? MoM_InvestigatorManager.GetRandomInvestigator(true) : FENVIBEXTools.GetRandomElementAndRemove<InvestigatorModel>(this._investigatorPool);
-          if ((UnityEngine.Object) investigatorModel != (UnityEngine.Object) null)
+          if (investigatorModel != null)
           {
             // Stores the list position, so DecompressInsert depends on Investigators keeping its
             // order.
@@ -300,7 +300,7 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.MostRecentItem:
           result = "(Current Item)";
           MoM_NodeItem currentItem = MoM_ItemManager.CurrentItem;
-          if ((UnityEngine.Object) currentItem != (UnityEngine.Object) null)
+          if (currentItem != null)
           {
             insert.CompressedStringData = currentItem.ItemName.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -311,7 +311,7 @@ namespace FENVIBEX.MoM
             // Without a current item, this falls back to a random item and spawns it.
             result = "(Random Item)";
             itemModel = MoM_ItemManager.GetRandomItem(insert.ItemFilter, insert.IncludeItemTraits, insert.ExcludeItemTraits);
-            if ((UnityEngine.Object) itemModel != (UnityEngine.Object) null)
+            if (itemModel != null)
             {
               // Spawning is a side effect of every resolve, so resolving the same packet twice
               // spawns twice.
@@ -326,7 +326,7 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.RandomItem:
           result = "(Random Item)";
           itemModel = MoM_ItemManager.GetRandomItem(insert.ItemFilter, insert.IncludeItemTraits, insert.ExcludeItemTraits);
-          if ((UnityEngine.Object) itemModel != (UnityEngine.Object) null)
+          if (itemModel != null)
           {
             MoM_ItemManager.SpawnItem(itemModel);
             insert.CompressedStringData = itemModel.Name.Key;
@@ -338,7 +338,7 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.MostRecentMonster:
           result = "(Most Recent Monster)";
           MoM_NodeMonster mostRecentMonster = MoM_MonsterManager.MostRecentMonster;
-          if ((UnityEngine.Object) mostRecentMonster != (UnityEngine.Object) null)
+          if (mostRecentMonster != null)
           {
             insert.CompressedStringData = mostRecentMonster.MonsterName.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -349,11 +349,11 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.RandomMonster:
           result = "(Random Monster)";
           MonsterModel randomMonster = MoM_MonsterManager.GetRandomMonster(insert.IncludeMonsterTraits, insert.ExcludeMonsterTraits);
-          if ((UnityEngine.Object) randomMonster != (UnityEngine.Object) null)
+          if (randomMonster != null)
           {
             MoM_NodeMonster monster = MoM_MonsterManager.SpawnMonsterOnSpawnPoint(insert.MonsterSpawnPoint, randomMonster, (string) null);
             // The spawned monster becomes the message source only when a spawn point is set.
-            if ((UnityEngine.Object) insert.MonsterSpawnPoint != (UnityEngine.Object) null)
+            if (insert.MonsterSpawnPoint != null)
               altMessageSource = monster.gameObject;
             insert.CompressedStringData = randomMonster.Name.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -366,7 +366,7 @@ namespace FENVIBEX.MoM
           // Like investigators, each random tile insert takes a different tile while the copied
           // pool lasts, then falls back to the manager.
           MoM_MapTile mapTile = this._tilePool == null || this._tilePool.Count <= 0 ? MoM_MapTileManager.GetRandomCurrentTile() : FENVIBEXTools.GetRandomElementAndRemove<MoM_MapTile>(this._tilePool);
-          if ((UnityEngine.Object) mapTile != (UnityEngine.Object) null && (UnityEngine.Object) mapTile.Model != (UnityEngine.Object) null)
+          if (mapTile != null && mapTile.Model != null)
           {
             insert.CompressedStringData = mapTile.Model.Name.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -377,7 +377,7 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.RandomRoom:
           result = "(Random Room)";
           RoomModel roomModel = this._roomPool == null || this._roomPool.Count <= 0 ? MoM_RoomManager.GetRandomCurrentRoom(false) : FENVIBEXTools.GetRandomElementAndRemove<RoomModel>(this._roomPool);
-          if ((UnityEngine.Object) roomModel != (UnityEngine.Object) null)
+          if (roomModel != null)
           {
             insert.CompressedStringData = roomModel.Name.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
