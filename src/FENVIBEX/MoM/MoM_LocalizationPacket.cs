@@ -28,7 +28,7 @@ namespace FENVIBEX.MoM
     /// A null key gives zero arguments.
     /// </summary>
     public MoM_LocalizationPacket()
-      : this((string) null, LocalizationFilterType.RandomInvestigator)
+      : this(null, LocalizationFilterType.RandomInvestigator)
     {
     }
 
@@ -104,18 +104,18 @@ namespace FENVIBEX.MoM
     /// </summary>
     public string ResolveLocalization(out GameObject altMessageSource)
     {
-      altMessageSource = (GameObject) null;
+      altMessageSource = null;
       this.CalculateArguments();
       if (this.UniqueArgCount == 0)
         return Localization.Get(this.Key);
       if (this.UniqueArgCount > 5)
         return this.Key;
-      string localized = (string) null;
+      string localized = null;
       try
       {
         string localizationKey = this.Key;
         string[] insertValues = new string[this.Inserts.Length];
-        this._investigatorPool = (List<InvestigatorModel>) null;
+        this._investigatorPool = null;
         // Works on copies so that drawing and removing below never changes the managers' own
         // lists.
         this._tilePool = MoM_MapTileManager.GetCurrentTilesCopy();
@@ -167,7 +167,7 @@ namespace FENVIBEX.MoM
     /// </summary>
     public bool IsValid(out string errorMessage)
     {
-      errorMessage = (string) null;
+      errorMessage = null;
       if (this.UniqueArgCount > 0)
       {
         if (this.UniqueArgCount > 5)
@@ -270,10 +270,10 @@ namespace FENVIBEX.MoM
 
     private string ResolveInsert(MoM_LocalizationPacket.PacketInsert insert, out GameObject altMessageSource)
     {
-      altMessageSource = (GameObject) null;
+      altMessageSource = null;
       if (!insert.IsUsed)
         return string.Empty;
-      ItemModel itemModel = (ItemModel) null;
+      ItemModel itemModel = null;
       string result = string.Empty;
       switch (insert.Filter)
       {
@@ -351,7 +351,7 @@ namespace FENVIBEX.MoM
           MonsterModel randomMonster = MoM_MonsterManager.GetRandomMonster(insert.IncludeMonsterTraits, insert.ExcludeMonsterTraits);
           if (randomMonster != null)
           {
-            MoM_NodeMonster monster = MoM_MonsterManager.SpawnMonsterOnSpawnPoint(insert.MonsterSpawnPoint, randomMonster, (string) null);
+            MoM_NodeMonster monster = MoM_MonsterManager.SpawnMonsterOnSpawnPoint(insert.MonsterSpawnPoint, randomMonster, null);
             // The spawned monster becomes the message source only when a spawn point is set.
             if (insert.MonsterSpawnPoint != null)
               altMessageSource = monster.gameObject;
@@ -405,7 +405,7 @@ namespace FENVIBEX.MoM
           break;
         case LocalizationFilterType.Variable_String:
           result = "(Variable String)";
-          insert.CompressedStringData = insert.VariableString == null ? (string) null : insert.VariableString.Value;
+          insert.CompressedStringData = insert.VariableString == null ? null : insert.VariableString.Value;
           result = MoM_LocalizationPacket.DecompressInsert(insert);
           break;
         case LocalizationFilterType.PlayerCount:
