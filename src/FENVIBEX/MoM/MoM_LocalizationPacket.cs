@@ -286,12 +286,9 @@ namespace FENVIBEX.MoM
           {
             // Stores the list position, so DecompressInsert depends on Investigators keeping its
             // order.
-            int investigatorIndex = MoM_InvestigatorManager.Investigators.IndexOf(investigatorModel);
-            insert.CompressedIntData = investigatorIndex;
-            int genderValue = (int) investigatorModel.Gender;
-            insert.CompressedExtraData = genderValue;
-            InvestigatorGender investigatorGender = investigatorModel.Gender;
-            insert.Gender = investigatorGender;
+            insert.CompressedIntData = MoM_InvestigatorManager.Investigators.IndexOf(investigatorModel);
+            insert.CompressedExtraData = (int) investigatorModel.Gender;
+            insert.Gender = investigatorModel.Gender;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
             break;
           }
