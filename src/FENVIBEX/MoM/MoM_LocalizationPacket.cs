@@ -215,7 +215,7 @@ namespace FENVIBEX.MoM
     /// </summary>
     public static string DecompressInsert(int insertType, int intData, string stringData, int extraData = 0)
     {
-      string str = string.Empty;
+      string insertText = string.Empty;
       switch ((LocalizationFilterType) insertType)
       {
         case LocalizationFilterType.RandomInvestigator:
@@ -225,7 +225,7 @@ namespace FENVIBEX.MoM
             InvestigatorModel investigator = MoM_InvestigatorManager.Investigators[intData];
             if (investigator != null)
             {
-              str = Localization.Get(investigator.Name.Key);
+              insertText = Localization.Get(investigator.Name.Key);
               break;
             }
             else
@@ -237,7 +237,7 @@ namespace FENVIBEX.MoM
           InvestigatorModel specificInvestigator = MoM_InvestigatorManager.GetInvestigator(intData);
           if (specificInvestigator != null)
           {
-            str = Localization.Get(specificInvestigator.Name.Key);
+            insertText = Localization.Get(specificInvestigator.Name.Key);
             break;
           }
           else
@@ -246,11 +246,11 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.PlayerCount:
           // The delta is added before printing. For example, 3 players with a delta of -1 prints
           // "2".
-          str = (intData + extraData).ToString();
+          insertText = (intData + extraData).ToString();
           break;
         case LocalizationFilterType.Variable_Bool:
           // Only 1 reads as true.
-          str = intData != 1 ? "false" : "true";
+          insertText = intData != 1 ? "false" : "true";
           break;
         case LocalizationFilterType.MostRecentItem:
         case LocalizationFilterType.RandomItem:
@@ -262,10 +262,10 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.SpecificLocalizationKey:
         case LocalizationFilterType.Variable_String:
           // For all these filters, stringData is a localization key.
-          str = Localization.Get(stringData);
+          insertText = Localization.Get(stringData);
           break;
       }
-      return str;
+      return insertText;
     }
 
     private string ResolveInsert(MoM_LocalizationPacket.PacketInsert insert, out GameObject altMessageSource)
