@@ -396,8 +396,8 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.Variable_Bool:
           result = "(Variable Bool)";
           // A missing variable reads as false.
-          bool flag = insert.VariableBool != null && insert.VariableBool.Value;
-          insert.CompressedIntData = !flag ? 0 : 1;
+          bool variableValue = insert.VariableBool != null && insert.VariableBool.Value;
+          insert.CompressedIntData = !variableValue ? 0 : 1;
           result = MoM_LocalizationPacket.DecompressInsert(insert);
           break;
         case LocalizationFilterType.Variable_String:
