@@ -88,7 +88,7 @@ namespace FENVIBEX.MoM
         this._argCount = 0;
         return 0;
       }
-      this._argCount = Enumerable.Count<string>(Enumerable.Distinct<string>(Enumerable.Select<Match, string>(Enumerable.Cast<Match>((IEnumerable) this._matches), (Func<Match, string>) (m => m.Value))));
+      this._argCount = this._matches.Cast<Match>().Select(m => m.Value).Distinct().Count();
       return this._argCount;
     }
 
@@ -415,8 +415,8 @@ namespace FENVIBEX.MoM
           result = "(Random Localization Key)";
           // Entries with no key are dropped before weighting, so the weighted index lines up with
           // validOptions. If nothing is left, the placeholder text stays.
-          MoM_LocalizationPacket.WeightedKey[] validOptions = Enumerable.ToArray<MoM_LocalizationPacket.WeightedKey>(Enumerable.Where<MoM_LocalizationPacket.WeightedKey>((IEnumerable<MoM_LocalizationPacket.WeightedKey>) insert.LocalizationOptions, (Func<MoM_LocalizationPacket.WeightedKey, bool>) (opt => opt != null && !string.IsNullOrEmpty(opt.Key))));
-          int randomWeightedIndex = FENVIBEXTools.GetRandomWeightedIndex(Enumerable.Select<MoM_LocalizationPacket.WeightedKey, float>((IEnumerable<MoM_LocalizationPacket.WeightedKey>) validOptions, (Func<MoM_LocalizationPacket.WeightedKey, float>) (opt => opt.Weight)));
+          MoM_LocalizationPacket.WeightedKey[] validOptions = insert.LocalizationOptions.Where(opt => opt != null && !string.IsNullOrEmpty(opt.Key)).ToArray();
+          int randomWeightedIndex = FENVIBEXTools.GetRandomWeightedIndex(validOptions.Select(opt => opt.Weight));
           if (randomWeightedIndex >= 0 && randomWeightedIndex < validOptions.Length)
           {
             insert.CompressedStringData = validOptions[randomWeightedIndex].Key;
