@@ -135,7 +135,7 @@ namespace FENVIBEX.MoM
         // With two or more random-investigator inserts, each one draws from a shared pool, so they
         // name different investigators until the pool runs out. With only one, the manager picks.
         if (randomInvestigatorCount > 1)
-          this._investigatorPool = new List<InvestigatorModel>((IEnumerable<InvestigatorModel>) MoM_InvestigatorManager.Investigators);
+          this._investigatorPool = new List<InvestigatorModel>(MoM_InvestigatorManager.Investigators);
         for (int index = 0; index < this.Inserts.Length; ++index)
         {
           if (this.Inserts[index].IsUsed)
