@@ -98,7 +98,7 @@ namespace FENVIBEX.Common
 						listPage.Reposition();
 					}
 					// Instantiate the new page
-					UITable newPage = Instantiate(ProductPagePrefab) as UITable;
+					UITable newPage = Instantiate(ProductPagePrefab);
 					PageGrid.AddChild(newPage.transform);
 					_scrollViewChildren.Add(newPage.gameObject);
 					newPage.transform.localScale = Vector3.one;
