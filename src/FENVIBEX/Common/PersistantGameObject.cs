@@ -137,8 +137,7 @@ namespace FENVIBEX.Common
             {
                 // Real time is used, so the 10 second limit holds even when Time.timeScale is
                 // changed.
-                var ft = Time.realtimeSinceStartup - startTime;
-                if (ft > 10.0f)
+                if (Time.realtimeSinceStartup - startTime > 10.0f)
                 {
                     timedOut = true;
 				    break;                    
