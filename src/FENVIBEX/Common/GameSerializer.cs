@@ -474,8 +474,8 @@ namespace FENVIBEX.Common
 				obj = FindGameObject(pair.Key, pair.Value);
 				if(obj != null && s_dictNodeSerializers.ContainsKey(obj))
 				{
-					(s_dictNodeSerializers[obj]) = obj.GetComponent<NodeSerializer>();
-					(s_dictNodeSerializers[obj]).Load(pair.Value);
+					s_dictNodeSerializers[obj] = obj.GetComponent<NodeSerializer>();
+					s_dictNodeSerializers[obj].Load(pair.Value);
 					s_serializedGame.NodeSaveData.Add(FENVIBEXTools.GetFullName(obj), pair.Value);
 				}
 				else
