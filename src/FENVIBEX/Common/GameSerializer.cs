@@ -468,15 +468,15 @@ namespace FENVIBEX.Common
 
 			yield return null;
 
-			GameObject obj = null;
+			GameObject sceneObject = null;
 			foreach(KeyValuePair<string, SavedNode> pair in loadedGame.NodeSaveData)
 			{
-				obj = FindGameObject(pair.Key, pair.Value);
-				if(obj != null && s_dictNodeSerializers.ContainsKey(obj))
+				sceneObject = FindGameObject(pair.Key, pair.Value);
+				if(sceneObject != null && s_dictNodeSerializers.ContainsKey(sceneObject))
 				{
-					s_dictNodeSerializers[obj] = obj.GetComponent<NodeSerializer>();
-					s_dictNodeSerializers[obj].Load(pair.Value);
-					s_serializedGame.NodeSaveData.Add(FENVIBEXTools.GetFullName(obj), pair.Value);
+					s_dictNodeSerializers[sceneObject] = sceneObject.GetComponent<NodeSerializer>();
+					s_dictNodeSerializers[sceneObject].Load(pair.Value);
+					s_serializedGame.NodeSaveData.Add(FENVIBEXTools.GetFullName(sceneObject), pair.Value);
 				}
 				else
 				{
@@ -488,11 +488,11 @@ namespace FENVIBEX.Common
 
 			foreach(KeyValuePair<string, SavedFsm[]> pair in loadedGame.FSMSaveData)
 			{
-				obj = FindGameObject(pair.Key, pair.Value);
-				if(obj != null && s_dictFsmSerializers.ContainsKey(obj))
+				sceneObject = FindGameObject(pair.Key, pair.Value);
+				if(sceneObject != null && s_dictFsmSerializers.ContainsKey(sceneObject))
 				{
-					s_dictFsmSerializers[obj].Load(pair.Value);
-					s_serializedGame.FSMSaveData.Add(FENVIBEXTools.GetFullName(obj), pair.Value);
+					s_dictFsmSerializers[sceneObject].Load(pair.Value);
+					s_serializedGame.FSMSaveData.Add(FENVIBEXTools.GetFullName(sceneObject), pair.Value);
 				}
 				else
 				{
@@ -502,11 +502,11 @@ namespace FENVIBEX.Common
 
 			foreach(KeyValuePair<string, SavedTile> pair in loadedGame.TileSaveData)
 			{
-				obj = FindGameObject(pair.Key, pair.Value);
-				if(obj != null && s_dictTileSerializers.ContainsKey(obj))
+				sceneObject = FindGameObject(pair.Key, pair.Value);
+				if(sceneObject != null && s_dictTileSerializers.ContainsKey(sceneObject))
 				{
-					s_dictTileSerializers[obj].Load(pair.Value);
-					s_serializedGame.TileSaveData.Add(FENVIBEXTools.GetFullName(obj), pair.Value);
+					s_dictTileSerializers[sceneObject].Load(pair.Value);
+					s_serializedGame.TileSaveData.Add(FENVIBEXTools.GetFullName(sceneObject), pair.Value);
 				}
 				else
 				{
@@ -569,10 +569,10 @@ namespace FENVIBEX.Common
 
 			foreach(KeyValuePair<string, SavedFsm[]> pair in s_serializedGame.FSMSaveData)
 			{
-				obj = FindGameObject(pair.Key, pair.Value);
-				if(obj != null)
+				sceneObject = FindGameObject(pair.Key, pair.Value);
+				if(sceneObject != null)
 				{
-					s_dictFsmSerializers[obj].StartFSMs(); // Only restart FSMs that were saved
+					s_dictFsmSerializers[sceneObject].StartFSMs(); // Only restart FSMs that were saved
 				}
 			}
 
