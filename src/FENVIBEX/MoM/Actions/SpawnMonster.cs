@@ -134,12 +134,12 @@ namespace FENVIBEX.MoM.Actions
 		{
 			PopupStyle style;
 			Sprite sourceSprite = this._nodeSource != null ? this._nodeSource.NodeSprite : null;
-			MoM_NodeMonster _monsterToken = this._nodeSource as MoM_NodeMonster;
+			MoM_NodeMonster monster = this._nodeSource as MoM_NodeMonster;
 
-			if( _monsterToken != null )
+			if( monster != null )
 			{
 				// Monster tokens get a second sprite chosen by CopyID.
-				style = new PopupStyle( sourceSprite, MoM_NodeMonster.GetSpriteForToken( _monsterToken.CopyID ) );
+				style = new PopupStyle( sourceSprite, MoM_NodeMonster.GetSpriteForToken( monster.CopyID ) );
 			}
 			else
 			{
