@@ -28,10 +28,10 @@ namespace FENVIBEX.MoM.Actions
 
 			if(Owner != null) 
 			{
-				MonoBehaviour m = Owner.GetComponent<MonoBehaviour>();
-				if(m != null) 
+				MonoBehaviour behaviour = Owner.GetComponent<MonoBehaviour>();
+				if(behaviour != null) 
 				{
-					m.StartCoroutine(CoroutineDisplayMonsterActivations());
+					behaviour.StartCoroutine(CoroutineDisplayMonsterActivations());
 				}
 				else
 				{
