@@ -63,11 +63,11 @@ namespace FENVIBEX.MoM.Actions
 						fsmTemplateControl.UpdateValues();
 						fsmTemplateControl.ApplyOverrides(runFsm);
 	
-						FsmObject objMonster = runFsm.Variables.FindFsmObject("NodeMonster");
-						if(objMonster != null)
+						FsmObject monsterVariable = runFsm.Variables.FindFsmObject("NodeMonster");
+						if(monsterVariable != null)
 						{
-							objMonster.ObjectType = typeof(MoM_NodeMonster);
-							objMonster.Value = monster;
+							monsterVariable.ObjectType = typeof(MoM_NodeMonster);
+							monsterVariable.Value = monster;
 						}
 	
 						runFsm.OnEnable ();
