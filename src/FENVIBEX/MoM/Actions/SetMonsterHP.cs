@@ -6,11 +6,6 @@ namespace FENVIBEX.MoM.Actions
 	[Tooltip( "This action will assign a new hit points maximum to a specific monster" )]
 	public class SetMonsterHP : MonsterNodeActionBase
 	{
-		public SetMonsterHP()
-		{
-
-		}
-
 		/// <summary>
 		/// The value is written to Toughness.
 		/// </summary>
