@@ -78,10 +78,6 @@ namespace FENVIBEX.MoM.Actions
 			}
 		}
 
-		public ShowMenuMessageChallenge()
-		{
-		}
-
 		public FsmInt Sum;
 
 		[RequiredField]
