@@ -36,9 +36,8 @@ namespace FENVIBEX.MoM.Actions
 						// _nodeSource must be set before GetStyle and GetPlacement, which read its
 						// sprite and position.
 						this._nodeSource = MoM_ItemManager.SpawnItemOnSpawnPoint( spawnPoint, itemToSpawn ); 
-						GameObject _garbage;
 						// The out object is not used.
-						this.Message.LocalizedValue = this.Message.ResolveLocalization( out _garbage );
+						this.Message.LocalizedValue = this.Message.ResolveLocalization( out _ );
 						MessageViewManager.ShowNormal( this.Message,
 														    this.GetStyle(),
 														    this.GetPlacement(),
@@ -54,8 +53,7 @@ namespace FENVIBEX.MoM.Actions
 					// Without a spawn point, the popup is placed by Pivot only. Its style still
 					// comes from the spawned node.
 					this._nodeSource = MoM_ItemManager.SpawnItem( itemToSpawn );
-					GameObject _garbage;
-					this.Message.LocalizedValue = this.Message.ResolveLocalization( out _garbage );
+					this.Message.LocalizedValue = this.Message.ResolveLocalization( out _ );
 					MessageViewManager.ShowNormal( this.Message,
 													    this.GetStyle(),
 													    new PopupPlacement( false, Pivot, Vector3.zero ),
