@@ -67,8 +67,7 @@ namespace FENVIBEX.MoM.Actions
 				newMonster.Toughness = ( Health != null ) ? Health.Value : 0;
 			}
 
-			GameObject _garbage;
-			Message.LocalizedValue = Message.ResolveLocalization( out _garbage );
+			Message.LocalizedValue = Message.ResolveLocalization( out _ );
 
 			// Style and placement are read after spawning because both depend on _nodeSource.
 			PopupStyle style = GetStyle();
