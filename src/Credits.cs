@@ -29,7 +29,7 @@ public class Credits : MonoBehaviour
 	#endregion
 
 	#region (Private/Protected/Internal) Data Members
-	private const int kMagicIndex = -99;
+	private const int kNoListShown = -99;
 
 	private Transform _scrollTransform;
 	private Vector3 _newScrollPos;
@@ -47,7 +47,7 @@ public class Credits : MonoBehaviour
 	{
 		// Marks that no list is shown yet, so the first ShowCreditList call does not try to
 		// deactivate an entry at this index.
-		_curIndex = kMagicIndex;
+		_curIndex = kNoListShown;
 		for (int i = 0;i < CreditLists.Length;i++)
 		{
 			CreditLists[i].gameObject.SetActive(false);
@@ -66,7 +66,7 @@ public class Credits : MonoBehaviour
 	
 	public void ShowCreditList(int newCreditIndex)
 	{
-		if(_curIndex != kMagicIndex)
+		if(_curIndex != kNoListShown)
 		{
 			CreditLists[_curIndex].gameObject.SetActive(false);
 		}
