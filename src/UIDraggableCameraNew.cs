@@ -213,12 +213,12 @@ public class UIDraggableCameraNew : MonoBehaviour
 		// two-finger drag still blocks panning but does not zoom.
 		if (Mathf.Sign(t0.delta.x) != Mathf.Sign(t1.delta.x) && Mathf.Sign(t0.delta.y) != Mathf.Sign(t1.delta.y))
 		{
-			float angle0 = (t1.pos - t1.delta - (t0.pos - t0.delta)).magnitude;
-			float angle1 = (t1.pos - t0.pos).magnitude;
+			float previousDistance = (t1.pos - t1.delta - (t0.pos - t0.delta)).magnitude;
+			float currentDistance = (t1.pos - t0.pos).magnitude;
 
 			// Change in finger distance this frame; fingers spreading 100 pixels further apart
 			// scrolls by 0.1.
-			float factor = (angle1 - angle0);
+			float factor = (currentDistance - previousDistance);
 			Scroll(factor * 0.001f);
 			return true;
 		}
