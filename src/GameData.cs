@@ -216,8 +216,7 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			// Upper cap of player count plus 6. For example, 2 players cap aggression at 8. There
 			// is no lower bound.
-			int num = Mathf.Min(value, PlayerCount + 6);
-			PlayMakerGlobals.Instance.Variables.GetFsmInt("Aggression").Value = num;
+			PlayMakerGlobals.Instance.Variables.GetFsmInt("Aggression").Value = Mathf.Min(value, PlayerCount + 6);
 		}
 	}
 
