@@ -555,26 +555,26 @@ public class GameData : SingletonBehaviour<GameData>
 			{
 				gameDataModel.VariantName = variantByName.SceneName;
 			}
-			string @string = FENVIBEXPlayerPrefs.GetString("PREF_KEY_INVESTIGATORS", null);
-			string text = string.Empty;
-			if (!string.IsNullOrEmpty(@string))
+			string storedNameKeys = FENVIBEXPlayerPrefs.GetString("PREF_KEY_INVESTIGATORS", null);
+			string investigatorIds = string.Empty;
+			if (!string.IsNullOrEmpty(storedNameKeys))
 			{
-				string[] array = @string.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-				if (array != null)
+				string[] nameKeys = storedNameKeys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+				if (nameKeys != null)
 				{
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < nameKeys.Length; i++)
 					{
 						// Old saves stored investigator name keys. They are mapped to ids here.
-						InvestigatorModel investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel inv) => { return inv != null && inv.Name.Key == array[i]; });
+						InvestigatorModel investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel inv) => { return inv != null && inv.Name.Key == nameKeys[i]; });
 						if (investigatorModel != null)
 						{
-							text = text + investigatorModel.Id + ",";
+							investigatorIds = investigatorIds + investigatorModel.Id + ",";
 						}
 					}
-					// When no name matches, text stays empty.
-					text = text.TrimEnd(',');
+					// When no name matches, investigatorIds stays empty.
+					investigatorIds = investigatorIds.TrimEnd(',');
 				}
-				gameDataModel.InvestigatorIds = text;
+				gameDataModel.InvestigatorIds = investigatorIds;
 			}
 			GameData.WriteGameDataToDisk(gameDataModel, GameData.GameDataPath);
 		}
