@@ -288,12 +288,12 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 		// Ids go through int.Parse, so a non-numeric entry throws. Ids with no matching
 		// investigator are skipped.
-		string[] array = gameDataModel.InvestigatorIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+		string[] investigatorIds = gameDataModel.InvestigatorIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 		InvestigatorModel investigatorModel = null;
-		gameDataModel.Investigators = new List<InvestigatorModel>(array.Length);
-		for (int i = 0; i < array.Length; i++)
+		gameDataModel.Investigators = new List<InvestigatorModel>(investigatorIds.Length);
+		for (int i = 0; i < investigatorIds.Length; i++)
 		{
-			investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel investigator) => { return investigator != null && investigator.Id == int.Parse(array[i]); });
+			investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel investigator) => { return investigator != null && investigator.Id == int.Parse(investigatorIds[i]); });
 			if (investigatorModel != null)
 			{
 				gameDataModel.Investigators.Add(investigatorModel);
