@@ -586,13 +586,10 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			GameData.s_binaryFormatter = new BinaryFormatter { Binder = new GameDataModelBinder() };
 		}
-		GameDataModel result;
 		using (FileStream fileStream = File.OpenRead(filepath))
 		{
-			GameDataModel gameDataModel = (GameDataModel)GameData.s_binaryFormatter.Deserialize(fileStream);
-			result = gameDataModel;
+			return (GameDataModel)GameData.s_binaryFormatter.Deserialize(fileStream);
 		}
-		return result;
 	}
 
 	private static void WriteGameDataToDisk(GameDataModel data, string filepath)
