@@ -362,7 +362,7 @@ public class GameData : SingletonBehaviour<GameData>
 		ScenarioVariant variantFound = MoMDBManager.DB.GetVariantByName(sceneName);
 		// Localization loads before the game data is set. The scenario name key is used when the
 		// scenario is found, and the scene name otherwise.
-		yield return base.StartCoroutine(PersistantGameObject.Instance.CoroutineLoadScenarioLocalization((!(debugScenario != null)) ? sceneName : debugScenario.Name.Key, FENVIBEXPlayerPrefs.GetString("PREF_LANGUAGE", "en")));
+		yield return base.StartCoroutine(PersistantGameObject.Instance.CoroutineLoadScenarioLocalization((debugScenario == null) ? sceneName : debugScenario.Name.Key, FENVIBEXPlayerPrefs.GetString("PREF_LANGUAGE", "en")));
 		if (debugScenario != null && variantFound != null)
 		{
 			GameData.Initialize(new GameDataModel
