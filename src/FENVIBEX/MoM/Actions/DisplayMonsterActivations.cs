@@ -28,10 +28,10 @@ namespace FENVIBEX.MoM.Actions
 
 			if(Owner != null) 
 			{
-				MonoBehaviour m = Owner.GetComponent<MonoBehaviour>();
-				if(m != null) 
+				MonoBehaviour behaviour = Owner.GetComponent<MonoBehaviour>();
+				if(behaviour != null) 
 				{
-					m.StartCoroutine(CoroutineDisplayMonsterActivations());
+					behaviour.StartCoroutine(CoroutineDisplayMonsterActivations());
 				}
 				else
 				{
@@ -63,11 +63,11 @@ namespace FENVIBEX.MoM.Actions
 						fsmTemplateControl.UpdateValues();
 						fsmTemplateControl.ApplyOverrides(runFsm);
 	
-						FsmObject objMonster = runFsm.Variables.FindFsmObject("NodeMonster");
-						if(objMonster != null)
+						FsmObject monsterVariable = runFsm.Variables.FindFsmObject("NodeMonster");
+						if(monsterVariable != null)
 						{
-							objMonster.ObjectType = typeof(MoM_NodeMonster);
-							objMonster.Value = monster;
+							monsterVariable.ObjectType = typeof(MoM_NodeMonster);
+							monsterVariable.Value = monster;
 						}
 	
 						runFsm.OnEnable ();
