@@ -216,8 +216,7 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			// Upper cap of player count plus 6. For example, 2 players cap aggression at 8. There
 			// is no lower bound.
-			int num = Mathf.Min(value, PlayerCount + 6);
-			PlayMakerGlobals.Instance.Variables.GetFsmInt("Aggression").Value = num;
+			PlayMakerGlobals.Instance.Variables.GetFsmInt("Aggression").Value = Mathf.Min(value, PlayerCount + 6);
 		}
 	}
 
@@ -289,12 +288,12 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 		// Ids go through int.Parse, so a non-numeric entry throws. Ids with no matching
 		// investigator are skipped.
-		string[] array = gameDataModel.InvestigatorIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+		string[] investigatorIds = gameDataModel.InvestigatorIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 		InvestigatorModel investigatorModel = null;
-		gameDataModel.Investigators = new List<InvestigatorModel>(array.Length);
-		for (int i = 0; i < array.Length; i++)
+		gameDataModel.Investigators = new List<InvestigatorModel>(investigatorIds.Length);
+		for (int i = 0; i < investigatorIds.Length; i++)
 		{
-			investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel investigator) => { return investigator != null && investigator.Id == int.Parse(array[i]); });
+			investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel investigator) => { return investigator != null && investigator.Id == int.Parse(investigatorIds[i]); });
 			if (investigatorModel != null)
 			{
 				gameDataModel.Investigators.Add(investigatorModel);
@@ -363,7 +362,7 @@ public class GameData : SingletonBehaviour<GameData>
 		ScenarioVariant variantFound = MoMDBManager.DB.GetVariantByName(sceneName);
 		// Localization loads before the game data is set. The scenario name key is used when the
 		// scenario is found, and the scene name otherwise.
-		yield return base.StartCoroutine(PersistantGameObject.Instance.CoroutineLoadScenarioLocalization((!(debugScenario != null)) ? sceneName : debugScenario.Name.Key, FENVIBEXPlayerPrefs.GetString("PREF_LANGUAGE", "en")));
+		yield return base.StartCoroutine(PersistantGameObject.Instance.CoroutineLoadScenarioLocalization((debugScenario == null) ? sceneName : debugScenario.Name.Key, FENVIBEXPlayerPrefs.GetString("PREF_LANGUAGE", "en")));
 		if (debugScenario != null && variantFound != null)
 		{
 			GameData.Initialize(new GameDataModel
@@ -556,26 +555,26 @@ public class GameData : SingletonBehaviour<GameData>
 			{
 				gameDataModel.VariantName = variantByName.SceneName;
 			}
-			string @string = FENVIBEXPlayerPrefs.GetString("PREF_KEY_INVESTIGATORS", null);
-			string text = string.Empty;
-			if (!string.IsNullOrEmpty(@string))
+			string storedNameKeys = FENVIBEXPlayerPrefs.GetString("PREF_KEY_INVESTIGATORS", null);
+			string investigatorIds = string.Empty;
+			if (!string.IsNullOrEmpty(storedNameKeys))
 			{
-				string[] array = @string.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-				if (array != null)
+				string[] nameKeys = storedNameKeys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+				if (nameKeys != null)
 				{
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < nameKeys.Length; i++)
 					{
 						// Old saves stored investigator name keys. They are mapped to ids here.
-						InvestigatorModel investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel inv) => { return inv != null && inv.Name.Key == array[i]; });
+						InvestigatorModel investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel inv) => { return inv != null && inv.Name.Key == nameKeys[i]; });
 						if (investigatorModel != null)
 						{
-							text = text + investigatorModel.Id + ",";
+							investigatorIds = investigatorIds + investigatorModel.Id + ",";
 						}
 					}
-					// When no name matches, text stays empty.
-					text = text.TrimEnd(',');
+					// When no name matches, investigatorIds stays empty.
+					investigatorIds = investigatorIds.TrimEnd(',');
 				}
-				gameDataModel.InvestigatorIds = text;
+				gameDataModel.InvestigatorIds = investigatorIds;
 			}
 			GameData.WriteGameDataToDisk(gameDataModel, GameData.GameDataPath);
 		}
@@ -587,13 +586,10 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			GameData.s_binaryFormatter = new BinaryFormatter { Binder = new GameDataModelBinder() };
 		}
-		GameDataModel result;
 		using (FileStream fileStream = File.OpenRead(filepath))
 		{
-			GameDataModel gameDataModel = (GameDataModel)GameData.s_binaryFormatter.Deserialize(fileStream);
-			result = gameDataModel;
+			return (GameDataModel)GameData.s_binaryFormatter.Deserialize(fileStream);
 		}
-		return result;
 	}
 
 	private static void WriteGameDataToDisk(GameDataModel data, string filepath)
