@@ -26,8 +26,8 @@ namespace FENVIBEX.MoM
 
         public void CreateItemView(MoM_NodeItem sourceNode)
         {
-            MoM_ItemMiniView mim = CreateNewView<MoM_ItemMiniView>();
-            mim.Model = sourceNode;
+            MoM_ItemMiniView itemView = CreateNewView<MoM_ItemMiniView>();
+            itemView.Model = sourceNode;
         }
 
         public void RemoveItemView(MoM_NodeItem sourceNode)
@@ -37,17 +37,17 @@ namespace FENVIBEX.MoM
                 return;
             }
 
-            MoM_ItemMiniView mim;
-            mim = FindView(delegate(MiniViewBase curView)
+            MoM_ItemMiniView itemView;
+            itemView = FindView(delegate(MiniViewBase curView)
             {
                 // The cast assumes every view in this manager is an MoM_ItemMiniView; another type
                 // would throw here.
                 return ((curView as MoM_ItemMiniView).Model == sourceNode);
             }) as MoM_ItemMiniView;
 
-            if (mim != null)
+            if (itemView != null)
             {
-                RemoveView(mim);
+                RemoveView(itemView);
             }
             else
             {
