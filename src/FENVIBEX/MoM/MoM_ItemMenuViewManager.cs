@@ -87,10 +87,10 @@ namespace FENVIBEX.MoM
 
             AudioController.PlaySound(SoundID.UI_Button2);
 
-            MoM_ItemMiniView monMiniView = miniView as MoM_ItemMiniView;
+            MoM_ItemMiniView itemMiniView = miniView as MoM_ItemMiniView;
             // Selecting an item is never kept as a selection; it triggers the item's interaction
             // right away.
-            monMiniView.Model.Interact();
+            itemMiniView.Model.Interact();
         }
 
         protected override void UnselectSelection()
