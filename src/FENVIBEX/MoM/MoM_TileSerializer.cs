@@ -72,8 +72,8 @@ namespace FENVIBEX.MoM
 
         public override SavedTile Save()
         {
-            MoM_SavedTile theirSavedTile = _serializedTile as MoM_SavedTile;
-            if (theirSavedTile == null)
+            MoM_SavedTile ourSavedTile = _serializedTile as MoM_SavedTile;
+            if (ourSavedTile == null)
             {
                 PrintSaveError("Unable to cast SavedTile to MoM_SavedTile");
             }
@@ -88,7 +88,7 @@ namespace FENVIBEX.MoM
                 {
                     // Current is recomputed at save time from the manager's round list rather than
                     // stored on the tile.
-                    theirSavedTile.Current = MoM_MapTileManager.HasTileBeenRevealed(tile, true);
+                    ourSavedTile.Current = MoM_MapTileManager.HasTileBeenRevealed(tile, true);
                 }
             }
 
