@@ -63,9 +63,9 @@ namespace FENVIBEX.MoM
 		{
 			ResetInvestigatorPages();
 
-			GameObject obj = NGUITools.AddChild(InvestigatorScrollView.gameObject, InvestigatorGridPrefab);
-			UIGrid grid = obj.GetComponent<UIGrid>();
-			UICenterOnChild center = obj.GetComponent<UICenterOnChild>();
+			GameObject gridObject = NGUITools.AddChild(InvestigatorScrollView.gameObject, InvestigatorGridPrefab);
+			UIGrid grid = gridObject.GetComponent<UIGrid>();
+			UICenterOnChild center = gridObject.GetComponent<UICenterOnChild>();
 
 			if (grid == null) {
 				return;
