@@ -49,11 +49,11 @@ namespace FENVIBEX.MoM
 			// Instances are kept in sorted order so CoroutineShow reveals them in the same order
 			// the grid lays them out.
 			foreach ( ItemModel item in _items ) {
-				StartingItem obj = Instantiate( StartingItemPrefab ) as StartingItem;
-				_startingItems.Add(obj);
-				obj.transform.parent = ItemsGrid.transform;
-				obj.transform.localScale = Vector3.one;
-				obj.Initialize(item);
+				StartingItem startingItem = Instantiate( StartingItemPrefab ) as StartingItem;
+				_startingItems.Add(startingItem);
+				startingItem.transform.parent = ItemsGrid.transform;
+				startingItem.transform.localScale = Vector3.one;
+				startingItem.Initialize(item);
 			}
 
 			// Children are parented first, then the grid repositions once, so NGUI lays out all
