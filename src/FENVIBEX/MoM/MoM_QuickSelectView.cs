@@ -53,8 +53,8 @@ namespace FENVIBEX.MoM
             _scenarioViews = new List<MoM_ScenarioMiniView>();
             for (int i = 0; i < _scenarios.Count; i++)
             {
-                GameObject obj = NGUITools.AddChild(ScenarioTable.gameObject, ScenarioViewPrefab);
-                MoM_ScenarioMiniView view = obj.GetComponent<MoM_ScenarioMiniView>();
+                GameObject viewObject = NGUITools.AddChild(ScenarioTable.gameObject, ScenarioViewPrefab);
+                MoM_ScenarioMiniView view = viewObject.GetComponent<MoM_ScenarioMiniView>();
                 if (view != null)
                 {
                     _scenarioViews.Add(view);
