@@ -215,17 +215,17 @@ namespace FENVIBEX.MoM
                 }
                 else
                 {
-                    GameObject obj = base.FindGameObject(name, objectSpecificData);
-                    if (obj != null)
+                    GameObject nodeObject = base.FindGameObject(name, objectSpecificData);
+                    if (nodeObject != null)
                     {
-                        MoM_NodeMonster monster = obj.GetComponent<MoM_NodeMonster>();
+                        MoM_NodeMonster monster = nodeObject.GetComponent<MoM_NodeMonster>();
                         if (monster != null && !string.IsNullOrEmpty(serializedMonsterData.MonsterName))
                         {
                             // Load the name into the monster
                             monster.MonsterName = new LocalizationPacket(serializedMonsterData.MonsterName);
                         }
                     }
-                    return obj;
+                    return nodeObject;
                 }
             }
             else if (objectSpecificData is MoM_SavedNodeItem)
@@ -258,14 +258,14 @@ namespace FENVIBEX.MoM
                 }
                 else
                 {
-                    GameObject obj = base.FindGameObject(name, objectSpecificData);
+                    GameObject nodeObject = base.FindGameObject(name, objectSpecificData);
                     // Collected items are registered with the item manager again; uncollected ones
                     // are only located.
-                    if (serializedItemData.HasBeenCollected && obj != null)
+                    if (serializedItemData.HasBeenCollected && nodeObject != null)
                     {
-                        Manager<MoM_NodeItem>.AddItem(obj.GetComponent<MoM_NodeItem>());
+                        Manager<MoM_NodeItem>.AddItem(nodeObject.GetComponent<MoM_NodeItem>());
                     }
-                    return obj;
+                    return nodeObject;
                 }
             }
 
