@@ -96,7 +96,7 @@ namespace FENVIBEX.MoM
 						listPage.Reposition();
 					}
 					// Instantiate the new page
-					UITable newPage = Instantiate(InvestigatorPagePrefab) as UITable;
+					UITable newPage = Instantiate(InvestigatorPagePrefab);
 					_investigatorPages.Add(newPage);
 					_pageGrid.AddChild(newPage.transform);
 					ScrollViewChildren.Add(newPage.gameObject);
@@ -141,7 +141,7 @@ namespace FENVIBEX.MoM
 
 		private InvestigatorSelectionSlot SetupInvestigator(InvestigatorModel investigator)
 		{
-			InvestigatorSelectionSlot selectionSlot = Instantiate(InvSelectionSlotPrefab) as InvestigatorSelectionSlot;
+			InvestigatorSelectionSlot selectionSlot = Instantiate(InvSelectionSlotPrefab);
 			selectionSlot.Initialize(investigator);
 			return selectionSlot;
 		}
