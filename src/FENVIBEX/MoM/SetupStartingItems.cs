@@ -49,7 +49,7 @@ namespace FENVIBEX.MoM
 			// Instances are kept in sorted order so CoroutineShow reveals them in the same order
 			// the grid lays them out.
 			foreach ( ItemModel item in _items ) {
-				StartingItem startingItem = Instantiate( StartingItemPrefab ) as StartingItem;
+				StartingItem startingItem = Instantiate( StartingItemPrefab );
 				_startingItems.Add(startingItem);
 				startingItem.transform.parent = ItemsGrid.transform;
 				startingItem.transform.localScale = Vector3.one;
@@ -106,7 +106,7 @@ namespace FENVIBEX.MoM
 
 		public IEnumerator CoroutineHide()
 		{
-			yield return StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(PanelAlpha as UITweener));
+			yield return StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(PanelAlpha));
 			this.gameObject.SetActive(false);
 		}
 
