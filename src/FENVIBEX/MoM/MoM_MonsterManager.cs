@@ -82,7 +82,7 @@ namespace FENVIBEX.MoM
 			if (monsterManager._dictInvestigatorAttackFSMs.ContainsKey(type))
 			{
 				PlayMakerFSM fsm = monsterManager._dictInvestigatorAttackFSMs[type];
-				fsm.SendEvent("MONSTER/INVESTIGATOR_ATTACK/START");
+				fsm.SendEvent(MoM_Globals.Event_Monster_Investigator_Attack);
 			}
 		}
 		
@@ -434,7 +434,7 @@ namespace FENVIBEX.MoM
 			}
 			
 			// Also it has to be on the invisible layer for raycasts not to hit it
-			monsterObj.layer = LayerMask.NameToLayer("InvisibleNode");
+			monsterObj.layer = LayerMask.NameToLayer(MoM_Globals.Layer_InvisibleNode);
 			
 			// Set last, so MostRecentMonster only ever points to a fully placed monster.
 			MostRecentMonster = monster;
