@@ -205,7 +205,7 @@ namespace FENVIBEX.MoM
 				{
 					// Only the non-destroy path sends the death event, and
 					// IsExecutingDeathSequence stays true until this FSM finishes.
-					_fsm.Fsm.Event("MONSTER/DEATH/START");
+					_fsm.Fsm.Event(MoM_Globals.Event_Monster_Death_Start);
 				}
 
 				if(_movementFsm != null && _movementFsm.Fsm != null)
@@ -244,7 +244,7 @@ namespace FENVIBEX.MoM
 			if(_movementFsm != null)
 			{
 				// The event is sent after a short delay rather than immediately.
-				StartCoroutine(CoroutineRunTest(_movementFsm, "MONSTER/EVADE/START", 0.1f));
+				StartCoroutine(CoroutineRunTest(_movementFsm, MoM_Globals.Event_Monster_Evade_Start, 0.1f));
 			}
 		}
 
@@ -262,7 +262,7 @@ namespace FENVIBEX.MoM
 
 			if(_horrorFSM != null)
 			{
-				StartCoroutine(CoroutineRunTest(_horrorFSM, "MONSTER/HORROR/START", 0.1f));
+				StartCoroutine(CoroutineRunTest(_horrorFSM, MoM_Globals.Event_Monster_Horror_Start, 0.1f));
 			}
 		}
 
