@@ -73,7 +73,7 @@ namespace FENVIBEX.MoM
 				// The error flag is cleared before every run, so an event that failed earlier can
 				// be tried again.
 				ErrorOccurred = false;
-				_fsm.Fsm.Event("BEGIN_MYTHOS");
+				_fsm.Fsm.Event(MoM_Globals.Event_Begin_Mythos);
 			}
 		}
 		
