@@ -292,7 +292,7 @@ namespace FENVIBEX.MoM
         {
             if (savedRoomData != null)
             {
-                RoomModel rm = null;
+                RoomModel room = null;
 
                 for (int i = 0; i < savedRoomData.Length; ++i)
                 {
@@ -302,18 +302,18 @@ namespace FENVIBEX.MoM
                         // obsolete room name, so older saves still load.
                         if (savedRoomData[i].Id > 0)
                         {
-                            rm = MoMDBManager.DB.GetRoomById(savedRoomData[i].Id);
+                            room = MoMDBManager.DB.GetRoomById(savedRoomData[i].Id);
                         }
                         else
                         {
-                            rm = MoMDBManager.DB.GetRoomByName(savedRoomData[i].RoomName);
+                            room = MoMDBManager.DB.GetRoomByName(savedRoomData[i].RoomName);
                         }
 
-                        if (rm != null)
+                        if (room != null)
                         {
                             // Loaded rooms are added through AddRoom, so the last current entry
                             // also becomes CurrentRoom until it is set below.
-                            AddRoom(rm, savedRoomData[i].Current);
+                            AddRoom(room, savedRoomData[i].Current);
                         }
                     }
                 }
