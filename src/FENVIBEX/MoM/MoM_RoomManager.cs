@@ -273,16 +273,16 @@ namespace FENVIBEX.MoM
             if (_setAllFlaredRooms != null && _currentRooms != null)
             {
                 int i = 0;
-                SavedRoom[] ret = new SavedRoom[_setAllFlaredRooms.Count];
+                SavedRoom[] savedRooms = new SavedRoom[_setAllFlaredRooms.Count];
                 foreach (RoomModel room in _setAllFlaredRooms)
                 {
                    // Each flared room is saved once, and Current marks whether it is also in this
                    // round's list.
-                   ret[i] = new SavedRoom() { Id = room.Id, Current = _currentRooms.Contains(room) };
+                   savedRooms[i] = new SavedRoom() { Id = room.Id, Current = _currentRooms.Contains(room) };
                     i++;
                 }
 
-                return ret;
+                return savedRooms;
             }
 
             return null;
