@@ -22,13 +22,13 @@ namespace FENVIBEX.MoM
         /// <param name="thisRoundOnly">Should we return only the rooms searched this round?</param>
         public static int GetRoomCount(bool thisRoundOnly)
         {
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
-            if (i == null || i._setAllFlaredRooms == null)
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
+            if (instance == null || instance._setAllFlaredRooms == null)
             {
                 return 0;
             }
 
-            return thisRoundOnly ? i._currentRooms.Count : i._setAllFlaredRooms.Count;
+            return thisRoundOnly ? instance._currentRooms.Count : instance._setAllFlaredRooms.Count;
         }
 
         /// <summary>
@@ -38,21 +38,21 @@ namespace FENVIBEX.MoM
         /// <param name="isCurrentRoom">Is this the current room being searched?</param>
         public static void AddRoom(RoomModel room, bool isCurrentRoom)
         {
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
-            if (i == null)
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
+            if (instance == null)
             {
                 return;
             }
 
             // Assumes Initialize has created the collections. A room is always recorded all-time,
             // even when it is not current.
-            i._setAllFlaredRooms.Add(room);
+            instance._setAllFlaredRooms.Add(room);
             if (isCurrentRoom)
             {
-                i.CurrentRoom = room;
+                instance.CurrentRoom = room;
                 // AddUniqueItem keeps the round list free of duplicates when a room is searched
                 // again.
-                i._currentRooms.AddUniqueItem(room);
+                instance._currentRooms.AddUniqueItem(room);
             }
         }
 
@@ -67,9 +67,9 @@ namespace FENVIBEX.MoM
                 return null;
             }
 
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
 
-            return (thisRoundOnly ? i._currentRooms.GetRandomElement() : i._setAllFlaredRooms.GetRandomElement());
+            return (thisRoundOnly ? instance._currentRooms.GetRandomElement() : instance._setAllFlaredRooms.GetRandomElement());
         }
 
         /// <summary>
@@ -78,18 +78,18 @@ namespace FENVIBEX.MoM
         /// <param name="thisRoundOnly">Should we return only this round's rooms?</param>
         public static List<RoomModel> GetAllRoomsCopy(bool thisRoundOnly)
         {
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
-            if (i == null)
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
+            if (instance == null)
             {
                 return null;
             }
 
             if (thisRoundOnly)
             {
-                return new List<RoomModel>(i._currentRooms);
+                return new List<RoomModel>(instance._currentRooms);
             }
 
-            return new List<RoomModel>(i._setAllFlaredRooms);
+            return new List<RoomModel>(instance._setAllFlaredRooms);
         }
 
         /// <summary>
@@ -102,8 +102,8 @@ namespace FENVIBEX.MoM
                 return null;
             }
 
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
-            return i.CurrentRoom;
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
+            return instance.CurrentRoom;
         }
 
         /// <summary>
@@ -123,8 +123,8 @@ namespace FENVIBEX.MoM
                 return false;
             }
 
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
-            return (thisRoundOnly ? i._currentRooms.Contains(room) : i._setAllFlaredRooms.Contains(room));
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
+            return (thisRoundOnly ? instance._currentRooms.Contains(room) : instance._setAllFlaredRooms.Contains(room));
         }
 
         /// <summary>
@@ -139,8 +139,8 @@ namespace FENVIBEX.MoM
                 return false;
             }
 
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
-            if (i == null)
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
+            if (instance == null)
             {
                 return false;
             }
@@ -150,14 +150,14 @@ namespace FENVIBEX.MoM
             roomName = roomName.ToUpper();
             if (thisRoundOnly)
             {
-                if (i._currentRooms == null)
+                if (instance._currentRooms == null)
                 {
                     return false;
                 }
 
-                for (int j = 0; j < i._currentRooms.Count; ++j)
+                for (int j = 0; j < instance._currentRooms.Count; ++j)
                 {
-                    if (i._currentRooms[j] != null && i._currentRooms[j].Name != null && i._currentRooms[j].Name.Key != null && i._currentRooms[j].Name.Key.Contains(roomName))
+                    if (instance._currentRooms[j] != null && instance._currentRooms[j].Name != null && instance._currentRooms[j].Name.Key != null && instance._currentRooms[j].Name.Key.Contains(roomName))
                     {
                         return true;
                     }
@@ -165,12 +165,12 @@ namespace FENVIBEX.MoM
             }
             else
             {
-                if (i._setAllFlaredRooms == null)
+                if (instance._setAllFlaredRooms == null)
                 {
                     return false;
                 }
 
-                foreach (RoomModel item in i._setAllFlaredRooms)
+                foreach (RoomModel item in instance._setAllFlaredRooms)
                 {
                     if (item != null && item.Name != null && item.Name.Key != null && item.Name.Key.Contains(roomName))
                     {
@@ -189,18 +189,18 @@ namespace FENVIBEX.MoM
         /// <param name="currentOnly">Should we clear the room from the rooms searched this round, or from all rounds?</param> 
         public static void ClearRoom(RoomModel room, bool currentOnly)
         {
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
-            if (i == null)
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
+            if (instance == null)
             {
                 return;
             }
 
             // Removal from the round list is unconditional. The all-time set is only touched when
             // currentOnly is false.
-            i._currentRooms.Remove(room);
+            instance._currentRooms.Remove(room);
             if (!currentOnly)
             {
-                i._setAllFlaredRooms.Remove(room);
+                instance._setAllFlaredRooms.Remove(room);
             }
         }
 
@@ -210,16 +210,16 @@ namespace FENVIBEX.MoM
         /// <param name="currentOnly">Should we clear all RoomModels from the current list only, or from the set of all RoomModels?</param>
         public static void ClearRooms(bool currentOnly)
         {
-            MoM_RoomManager i = s_instance as MoM_RoomManager;
-            if (i == null)
+            MoM_RoomManager instance = s_instance as MoM_RoomManager;
+            if (instance == null)
             {
                 return;
             }
 
-            i._currentRooms.Clear();
+            instance._currentRooms.Clear();
             if (!currentOnly)
             {
-                i._setAllFlaredRooms.Clear();
+                instance._setAllFlaredRooms.Clear();
             }
         }
 
