@@ -111,7 +111,7 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			// The value is read from the PlayMaker global, not from s_model, so the FSM value is
 			// what counts.
-			GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+			GameData gameData = s_instance as GameData;
 			if (gameData == null)
 			{
 				return 0;
@@ -124,7 +124,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 		set
 		{
-			GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+			GameData gameData = s_instance as GameData;
 			if (gameData == null)
 			{
 				return;
@@ -150,7 +150,7 @@ public class GameData : SingletonBehaviour<GameData>
 	{
 		get
 		{
-			GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+			GameData gameData = s_instance as GameData;
 			if (gameData == null)
 			{
 				return 0;
@@ -163,7 +163,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 		set
 		{
-			GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+			GameData gameData = s_instance as GameData;
 			if (gameData == null)
 			{
 				return;
@@ -196,7 +196,7 @@ public class GameData : SingletonBehaviour<GameData>
 			// still returns the old value.
 			if (GameData.MonsterCount != value)
 			{
-				GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+				GameData gameData = s_instance as GameData;
 				if (gameData != null && gameData.MonsterCountChanged != null)
 				{
 					gameData.MonsterCountChanged(value);
@@ -392,7 +392,7 @@ public class GameData : SingletonBehaviour<GameData>
 		this.TotalThreatChanged = null;
 		this.UnspentThreatChanged = null;
 		GameData.s_model = null;
-		SingletonBehaviour<GameData>.s_instance = null;
+		s_instance = null;
 		base.Shutdown();
 	}
 
@@ -402,7 +402,7 @@ public class GameData : SingletonBehaviour<GameData>
 	/// </summary>
 	public static void AddThreat(int value)
 	{
-		if (!SingletonBehaviour<GameData>.InstanceExists)
+		if (!InstanceExists)
 		{
 			return;
 		}
@@ -412,7 +412,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void SpendThreat(int value)
 	{
-		if (!SingletonBehaviour<GameData>.InstanceExists)
+		if (!InstanceExists)
 		{
 			return;
 		}
@@ -421,7 +421,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void RefundThreat(int value)
 	{
-		if (!SingletonBehaviour<GameData>.InstanceExists)
+		if (!InstanceExists)
 		{
 			return;
 		}
@@ -430,7 +430,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void SetRound(int value, bool notifyChange)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			if (s_model != null)
@@ -447,7 +447,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void UnregisterRoundChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.RoundChanged -= handler;
@@ -456,7 +456,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void RegisterRoundChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.RoundChanged += handler;
@@ -465,7 +465,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void UnregisterPlayerCountChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.PlayerCountChanged -= handler;
@@ -474,7 +474,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void RegisterPlayerCountChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.PlayerCountChanged += handler;
@@ -483,7 +483,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void UnregisterMonsterCountChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.MonsterCountChanged -= handler;
@@ -492,7 +492,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void RegisterMonsterCountChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.MonsterCountChanged += handler;
@@ -501,7 +501,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void UnregisterTotalThreatChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.TotalThreatChanged -= handler;
@@ -510,7 +510,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void RegisterTotalThreatChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.TotalThreatChanged += handler;
@@ -519,7 +519,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void UnregisterUnspentThreatChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.UnspentThreatChanged -= handler;
@@ -528,7 +528,7 @@ public class GameData : SingletonBehaviour<GameData>
 
 	public static void RegisterUnspentThreatChanged(GameData.IntVarChangedDelegate handler)
 	{
-		GameData gameData = SingletonBehaviour<GameData>.s_instance as GameData;
+		GameData gameData = s_instance as GameData;
 		if (gameData != null)
 		{
 			gameData.UnspentThreatChanged += handler;
