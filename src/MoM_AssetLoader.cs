@@ -75,7 +75,7 @@ public class MoM_AssetLoader : SingletonBehaviour<MoM_AssetLoader>
 
 	public static string[] GetAllLocalizationAssetBundleNames()
 	{
-		if (!SingletonBehaviour<MoM_AssetLoader>.s_initialized)
+		if (!s_initialized)
 			return null;
 
 		var bundleNames = AssetBundleManager.GetAllAssetBundleNames();
