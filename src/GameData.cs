@@ -27,15 +27,15 @@ public class GameData : SingletonBehaviour<GameData>
 	[FormerlySerializedAs("_investigators")]
 	private List<InvestigatorModel> _debugInvestigators = new List<InvestigatorModel>();
 
-	private GameData.IntVarChangedDelegate RoundChanged;
+	private IntVarChangedDelegate RoundChanged;
 
-	private GameData.IntVarChangedDelegate PlayerCountChanged;
+	private IntVarChangedDelegate PlayerCountChanged;
 
-	private GameData.IntVarChangedDelegate MonsterCountChanged;
+	private IntVarChangedDelegate MonsterCountChanged;
 
-	private GameData.IntVarChangedDelegate TotalThreatChanged;
+	private IntVarChangedDelegate TotalThreatChanged;
 
-	private GameData.IntVarChangedDelegate UnspentThreatChanged;
+	private IntVarChangedDelegate UnspentThreatChanged;
 
 	private FsmInt _cachedTotalThreat;
 
@@ -194,7 +194,7 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			// Listeners run before the FSM variable changes, so during the callback MonsterCount
 			// still returns the old value.
-			if (GameData.MonsterCount != value)
+			if (MonsterCount != value)
 			{
 				GameData gameData = s_instance as GameData;
 				if (gameData != null && gameData.MonsterCountChanged != null)
@@ -247,33 +247,33 @@ public class GameData : SingletonBehaviour<GameData>
 	public static void Initialize(GameDataModel data)
 	{
 		MoM_Globals.ResetFsmGlobals();
-		GameData.PlayerCount = data.Investigators.Count;
-		GameData.s_model = data;
+		PlayerCount = data.Investigators.Count;
+		s_model = data;
 		MoM_InvestigatorManager.SetInvestigators(data.Investigators);
 	}
 
 	public static bool HasSaveData()
 	{
 		// A save needs both the GameData file and the GameSerializer file.
-		return File.Exists(GameData.GameDataPath) && GameSerializer.DoesSaveFileExist();
+		return File.Exists(GameDataPath) && GameSerializer.DoesSaveFileExist();
 	}
 
 	public static void ClearSavedGameData()
 	{
 		GameSerializer.DeleteSaveFile();
-		if (File.Exists(GameData.GameDataPath))
+		if (File.Exists(GameDataPath))
 		{
-			File.Delete(GameData.GameDataPath);
+			File.Delete(GameDataPath);
 		}
 	}
 
 	public static GameDataModel LoadSavedGameData()
 	{
-		if (!GameData.HasSaveData())
+		if (!HasSaveData())
 		{
 			return null;
 		}
-		GameDataModel gameDataModel = GameData.ReadGameDataFromDisk(GameData.GameDataPath);
+		GameDataModel gameDataModel = ReadGameDataFromDisk(GameDataPath);
 		gameDataModel.GameScenario = MoMDBManager.DB.GetScenario(gameDataModel.ScenarioId);
 		if (gameDataModel.GameScenario == null)
 		{
@@ -309,23 +309,23 @@ public class GameData : SingletonBehaviour<GameData>
 	/// </summary>
 	public static void SaveGameData()
 	{
-		GameData.s_model.ClientVersion = FENVIBEX.Common.Version.AppVersion;
-		if (GameData.s_model.GameScenario != null)
+		s_model.ClientVersion = FENVIBEX.Common.Version.AppVersion;
+		if (s_model.GameScenario != null)
 		{
-			GameData.s_model.ScenarioId = GameData.s_model.GameScenario.Id;
+			s_model.ScenarioId = s_model.GameScenario.Id;
 		}
-		if (GameData.s_model.GameVariant != null)
+		if (s_model.GameVariant != null)
 		{
-			GameData.s_model.VariantName = GameData.s_model.GameVariant.SceneName;
+			s_model.VariantName = s_model.GameVariant.SceneName;
 		}
-		if (string.IsNullOrEmpty(GameData.s_model.InvestigatorIds))
+		if (string.IsNullOrEmpty(s_model.InvestigatorIds))
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			for (int i = 0; i < GameData.s_model.Investigators.Count; i++)
+			for (int i = 0; i < s_model.Investigators.Count; i++)
 			{
-				if (GameData.s_model.Investigators[i] != null)
+				if (s_model.Investigators[i] != null)
 				{
-					stringBuilder.AppendFormat("{0},", GameData.s_model.Investigators[i].Id);
+					stringBuilder.AppendFormat("{0},", s_model.Investigators[i].Id);
 				}
 			}
 			// Removes the trailing comma. With no non-null investigators the builder stays empty.
@@ -333,9 +333,9 @@ public class GameData : SingletonBehaviour<GameData>
 			{
 				stringBuilder.Remove(stringBuilder.Length - 1, 1);
 			}
-			GameData.s_model.InvestigatorIds = stringBuilder.ToString();
+			s_model.InvestigatorIds = stringBuilder.ToString();
 		}
-		GameData.WriteGameDataToDisk(GameData.s_model, GameData.GameDataPath);
+		WriteGameDataToDisk(s_model, GameDataPath);
 	}
 
 	/// <summary>
@@ -344,9 +344,9 @@ public class GameData : SingletonBehaviour<GameData>
 	/// </summary>
 	protected override void Initialize()
 	{
-		if (GameData.s_model == null)
+		if (s_model == null)
 		{
-			base.StartCoroutine(this.CoroutineInitializeDebugGame());
+			StartCoroutine(CoroutineInitializeDebugGame());
 		}
 	}
 
@@ -362,14 +362,14 @@ public class GameData : SingletonBehaviour<GameData>
 		ScenarioVariant variantFound = MoMDBManager.DB.GetVariantByName(sceneName);
 		// Localization loads before the game data is set. The scenario name key is used when the
 		// scenario is found, and the scene name otherwise.
-		yield return base.StartCoroutine(PersistantGameObject.Instance.CoroutineLoadScenarioLocalization((debugScenario == null) ? sceneName : debugScenario.Name.Key, FENVIBEXPlayerPrefs.GetString("PREF_LANGUAGE", "en")));
+		yield return StartCoroutine(PersistantGameObject.Instance.CoroutineLoadScenarioLocalization((debugScenario == null) ? sceneName : debugScenario.Name.Key, FENVIBEXPlayerPrefs.GetString("PREF_LANGUAGE", "en")));
 		if (debugScenario != null && variantFound != null)
 		{
 			GameData.Initialize(new GameDataModel
 			{
 				GameScenario = debugScenario,
 				GameVariant = variantFound,
-				Investigators = this._debugInvestigators,
+				Investigators = _debugInvestigators,
 				IsDebugGame = true
 			});
 			GameController.StartGame();
@@ -386,12 +386,12 @@ public class GameData : SingletonBehaviour<GameData>
 	/// </summary>
 	protected override void Shutdown()
 	{
-		this.RoundChanged = null;
-		this.PlayerCountChanged = null;
-		this.MonsterCountChanged = null;
-		this.TotalThreatChanged = null;
-		this.UnspentThreatChanged = null;
-		GameData.s_model = null;
+		RoundChanged = null;
+		PlayerCountChanged = null;
+		MonsterCountChanged = null;
+		TotalThreatChanged = null;
+		UnspentThreatChanged = null;
+		s_model = null;
 		s_instance = null;
 		base.Shutdown();
 	}
@@ -406,8 +406,8 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			return;
 		}
-		GameData.UnspentThreat += value;
-		GameData.TotalThreat += value;
+		UnspentThreat += value;
+		TotalThreat += value;
 	}
 
 	public static void SpendThreat(int value)
@@ -416,7 +416,7 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			return;
 		}
-		GameData.UnspentThreat -= value;
+		UnspentThreat -= value;
 	}
 
 	public static void RefundThreat(int value)
@@ -425,7 +425,7 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			return;
 		}
-		GameData.UnspentThreat += value;
+		UnspentThreat += value;
 	}
 
 	public static void SetRound(int value, bool notifyChange)
@@ -445,7 +445,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void UnregisterRoundChanged(GameData.IntVarChangedDelegate handler)
+	public static void UnregisterRoundChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -454,7 +454,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void RegisterRoundChanged(GameData.IntVarChangedDelegate handler)
+	public static void RegisterRoundChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -463,7 +463,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void UnregisterPlayerCountChanged(GameData.IntVarChangedDelegate handler)
+	public static void UnregisterPlayerCountChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -472,7 +472,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void RegisterPlayerCountChanged(GameData.IntVarChangedDelegate handler)
+	public static void RegisterPlayerCountChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -481,7 +481,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void UnregisterMonsterCountChanged(GameData.IntVarChangedDelegate handler)
+	public static void UnregisterMonsterCountChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -490,7 +490,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void RegisterMonsterCountChanged(GameData.IntVarChangedDelegate handler)
+	public static void RegisterMonsterCountChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -499,7 +499,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void UnregisterTotalThreatChanged(GameData.IntVarChangedDelegate handler)
+	public static void UnregisterTotalThreatChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -508,7 +508,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void RegisterTotalThreatChanged(GameData.IntVarChangedDelegate handler)
+	public static void RegisterTotalThreatChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -517,7 +517,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void UnregisterUnspentThreatChanged(GameData.IntVarChangedDelegate handler)
+	public static void UnregisterUnspentThreatChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -526,7 +526,7 @@ public class GameData : SingletonBehaviour<GameData>
 		}
 	}
 
-	public static void RegisterUnspentThreatChanged(GameData.IntVarChangedDelegate handler)
+	public static void RegisterUnspentThreatChanged(IntVarChangedDelegate handler)
 	{
 		GameData gameData = s_instance as GameData;
 		if (gameData != null)
@@ -541,7 +541,7 @@ public class GameData : SingletonBehaviour<GameData>
 	/// </summary>
 	public static void UpgradeSaveData()
 	{
-		if (FENVIBEXPlayerPrefs.HasKey("PREF_KEY_SCENARIO") && !File.Exists(GameData.GameDataPath))
+		if (FENVIBEXPlayerPrefs.HasKey("PREF_KEY_SCENARIO") && !File.Exists(GameDataPath))
 		{
 			Debug.Log("Migrating save data out of PlayerPrefs...");
 			GameDataModel gameDataModel = new GameDataModel();
@@ -576,32 +576,32 @@ public class GameData : SingletonBehaviour<GameData>
 				}
 				gameDataModel.InvestigatorIds = investigatorIds;
 			}
-			GameData.WriteGameDataToDisk(gameDataModel, GameData.GameDataPath);
+			WriteGameDataToDisk(gameDataModel, GameDataPath);
 		}
 	}
 
 	private static GameDataModel ReadGameDataFromDisk(string filepath)
 	{
-		if (GameData.s_binaryFormatter == null)
+		if (s_binaryFormatter == null)
 		{
-			GameData.s_binaryFormatter = new BinaryFormatter { Binder = new GameDataModelBinder() };
+			s_binaryFormatter = new BinaryFormatter { Binder = new GameDataModelBinder() };
 		}
 		using (FileStream fileStream = File.OpenRead(filepath))
 		{
-			return (GameDataModel)GameData.s_binaryFormatter.Deserialize(fileStream);
+			return (GameDataModel)s_binaryFormatter.Deserialize(fileStream);
 		}
 	}
 
 	private static void WriteGameDataToDisk(GameDataModel data, string filepath)
 	{
-		if (GameData.s_binaryFormatter == null)
+		if (s_binaryFormatter == null)
 		{
-			GameData.s_binaryFormatter = new BinaryFormatter { Binder = new GameDataModelBinder() };
+			s_binaryFormatter = new BinaryFormatter { Binder = new GameDataModelBinder() };
 		}
 		// Writes to GameDataPath whatever filepath is passed in.
-		using (FileStream fileStream = new FileStream(GameData.GameDataPath, FileMode.Create, FileAccess.Write, FileShare.None))
+		using (FileStream fileStream = new FileStream(GameDataPath, FileMode.Create, FileAccess.Write, FileShare.None))
 		{
-			GameData.s_binaryFormatter.Serialize(fileStream, data);
+			s_binaryFormatter.Serialize(fileStream, data);
 		}
 	}
 
