@@ -356,9 +356,6 @@ public class GameController : SingletonBehaviour<GameController>
 				{
 					MoMDBManager.CollectionManager.Use( itemToStrip );
 				}
-				else
-				{
-				}
 			}
 		}
 		
@@ -371,9 +368,6 @@ public class GameController : SingletonBehaviour<GameController>
 				{
 					MoMDBManager.CollectionManager.Use( itemToReserve );
 				}
-				else
-				{
-				}
 			}
 		}
 
@@ -385,9 +379,6 @@ public class GameController : SingletonBehaviour<GameController>
 				if ( itemInScene != null )
 				{
 					MoMDBManager.CollectionManager.Use( itemInScene );
-				}
-				else
-				{
 				}
 			}
 		}
@@ -413,9 +404,6 @@ public class GameController : SingletonBehaviour<GameController>
 							MoM_ItemManager.SpawnItem( unspawnedItem );
 						}
 					}
-					else
-					{
-					}
 				}
 			}
 			else
@@ -432,9 +420,6 @@ public class GameController : SingletonBehaviour<GameController>
 				if ( monsterToReserve != null )
 				{
 					MoMDBManager.CollectionManager.Use( monsterToReserve );
-				}
-				else
-				{
 				}
 			}
 		}
