@@ -70,9 +70,6 @@ public class UIDraggableCameraNew : MonoBehaviour
 
 			CameraController.SetSpringEnable(false);
 		}
-		else if (dragEffect == UIDragObject.DragEffect.MomentumAndSpring)
-		{
-		}
 	}
 
 	public void Drag (Vector2 delta)
