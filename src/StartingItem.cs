@@ -22,7 +22,7 @@ public class StartingItem : MonoBehaviour
 		// The title shows the localization key itself, not localized text.
 		_name = item.Name.Key;
 		_itemType = item.Type;
-		_image = item.Image.Asset as Sprite ;
+		_image = item.Image.Asset;
 
 		SetupItem();
 	}
