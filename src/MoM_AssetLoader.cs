@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using AssetBundles;
-using System.Diagnostics;
 
 public class MoM_AssetLoader : SingletonBehaviour<MoM_AssetLoader>
 {
@@ -143,7 +142,7 @@ public class MoM_AssetLoader : SingletonBehaviour<MoM_AssetLoader>
 				}
 				else
 				{
-  					UnityEngine.Debug.LogError(error);
+  					Debug.LogError(error);
 				}
 			}
 		}
