@@ -484,11 +484,11 @@ namespace FENVIBEX.MoM {
 		/// <summary>
 		/// Helper function to unregister puzzle piece delegates to fire the correct functions.
 		/// </summary>
-		/// <param name="toRegister">A puzzle piece about to go inactive.</param>
-		private void UnregisterPuzzlePieceEvents(LockPuzzlePiece toRegister) {
-			toRegister.Selected -= new LockPuzzlePiece.SelectedDelegate(OnPuzzlePieceSelected);
+		/// <param name="toUnregister">A puzzle piece about to go inactive.</param>
+		private void UnregisterPuzzlePieceEvents(LockPuzzlePiece toUnregister) {
+			toUnregister.Selected -= new LockPuzzlePiece.SelectedDelegate(OnPuzzlePieceSelected);
 			// Deselected is removed as well, covering destruction in the middle of a drag.
-			toRegister.Deselected -= new LockPuzzlePiece.DeselectedDelegate(OnPuzzlePieceDeselected);
+			toUnregister.Deselected -= new LockPuzzlePiece.DeselectedDelegate(OnPuzzlePieceDeselected);
 		}
 
 

@@ -415,11 +415,11 @@ namespace FENVIBEX.MoM
 		/// <param name='toUnregister'>
 		/// The PuzzlePiece to unregister the delegates on
 		/// </param>
-		private void UnregisterPuzzlePieceEvents(PicturePuzzlePiece toRegister)
+		private void UnregisterPuzzlePieceEvents(PicturePuzzlePiece toUnregister)
 		{
-			toRegister.HoverPiece -= OnHoverPiece;
-			toRegister.LetGoPiece -= OnLetGoPiece;
-			toRegister.ClickedPiece -= OnClickedPiece;
+			toUnregister.HoverPiece -= OnHoverPiece;
+			toUnregister.LetGoPiece -= OnLetGoPiece;
+			toUnregister.ClickedPiece -= OnClickedPiece;
 		}
 		#endregion RegistrationFunctions
 	}

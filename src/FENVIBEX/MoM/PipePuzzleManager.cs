@@ -534,11 +534,11 @@ namespace FENVIBEX.MoM
             toRegister.LetGoPiece += OnLetGoPiece;
         }
 
-        private void UnregisterPuzzlePieceEvents(PipePuzzlePiece toRegister)
+        private void UnregisterPuzzlePieceEvents(PipePuzzlePiece toUnregister)
         {
-            toRegister.HoverPiece -= OnHoverPiece;
-            toRegister.LetGoPiece -= OnLetGoPiece;
-            toRegister.ClickedPiece -= OnClickedPiece;
+            toUnregister.HoverPiece -= OnHoverPiece;
+            toUnregister.LetGoPiece -= OnLetGoPiece;
+            toUnregister.ClickedPiece -= OnClickedPiece;
         }
 
         #endregion

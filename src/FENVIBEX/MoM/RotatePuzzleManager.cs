@@ -462,9 +462,9 @@ namespace FENVIBEX.MoM
             toRegister.ClickedPiece += OnClickedPiece;
         }
 
-        private void UnregisterPuzzlePieceEvents(RotatePuzzleDial toRegister)
+        private void UnregisterPuzzlePieceEvents(RotatePuzzleDial toUnregister)
         {
-            toRegister.ClickedPiece -= OnClickedPiece;
+            toUnregister.ClickedPiece -= OnClickedPiece;
         }
 
         /// <summary>

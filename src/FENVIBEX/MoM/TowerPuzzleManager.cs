@@ -307,10 +307,10 @@ namespace FENVIBEX.MoM
             toRegister.LetGoPiece += OnLetGoPiece;
         }
 
-        private void UnregisterPuzzlePieceEvents(TowerPuzzlePiece toRegister)
+        private void UnregisterPuzzlePieceEvents(TowerPuzzlePiece toUnregister)
         {
-            toRegister.LetGoPiece -= OnLetGoPiece;
-            toRegister.ClickedPiece -= OnClickedPiece;
+            toUnregister.LetGoPiece -= OnLetGoPiece;
+            toUnregister.ClickedPiece -= OnClickedPiece;
         }
     }
 }
