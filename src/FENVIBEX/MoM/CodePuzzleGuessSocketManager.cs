@@ -22,12 +22,12 @@ namespace FENVIBEX.MoM
 			{
 				GameObject newGuessSocketObj = NGUITools.AddChild(GuessSocketGrid.gameObject, GuessSocketPrefab);
 
-				CodePuzzleGuessSocket newCodePiece = newGuessSocketObj.GetComponent<CodePuzzleGuessSocket>();
+				CodePuzzleGuessSocket newSocket = newGuessSocketObj.GetComponent<CodePuzzleGuessSocket>();
 
-				if(newCodePiece == null)
+				if(newSocket == null)
 					return;
 
-				_sockets.Add(newCodePiece);
+				_sockets.Add(newSocket);
 			}
 
 			GuessSocketGrid.Reposition();
