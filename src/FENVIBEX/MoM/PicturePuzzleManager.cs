@@ -344,12 +344,12 @@ namespace FENVIBEX.MoM
 			
 			// Get the list of possible indicies to see who we can swap with
 			// Flag all of those pieces that we're able to swap with with the IsSwappablePiece = true;
-			List<int> list = _swapTable[puzzlePiece.Index];
-			for (int i = 0; i < list.Count; i++)
+			List<int> swappablePieces = _swapTable[puzzlePiece.Index];
+			for (int i = 0; i < swappablePieces.Count; i++)
 			{
 				for (int j = 0; j < PuzzlePieces.Count; j++)
 				{
-					if (PuzzlePieces[j].Index == list[i])
+					if (PuzzlePieces[j].Index == swappablePieces[i])
 					{
 						PuzzlePieces[j].IsSwappablePiece = true;
 						break;
