@@ -68,10 +68,10 @@ public class PicturePuzzlePiece : MonoBehaviour
 
     private void OnPress(bool pressed)
     {
-        float val = Time.timeScale;
+        float timeScale = Time.timeScale;
         // Ignores input while time is slowed to near zero but not fully paused; at exactly zero,
         // presses still go through.
-        if (val < 0.01f && val != 0f) { return; }
+        if (timeScale < 0.01f && timeScale != 0f) { return; }
 
         if (enabled && NGUITools.GetActive(gameObject))
         {
