@@ -439,18 +439,18 @@ namespace FENVIBEX.MoM
             FENVIBEX.Common.AudioController.PlaySound(SoundID.Puzzles_Click);
             
             // The rest position must be saved before it is overwritten in the swap below.
-            Vector3 tempV3 = puzzlePiece.RestPosition;
+            Vector3 tempPosition = puzzlePiece.RestPosition;
             // Both layout slots and the piece list are swapped, along with Index and RestPosition,
             // so slot i always holds the piece resting in slot i.
             _puzzleData.PuzzleLayout[_curSelectedPiece.Index] = _curHighlightedPiece.GetPieceData();
             _puzzleData.PuzzleLayout[_curHighlightedPiece.Index] = _curSelectedPiece.GetPieceData();
             PuzzlePieces[_curSelectedPiece.Index] = _curHighlightedPiece;
             PuzzlePieces[_curHighlightedPiece.Index] = _curSelectedPiece;
-            int temp = _curSelectedPiece.Index;
+            int tempTileIndex = _curSelectedPiece.Index;
             _curSelectedPiece.Index = _curHighlightedPiece.Index;
-            _curHighlightedPiece.Index = temp;
+            _curHighlightedPiece.Index = tempTileIndex;
             _curSelectedPiece.RestPosition = _curHighlightedPiece.RestPosition;
-            _curHighlightedPiece.RestPosition = tempV3;
+            _curHighlightedPiece.RestPosition = tempPosition;
             _curSelectedPiece.TweenToRestPosition();
             _curHighlightedPiece.TweenToRestPosition();
 
