@@ -264,14 +264,14 @@ namespace FENVIBEX.MoM
 
                 // The order has to be strictly increasing from index 0. Duplicates or any drop in
                 // value fail the check.
-                List<int> tmpList = _zones[i].GetTowerPieces();
+                List<int> zonePieces = _zones[i].GetTowerPieces();
                 int prevVal = -1;
                 bool won = true;
-                for(int j = 0; j < tmpList.Count; j++)
+                for(int j = 0; j < zonePieces.Count; j++)
                 {
-                    if(tmpList[j] > prevVal)
+                    if(zonePieces[j] > prevVal)
                     {
-                        prevVal = tmpList[j];
+                        prevVal = zonePieces[j];
                     }
                     else
                     {
