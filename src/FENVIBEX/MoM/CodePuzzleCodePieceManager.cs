@@ -105,11 +105,11 @@ namespace FENVIBEX.MoM
 
 			DragDropVisual.gameObject.SetActive(false);
 
-			var hoveredLayer = UICamera.hoveredObject;
+			var hoveredObject = UICamera.hoveredObject;
 
 			// A drag that ends over nothing counts as dragged off the puzzle.
-			CodePuzzleGuessSocket hoveredGuessSocket = hoveredLayer != null ? hoveredLayer.GetComponent<CodePuzzleGuessSocket>() : null;
-			CodePuzzleCodePiece		hoveredCodePiece = hoveredLayer != null ? hoveredLayer.GetComponent<CodePuzzleCodePiece>() : null;
+			CodePuzzleGuessSocket hoveredGuessSocket = hoveredObject != null ? hoveredObject.GetComponent<CodePuzzleGuessSocket>() : null;
+			CodePuzzleCodePiece		hoveredCodePiece = hoveredObject != null ? hoveredObject.GetComponent<CodePuzzleCodePiece>() : null;
 
 			// Dragged off puzzle
 			if(hoveredGuessSocket == null && hoveredCodePiece == null) {
