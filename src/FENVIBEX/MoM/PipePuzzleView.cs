@@ -44,7 +44,7 @@ namespace FENVIBEX.MoM
                 return;
             }
 
-            NewPuzzle = Instantiate(PipePuzzlePrefab) as GameObject;
+            NewPuzzle = Instantiate(PipePuzzlePrefab);
 
 
             if (NewPuzzle == null)
