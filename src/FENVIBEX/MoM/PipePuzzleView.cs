@@ -34,7 +34,7 @@ namespace FENVIBEX.MoM
 
         public void CreatePipePuzzle(PipePuzzleManager.PuzzlePipeData saveData)
         {
-            GameObject NewPuzzle = null;
+            GameObject newPuzzle = null;
 
             // Without data, no manager is made and _pipePuzzle stays null, so the rotate buttons
             // and CoroutineHide would then dereference null.
@@ -44,16 +44,16 @@ namespace FENVIBEX.MoM
                 return;
             }
 
-            NewPuzzle = Instantiate(PipePuzzlePrefab);
+            newPuzzle = Instantiate(PipePuzzlePrefab);
 
 
-            if (NewPuzzle == null)
+            if (newPuzzle == null)
             {
                 Debug.LogWarning("NewPuzzle is Null");
                 return;
             }
 
-            _pipePuzzle = NewPuzzle.GetComponent<PipePuzzleManager>();
+            _pipePuzzle = newPuzzle.GetComponent<PipePuzzleManager>();
             // Parented under the tween so the puzzle slides in and out with the view.
             _pipePuzzle.transform.parent = ViewTween.transform;
             _pipePuzzle.transform.localPosition = Vector3.zero;
