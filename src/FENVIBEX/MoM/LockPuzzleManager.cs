@@ -234,7 +234,7 @@ namespace FENVIBEX.MoM {
                 return null;
 			}
 
-			GameObject newPuzzlePiece = Instantiate(puzzlePrefab, _socketGrid[pieceData.PiecePosX, pieceData.PiecePosY].transform.position, Quaternion.identity) as GameObject;
+			GameObject newPuzzlePiece = Instantiate(puzzlePrefab, _socketGrid[pieceData.PiecePosX, pieceData.PiecePosY].transform.position, Quaternion.identity);
 			// Assigning transform.parent keeps the world transform, so the local scale is reset to
 			// one afterwards.
 			newPuzzlePiece.transform.parent = PuzzlePieceParent.transform;
