@@ -477,8 +477,8 @@ namespace FENVIBEX.MoM {
 		/// <param name="toRegister">A puzzle piece about to go live.</param>
 		private void RegisterPuzzlePieceEvents(LockPuzzlePiece toRegister) {
 			// Remove-then-add prevents a double subscription if a piece is registered twice.
-			toRegister.Selected -= new LockPuzzlePiece.SelectedDelegate(OnPuzzlePieceSelected);
-			toRegister.Selected += new LockPuzzlePiece.SelectedDelegate(OnPuzzlePieceSelected);
+			toRegister.Selected -= OnPuzzlePieceSelected;
+			toRegister.Selected += OnPuzzlePieceSelected;
 		}
 
 		/// <summary>
@@ -486,9 +486,9 @@ namespace FENVIBEX.MoM {
 		/// </summary>
 		/// <param name="toUnregister">A puzzle piece about to go inactive.</param>
 		private void UnregisterPuzzlePieceEvents(LockPuzzlePiece toUnregister) {
-			toUnregister.Selected -= new LockPuzzlePiece.SelectedDelegate(OnPuzzlePieceSelected);
+			toUnregister.Selected -= OnPuzzlePieceSelected;
 			// Deselected is removed as well, covering destruction in the middle of a drag.
-			toUnregister.Deselected -= new LockPuzzlePiece.DeselectedDelegate(OnPuzzlePieceDeselected);
+			toUnregister.Deselected -= OnPuzzlePieceDeselected;
 		}
 
 
