@@ -105,7 +105,7 @@ namespace FENVIBEX.MoM.Actions
 
 			// Multi-touch stays off while the puzzle is open. OnPuzzleClosed turns it back on.
 			Input.multiTouchEnabled = false;
-			PuzzleViewController.StartLockPuzzle( _data, new PuzzleViewController.PuzzleClosedDelegate(OnPuzzleClosed) );
+			PuzzleViewController.StartLockPuzzle( _data, OnPuzzleClosed );
 		}
 
 		protected override void OnUnregisterPuzzle()
