@@ -132,7 +132,7 @@ namespace FENVIBEX.MoM.Actions
 		{
 			// Multi-touch stays off while the puzzle is open. OnPuzzleClosed turns it back on.
 			Input.multiTouchEnabled = false;
-			PuzzleViewController.StartCodePuzzle( _data, new PuzzleViewController.PuzzleClosedDelegate(OnPuzzleClosed) );
+			PuzzleViewController.StartCodePuzzle( _data, OnPuzzleClosed );
 		}
 
 		protected override void OnUnregisterPuzzle()
