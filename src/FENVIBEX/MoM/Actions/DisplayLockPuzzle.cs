@@ -66,8 +66,7 @@ namespace FENVIBEX.MoM.Actions
 				var lookup = MoM_PuzzleManager.GetSavedPuzzle(this);
 				if(lookup is SavedPuzzleLock)
 				{
-					SavedPuzzleLock d = lookup as SavedPuzzleLock;
-					InitializeData(d);
+					InitializeData(lookup as SavedPuzzleLock);
 				}
 				else
 				{
