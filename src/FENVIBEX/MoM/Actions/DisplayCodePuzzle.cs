@@ -95,8 +95,7 @@ namespace FENVIBEX.MoM.Actions
 				var lookup = MoM_PuzzleManager.GetSavedPuzzle(this);
 				if(lookup is SavedPuzzleCode)
 				{
-					SavedPuzzleCode d = lookup as SavedPuzzleCode;
-					InitializeData(d);
+					InitializeData(lookup as SavedPuzzleCode);
 				}
 				if(_data.PuzzleSolution == null)
 				{
