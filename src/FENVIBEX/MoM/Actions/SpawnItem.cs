@@ -121,11 +121,9 @@ namespace FENVIBEX.MoM.Actions
 		{
 			// The style takes the node's SpriteRenderer sprite. When nothing was spawned, the
 			// default style is used.
-			MoM_NodeBase nodeBase = _nodeSource;
-
-			if( nodeBase != null )
+			if( _nodeSource != null )
 			{
-				SpriteRenderer spriteRenderer = nodeBase.gameObject.GetComponent< SpriteRenderer >();
+				SpriteRenderer spriteRenderer = _nodeSource.gameObject.GetComponent< SpriteRenderer >();
 				return new PopupStyle( spriteRenderer.sprite );
 			}
 
