@@ -12,7 +12,7 @@ namespace FENVIBEX.MoM.Actions
     public class WaitForRoundDelay : FsmStateAction
     {
         #region Private member
-        private int _currentRound;
+        private int _entryRound;
         #endregion
 
         [Tooltip("The number of rounds to wait")]
@@ -43,7 +43,7 @@ namespace FENVIBEX.MoM.Actions
                 }
                 else
                 {
-                    _currentRound = GameData.Round;
+                    _entryRound = GameData.Round;
                     RegisterHandler();
                 }
             }
@@ -66,7 +66,7 @@ namespace FENVIBEX.MoM.Actions
             {
                 // The rounds are counted from the round at entry, so Delay itself stays as set.
                 // With Delay 2 entered in round 3, the wait is over when the round becomes 5.
-                if (changed - _currentRound >= this.Delay.Value)
+                if (changed - _entryRound >= this.Delay.Value)
                 {
                     // Stop receiving round changes once the wait is over.
                     UnregisterHandler();
