@@ -10,7 +10,7 @@ namespace HutongGames.PlayMaker.Actions
     [Tooltip("Wait for the specified number of rounds.")]
     public class WaitForRoundDelay : FsmStateAction
     {
-        private int _currentRound;
+        private int _entryRound;
 
         [Tooltip("The number of rounds to wait")]
         public FsmInt Delay;
@@ -27,14 +27,14 @@ namespace HutongGames.PlayMaker.Actions
             RegisterHandler();
             // The round at entry. The target is this round plus Delay: entered in round 3 with
             // Delay 2, the action continues when the round becomes 5.
-            _currentRound = GameData.Round;
+            _entryRound = GameData.Round;
             // EqualTo means only the exact target round completes the wait.
             _condition = ConditionFactory.GetCondition(ConditionTarget.Round, ConditionOperator.EqualTo);
             // With Delay 0 the target is the round at entry, which no round change brings, so it is
             // checked at once.
             if (Delay.Value == 0)
             {
-                OnIntVarChanged(_currentRound);
+                OnIntVarChanged(_entryRound);
             }
         }
 
@@ -43,7 +43,7 @@ namespace HutongGames.PlayMaker.Actions
             UnityEngine.Debug.Log("Int value changed : " + Delay.Value);
             // Delay is read on each change, so editing Delay during the wait moves the target
             // round.
-            if (_condition(Delay.Value + _currentRound))
+            if (_condition(Delay.Value + _entryRound))
             {
                 Fsm.ProcessEvent(this.continueEvent);
                 UnregisterHandler();
