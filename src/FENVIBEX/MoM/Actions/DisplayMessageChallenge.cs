@@ -33,9 +33,9 @@ namespace FENVIBEX.MoM.Actions
 			LogMessage();
 			// The final running number is logged through the UI_NUMBER localization as an integer
 			// insert.
-			FsmInt active = new FsmInt (Sum.Value);
+			FsmInt finalSum = new FsmInt (Sum.Value);
 			MoM_LocalizationPacket loc = new MoM_LocalizationPacket("UI_NUMBER", LocalizationFilterType.Variable_Int);
-			loc.Inserts[0].VariableInt = active;
+			loc.Inserts[0].VariableInt = finalSum;
 			loc.ResolveLocalization ();
 			
 			MoM_MasterMessageCache.AddMessage (GameData.Round, loc);
