@@ -34,9 +34,9 @@ namespace FENVIBEX.MoM.Actions
 				
 				if(randMythos != null) 
 				{
-					GameObject objectMythosEvents = new GameObject(randMythos.Name);
-					PlayMakerFSM fsmComp = objectMythosEvents.AddComponent<PlayMakerFSM>();
-					mythosComp = objectMythosEvents.AddComponent<MoM_MythosEvent>();
+					GameObject eventObject = new GameObject(randMythos.Name);
+					PlayMakerFSM fsmComp = eventObject.AddComponent<PlayMakerFSM>();
+					mythosComp = eventObject.AddComponent<MoM_MythosEvent>();
 					mythosComp.Model = randMythos;
 
 					// The template wrapper is disposed once its asset has been assigned to the
