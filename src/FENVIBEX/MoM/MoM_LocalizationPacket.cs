@@ -28,7 +28,7 @@ namespace FENVIBEX.MoM
     /// A null key gives zero arguments.
     /// </summary>
     public MoM_LocalizationPacket()
-      : this((string) null, LocalizationFilterType.RandomInvestigator)
+      : this(null, LocalizationFilterType.RandomInvestigator)
     {
     }
 
@@ -88,7 +88,7 @@ namespace FENVIBEX.MoM
         this._argCount = 0;
         return 0;
       }
-      this._argCount = Enumerable.Count<string>(Enumerable.Distinct<string>(Enumerable.Select<Match, string>(Enumerable.Cast<Match>((IEnumerable) this._matches), (Func<Match, string>) (m => m.Value))));
+      this._argCount = this._matches.Cast<Match>().Select(m => m.Value).Distinct().Count();
       return this._argCount;
     }
 
@@ -104,18 +104,18 @@ namespace FENVIBEX.MoM
     /// </summary>
     public string ResolveLocalization(out GameObject altMessageSource)
     {
-      altMessageSource = (GameObject) null;
+      altMessageSource = null;
       this.CalculateArguments();
       if (this.UniqueArgCount == 0)
         return Localization.Get(this.Key);
       if (this.UniqueArgCount > 5)
         return this.Key;
-      string localized = (string) null;
+      string localized = null;
       try
       {
         string localizationKey = this.Key;
         string[] insertValues = new string[this.Inserts.Length];
-        this._investigatorPool = (List<InvestigatorModel>) null;
+        this._investigatorPool = null;
         // Works on copies so that drawing and removing below never changes the managers' own
         // lists.
         this._tilePool = MoM_MapTileManager.GetCurrentTilesCopy();
@@ -135,7 +135,7 @@ namespace FENVIBEX.MoM
         // With two or more random-investigator inserts, each one draws from a shared pool, so they
         // name different investigators until the pool runs out. With only one, the manager picks.
         if (randomInvestigatorCount > 1)
-          this._investigatorPool = new List<InvestigatorModel>((IEnumerable<InvestigatorModel>) MoM_InvestigatorManager.Investigators);
+          this._investigatorPool = new List<InvestigatorModel>(MoM_InvestigatorManager.Investigators);
         for (int index = 0; index < this.Inserts.Length; ++index)
         {
           if (this.Inserts[index].IsUsed)
@@ -167,7 +167,7 @@ namespace FENVIBEX.MoM
     /// </summary>
     public bool IsValid(out string errorMessage)
     {
-      errorMessage = (string) null;
+      errorMessage = null;
       if (this.UniqueArgCount > 0)
       {
         if (this.UniqueArgCount > 5)
@@ -215,7 +215,7 @@ namespace FENVIBEX.MoM
     /// </summary>
     public static string DecompressInsert(int insertType, int intData, string stringData, int extraData = 0)
     {
-      string str = string.Empty;
+      string insertText = string.Empty;
       switch ((LocalizationFilterType) insertType)
       {
         case LocalizationFilterType.RandomInvestigator:
@@ -223,9 +223,9 @@ namespace FENVIBEX.MoM
           if (intData >= 0 && intData < MoM_InvestigatorManager.Investigators.Count)
           {
             InvestigatorModel investigator = MoM_InvestigatorManager.Investigators[intData];
-            if ((UnityEngine.Object) investigator != (UnityEngine.Object) null)
+            if (investigator != null)
             {
-              str = Localization.Get(investigator.Name.Key);
+              insertText = Localization.Get(investigator.Name.Key);
               break;
             }
             else
@@ -235,9 +235,9 @@ namespace FENVIBEX.MoM
             break;
         case LocalizationFilterType.SpecificInvestigatorId:
           InvestigatorModel specificInvestigator = MoM_InvestigatorManager.GetInvestigator(intData);
-          if ((UnityEngine.Object) specificInvestigator != (UnityEngine.Object) null)
+          if (specificInvestigator != null)
           {
-            str = Localization.Get(specificInvestigator.Name.Key);
+            insertText = Localization.Get(specificInvestigator.Name.Key);
             break;
           }
           else
@@ -246,11 +246,11 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.PlayerCount:
           // The delta is added before printing. For example, 3 players with a delta of -1 prints
           // "2".
-          str = (intData + extraData).ToString();
+          insertText = (intData + extraData).ToString();
           break;
         case LocalizationFilterType.Variable_Bool:
           // Only 1 reads as true.
-          str = intData != 1 ? "false" : "true";
+          insertText = intData != 1 ? "false" : "true";
           break;
         case LocalizationFilterType.MostRecentItem:
         case LocalizationFilterType.RandomItem:
@@ -262,18 +262,18 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.SpecificLocalizationKey:
         case LocalizationFilterType.Variable_String:
           // For all these filters, stringData is a localization key.
-          str = Localization.Get(stringData);
+          insertText = Localization.Get(stringData);
           break;
       }
-      return str;
+      return insertText;
     }
 
     private string ResolveInsert(MoM_LocalizationPacket.PacketInsert insert, out GameObject altMessageSource)
     {
-      altMessageSource = (GameObject) null;
+      altMessageSource = null;
       if (!insert.IsUsed)
         return string.Empty;
-      ItemModel itemModel = (ItemModel) null;
+      ItemModel itemModel = null;
       string result = string.Empty;
       switch (insert.Filter)
       {
@@ -282,16 +282,13 @@ namespace FENVIBEX.MoM
           // be found.
           result = "(Random Investigator)";
           InvestigatorModel investigatorModel = this._investigatorPool == null || this._investigatorPool.Count <= 0 ? MoM_InvestigatorManager.GetRandomInvestigator(true) : FENVIBEXTools.GetRandomElementAndRemove<InvestigatorModel>(this._investigatorPool);
-          if ((UnityEngine.Object) investigatorModel != (UnityEngine.Object) null)
+          if (investigatorModel != null)
           {
             // Stores the list position, so DecompressInsert depends on Investigators keeping its
             // order.
-            int investigatorIndex = MoM_InvestigatorManager.Investigators.IndexOf(investigatorModel);
-            insert.CompressedIntData = investigatorIndex;
-            int genderValue = (int) investigatorModel.Gender;
-            insert.CompressedExtraData = genderValue;
-            InvestigatorGender investigatorGender = investigatorModel.Gender;
-            insert.Gender = investigatorGender;
+            insert.CompressedIntData = MoM_InvestigatorManager.Investigators.IndexOf(investigatorModel);
+            insert.CompressedExtraData = (int) investigatorModel.Gender;
+            insert.Gender = investigatorModel.Gender;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
             break;
           }
@@ -300,7 +297,7 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.MostRecentItem:
           result = "(Current Item)";
           MoM_NodeItem currentItem = MoM_ItemManager.CurrentItem;
-          if ((UnityEngine.Object) currentItem != (UnityEngine.Object) null)
+          if (currentItem != null)
           {
             insert.CompressedStringData = currentItem.ItemName.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -311,7 +308,7 @@ namespace FENVIBEX.MoM
             // Without a current item, this falls back to a random item and spawns it.
             result = "(Random Item)";
             itemModel = MoM_ItemManager.GetRandomItem(insert.ItemFilter, insert.IncludeItemTraits, insert.ExcludeItemTraits);
-            if ((UnityEngine.Object) itemModel != (UnityEngine.Object) null)
+            if (itemModel != null)
             {
               // Spawning is a side effect of every resolve, so resolving the same packet twice
               // spawns twice.
@@ -326,7 +323,7 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.RandomItem:
           result = "(Random Item)";
           itemModel = MoM_ItemManager.GetRandomItem(insert.ItemFilter, insert.IncludeItemTraits, insert.ExcludeItemTraits);
-          if ((UnityEngine.Object) itemModel != (UnityEngine.Object) null)
+          if (itemModel != null)
           {
             MoM_ItemManager.SpawnItem(itemModel);
             insert.CompressedStringData = itemModel.Name.Key;
@@ -338,7 +335,7 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.MostRecentMonster:
           result = "(Most Recent Monster)";
           MoM_NodeMonster mostRecentMonster = MoM_MonsterManager.MostRecentMonster;
-          if ((UnityEngine.Object) mostRecentMonster != (UnityEngine.Object) null)
+          if (mostRecentMonster != null)
           {
             insert.CompressedStringData = mostRecentMonster.MonsterName.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -349,11 +346,11 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.RandomMonster:
           result = "(Random Monster)";
           MonsterModel randomMonster = MoM_MonsterManager.GetRandomMonster(insert.IncludeMonsterTraits, insert.ExcludeMonsterTraits);
-          if ((UnityEngine.Object) randomMonster != (UnityEngine.Object) null)
+          if (randomMonster != null)
           {
-            MoM_NodeMonster monster = MoM_MonsterManager.SpawnMonsterOnSpawnPoint(insert.MonsterSpawnPoint, randomMonster, (string) null);
+            MoM_NodeMonster monster = MoM_MonsterManager.SpawnMonsterOnSpawnPoint(insert.MonsterSpawnPoint, randomMonster, null);
             // The spawned monster becomes the message source only when a spawn point is set.
-            if ((UnityEngine.Object) insert.MonsterSpawnPoint != (UnityEngine.Object) null)
+            if (insert.MonsterSpawnPoint != null)
               altMessageSource = monster.gameObject;
             insert.CompressedStringData = randomMonster.Name.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -366,7 +363,7 @@ namespace FENVIBEX.MoM
           // Like investigators, each random tile insert takes a different tile while the copied
           // pool lasts, then falls back to the manager.
           MoM_MapTile mapTile = this._tilePool == null || this._tilePool.Count <= 0 ? MoM_MapTileManager.GetRandomCurrentTile() : FENVIBEXTools.GetRandomElementAndRemove<MoM_MapTile>(this._tilePool);
-          if ((UnityEngine.Object) mapTile != (UnityEngine.Object) null && (UnityEngine.Object) mapTile.Model != (UnityEngine.Object) null)
+          if (mapTile != null && mapTile.Model != null)
           {
             insert.CompressedStringData = mapTile.Model.Name.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -377,7 +374,7 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.RandomRoom:
           result = "(Random Room)";
           RoomModel roomModel = this._roomPool == null || this._roomPool.Count <= 0 ? MoM_RoomManager.GetRandomCurrentRoom(false) : FENVIBEXTools.GetRandomElementAndRemove<RoomModel>(this._roomPool);
-          if ((UnityEngine.Object) roomModel != (UnityEngine.Object) null)
+          if (roomModel != null)
           {
             insert.CompressedStringData = roomModel.Name.Key;
             result = MoM_LocalizationPacket.DecompressInsert(insert);
@@ -399,13 +396,13 @@ namespace FENVIBEX.MoM
         case LocalizationFilterType.Variable_Bool:
           result = "(Variable Bool)";
           // A missing variable reads as false.
-          bool flag = insert.VariableBool != null && insert.VariableBool.Value;
-          insert.CompressedIntData = !flag ? 0 : 1;
+          bool variableValue = insert.VariableBool != null && insert.VariableBool.Value;
+          insert.CompressedIntData = !variableValue ? 0 : 1;
           result = MoM_LocalizationPacket.DecompressInsert(insert);
           break;
         case LocalizationFilterType.Variable_String:
           result = "(Variable String)";
-          insert.CompressedStringData = insert.VariableString == null ? (string) null : insert.VariableString.Value;
+          insert.CompressedStringData = insert.VariableString == null ? null : insert.VariableString.Value;
           result = MoM_LocalizationPacket.DecompressInsert(insert);
           break;
         case LocalizationFilterType.PlayerCount:
@@ -418,8 +415,8 @@ namespace FENVIBEX.MoM
           result = "(Random Localization Key)";
           // Entries with no key are dropped before weighting, so the weighted index lines up with
           // validOptions. If nothing is left, the placeholder text stays.
-          MoM_LocalizationPacket.WeightedKey[] validOptions = Enumerable.ToArray<MoM_LocalizationPacket.WeightedKey>(Enumerable.Where<MoM_LocalizationPacket.WeightedKey>((IEnumerable<MoM_LocalizationPacket.WeightedKey>) insert.LocalizationOptions, (Func<MoM_LocalizationPacket.WeightedKey, bool>) (opt => opt != null && !string.IsNullOrEmpty(opt.Key))));
-          int randomWeightedIndex = FENVIBEXTools.GetRandomWeightedIndex(Enumerable.Select<MoM_LocalizationPacket.WeightedKey, float>((IEnumerable<MoM_LocalizationPacket.WeightedKey>) validOptions, (Func<MoM_LocalizationPacket.WeightedKey, float>) (opt => opt.Weight)));
+          MoM_LocalizationPacket.WeightedKey[] validOptions = insert.LocalizationOptions.Where(opt => opt != null && !string.IsNullOrEmpty(opt.Key)).ToArray();
+          int randomWeightedIndex = FENVIBEXTools.GetRandomWeightedIndex(validOptions.Select(opt => opt.Weight));
           if (randomWeightedIndex >= 0 && randomWeightedIndex < validOptions.Length)
           {
             insert.CompressedStringData = validOptions[randomWeightedIndex].Key;
