@@ -36,9 +36,8 @@ namespace FENVIBEX.MoM.Actions
 						// _nodeSource must be set before GetStyle and GetPlacement, which read its
 						// sprite and position.
 						this._nodeSource = MoM_ItemManager.SpawnItemOnSpawnPoint( spawnPoint, itemToSpawn ); 
-						GameObject _garbage;
 						// The out object is not used.
-						this.Message.LocalizedValue = this.Message.ResolveLocalization( out _garbage );
+						this.Message.LocalizedValue = this.Message.ResolveLocalization( out _ );
 						MessageViewManager.ShowNormal( this.Message,
 														    this.GetStyle(),
 														    this.GetPlacement(),
@@ -54,8 +53,7 @@ namespace FENVIBEX.MoM.Actions
 					// Without a spawn point, the popup is placed by Pivot only. Its style still
 					// comes from the spawned node.
 					this._nodeSource = MoM_ItemManager.SpawnItem( itemToSpawn );
-					GameObject _garbage;
-					this.Message.LocalizedValue = this.Message.ResolveLocalization( out _garbage );
+					this.Message.LocalizedValue = this.Message.ResolveLocalization( out _ );
 					MessageViewManager.ShowNormal( this.Message,
 													    this.GetStyle(),
 													    new PopupPlacement( false, Pivot, Vector3.zero ),
@@ -123,11 +121,9 @@ namespace FENVIBEX.MoM.Actions
 		{
 			// The style takes the node's SpriteRenderer sprite. When nothing was spawned, the
 			// default style is used.
-			MoM_NodeBase nodeBase = _nodeSource;
-
-			if( nodeBase != null )
+			if( _nodeSource != null )
 			{
-				SpriteRenderer spriteRenderer = nodeBase.gameObject.GetComponent< SpriteRenderer >();
+				SpriteRenderer spriteRenderer = _nodeSource.gameObject.GetComponent< SpriteRenderer >();
 				return new PopupStyle( spriteRenderer.sprite );
 			}
 
