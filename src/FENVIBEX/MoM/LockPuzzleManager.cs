@@ -234,7 +234,7 @@ namespace FENVIBEX.MoM {
                 return null;
 			}
 
-			GameObject newPuzzlePiece = Instantiate(puzzlePrefab, _socketGrid[pieceData.PiecePosX, pieceData.PiecePosY].transform.position, Quaternion.identity) as GameObject;
+			GameObject newPuzzlePiece = Instantiate(puzzlePrefab, _socketGrid[pieceData.PiecePosX, pieceData.PiecePosY].transform.position, Quaternion.identity);
 			// Assigning transform.parent keeps the world transform, so the local scale is reset to
 			// one afterwards.
 			newPuzzlePiece.transform.parent = PuzzlePieceParent.transform;
@@ -477,18 +477,18 @@ namespace FENVIBEX.MoM {
 		/// <param name="toRegister">A puzzle piece about to go live.</param>
 		private void RegisterPuzzlePieceEvents(LockPuzzlePiece toRegister) {
 			// Remove-then-add prevents a double subscription if a piece is registered twice.
-			toRegister.Selected -= new LockPuzzlePiece.SelectedDelegate(OnPuzzlePieceSelected);
-			toRegister.Selected += new LockPuzzlePiece.SelectedDelegate(OnPuzzlePieceSelected);
+			toRegister.Selected -= OnPuzzlePieceSelected;
+			toRegister.Selected += OnPuzzlePieceSelected;
 		}
 
 		/// <summary>
 		/// Helper function to unregister puzzle piece delegates to fire the correct functions.
 		/// </summary>
-		/// <param name="toRegister">A puzzle piece about to go inactive.</param>
-		private void UnregisterPuzzlePieceEvents(LockPuzzlePiece toRegister) {
-			toRegister.Selected -= new LockPuzzlePiece.SelectedDelegate(OnPuzzlePieceSelected);
+		/// <param name="toUnregister">A puzzle piece about to go inactive.</param>
+		private void UnregisterPuzzlePieceEvents(LockPuzzlePiece toUnregister) {
+			toUnregister.Selected -= OnPuzzlePieceSelected;
 			// Deselected is removed as well, covering destruction in the middle of a drag.
-			toRegister.Deselected -= new LockPuzzlePiece.DeselectedDelegate(OnPuzzlePieceDeselected);
+			toUnregister.Deselected -= OnPuzzlePieceDeselected;
 		}
 
 

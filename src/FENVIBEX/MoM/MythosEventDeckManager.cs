@@ -15,10 +15,6 @@ namespace FENVIBEX.MoM
 
         public DiscardDeckGeneric<MythosEventModel> _mythosEventDeck;
 
-        public MythosEventDeckManager()
-        {
-        }
-
         /// <summary>
         /// Builds the deck from the scenario's event types. With no scenario, or no types, the deck
         /// is created empty so later calls still have an object to work on.
@@ -62,7 +58,7 @@ namespace FENVIBEX.MoM
             MythosEventModel mythosEventModel = null;
             if (drawMythosIds != null)
             {
-                List<MythosEventModel> list = new List<MythosEventModel>();
+                List<MythosEventModel> drawEvents = new List<MythosEventModel>();
                 int i = 0;
                 // Ids with no matching database event are dropped without notice, so a restored
                 // pile can come back smaller than the saved list.
@@ -71,26 +67,26 @@ namespace FENVIBEX.MoM
                     mythosEventModel = MoMDBManager.DB.MythosEvents.FirstOrDefault((MythosEventModel mythosEvent) => { return mythosEvent.Id == drawMythosIds[i]; });
                     if (mythosEventModel != null)
                     {
-                        list.Add(mythosEventModel);
+                        drawEvents.Add(mythosEventModel);
                     }
                     i++;
                 }
-                _mythosEventDeck.AddDrawCards(list);
+                _mythosEventDeck.AddDrawCards(drawEvents);
             }
             if (discardedMythosIds != null)
             {
-                List<MythosEventModel> list = new List<MythosEventModel>();
+                List<MythosEventModel> discardEvents = new List<MythosEventModel>();
                 int i = 0;
                 while (i < discardedMythosIds.Count)
                 {
                     mythosEventModel = MoMDBManager.DB.MythosEvents.FirstOrDefault((MythosEventModel mythosEvent) => { return mythosEvent.Id == discardedMythosIds[i]; });
                     if (mythosEventModel != null)
                     {
-                        list.Add(mythosEventModel);
+                        discardEvents.Add(mythosEventModel);
                     }
                     i++;
                 }
-                _mythosEventDeck.AddDiscardCards(list);
+                _mythosEventDeck.AddDiscardCards(discardEvents);
             }
         }
 
@@ -108,46 +104,46 @@ namespace FENVIBEX.MoM
             {
                 return null;
             }
-            List<MythosEventModel> list = new List<MythosEventModel>();
-            List<MythosEventModel> list2 = new List<MythosEventModel>();
-            List<MythosEventModel> list3 = new List<MythosEventModel>();
+            List<MythosEventModel> invalidPassiveEvents = new List<MythosEventModel>();
+            List<MythosEventModel> validPassiveEvents = new List<MythosEventModel>();
+            List<MythosEventModel> validThreatEvents = new List<MythosEventModel>();
             foreach (MythosEventModel current in drawCards)
             {
                 if (current.ThreatCost <= 2)
                 {
-                    if (FENVIBEX.MoM.MythosEventDeckManager.IsPassiveMythosEventValid(current))
+                    if (IsPassiveMythosEventValid(current))
                     {
-                        list2.Add(current);
+                        validPassiveEvents.Add(current);
                     }
                     else
                     {
-                        list.Add(current);
+                        invalidPassiveEvents.Add(current);
                     }
                 }
                 else
                 {
-                    if (FENVIBEX.MoM.MythosEventDeckManager.IsMythosEventModelValid(current))
+                    if (IsMythosEventModelValid(current))
                     {
-                        list3.Add(current);
+                        validThreatEvents.Add(current);
                     }
                 }
             }
             // When no card at all is left over, the random pick gets an empty list, and the
             // returned card is moved to discard, which runs into this fallback.
-            if (list3 == null || list3.Count<MythosEventModel>() == 0)
+            if (validThreatEvents.Count == 0)
             {
-                if (list2.Count > 0)
+                if (validPassiveEvents.Count > 0)
                 {
-                    mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(list2);
+                    mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(validPassiveEvents);
                 }
                 else
                 {
-                    mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(list);
+                    mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(invalidPassiveEvents);
                 }
             }
             else
             {
-                mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(list3);
+                mythosEventModel = FENVIBEXTools.GetRandomElement<MythosEventModel>(validThreatEvents);
             }
             // The chosen card goes to discard, so it cannot be drawn again until the discard pile
             // is brought back.
@@ -157,7 +153,7 @@ namespace FENVIBEX.MoM
 
         private static bool IsPassiveMythosEventValid(MythosEventModel model)
         {
-            return !(model == null) && GameData.Round >= model.RequiredRound && FENVIBEX.MoM.MythosEventDeckManager.HasProductRequirements(model) && FENVIBEX.MoM.MythosEventDeckManager.HasMonsterRequirements(model) && FENVIBEX.MoM.MythosEventDeckManager.HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(new Func<ItemModel, bool>(MoM_ItemManager.IsItemInPlay))) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(new Func<string, bool>(MoM_Globals.CheckFsmGlobalFlag)));
+            return model != null && GameData.Round >= model.RequiredRound && HasProductRequirements(model) && HasMonsterRequirements(model) && HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(MoM_ItemManager.IsItemInPlay)) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(MoM_Globals.CheckFsmGlobalFlag));
         }
 
         /// <summary>
@@ -166,7 +162,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool IsMythosEventModelValid(MythosEventModel model)
         {
-            return !(model == null) && GameData.TotalThreat >= model.RequiredTotalThreat && Mathf.Abs(Mathf.Max(model.ThreatCost, 0) - GameData.Aggression) <= 1 && GameData.Round >= model.RequiredRound && FENVIBEX.MoM.MythosEventDeckManager.HasProductRequirements(model) && FENVIBEX.MoM.MythosEventDeckManager.HasMonsterRequirements(model) && FENVIBEX.MoM.MythosEventDeckManager.HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(new Func<ItemModel, bool>(MoM_ItemManager.IsItemInPlay))) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(new Func<string, bool>(MoM_Globals.CheckFsmGlobalFlag)));
+            return model != null && GameData.TotalThreat >= model.RequiredTotalThreat && Mathf.Abs(Mathf.Max(model.ThreatCost, 0) - GameData.Aggression) <= 1 && GameData.Round >= model.RequiredRound && HasProductRequirements(model) && HasMonsterRequirements(model) && HasRoomRequirements(model) && (model.RequiredItems == null || model.RequiredItems.Length == 0 || model.RequiredItems.Any(MoM_ItemManager.IsItemInPlay)) && (model.RequiredFlagNames == null || model.RequiredFlagNames.Length == 0 || model.RequiredFlagNames.Any(MoM_Globals.CheckFsmGlobalFlag));
         }
 
         /// <summary>
@@ -188,7 +184,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool HasProductRequirements(MythosEventModel model)
         {
-            return !(model == null) && (model.RequiredProducts == null || UserCollectionManager.IsAllOwned(model.RequiredProducts, true));
+            return model != null && (model.RequiredProducts == null || UserCollectionManager.IsAllOwned(model.RequiredProducts, true));
         }
 
         /// <summary>
@@ -198,7 +194,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool HasMonsterRequirements(MythosEventModel model)
         {
-            return !(model == null) && (model.RequiredMonsters == null || model.RequiredMonsters.Length == 0 || !model.RequiredMonsters.All((MonsterModel monster) => { return !MoM_MonsterManager.IsMonsterInPlay(monster); })) && (model.RequiredAvailableMonsterInCollection == null || MoMDBManager.CollectionManager.GetAvailableCount(model.RequiredAvailableMonsterInCollection) <= 0) && MoMDBManager.CollectionManager.Contains(model.RequiredAvailableMonsterTraitsInCollection, model.ForbiddenAvailableMonsterTraitsInCollection);
+            return model != null && (model.RequiredMonsters == null || model.RequiredMonsters.Length == 0 || !model.RequiredMonsters.All((MonsterModel monster) => { return !MoM_MonsterManager.IsMonsterInPlay(monster); })) && (model.RequiredAvailableMonsterInCollection == null || MoMDBManager.CollectionManager.GetAvailableCount(model.RequiredAvailableMonsterInCollection) <= 0) && MoMDBManager.CollectionManager.Contains(model.RequiredAvailableMonsterTraitsInCollection, model.ForbiddenAvailableMonsterTraitsInCollection);
         }
 
         /// <summary>
@@ -207,7 +203,7 @@ namespace FENVIBEX.MoM
         /// </summary>
         private static bool HasRoomRequirements(MythosEventModel model)
         {
-            return !(model == null) && MoM_RoomManager.GetRoomCount(false) >= model.MinimumRoomCount && (model.RequiredRooms == null || model.RequiredRooms.Length == 0 || !model.RequiredRooms.All(new Func<RoomModel, bool>((RoomModel room) => { return !MoM_RoomManager.CheckCurrentRoom(room, false); }))) && (model.RequiredRoomNames == null || model.RequiredRoomNames.Length == 0 || !model.RequiredRoomNames.All(new Func<string, bool>((string roomName) => { return !MoM_RoomManager.CheckCurrentRoom(roomName, false); })));
+            return model != null && MoM_RoomManager.GetRoomCount(false) >= model.MinimumRoomCount && (model.RequiredRooms == null || model.RequiredRooms.Length == 0 || !model.RequiredRooms.All((RoomModel room) => { return !MoM_RoomManager.CheckCurrentRoom(room, false); })) && (model.RequiredRoomNames == null || model.RequiredRoomNames.Length == 0 || !model.RequiredRoomNames.All((string roomName) => { return !MoM_RoomManager.CheckCurrentRoom(roomName, false); }));
         }
     }
 }

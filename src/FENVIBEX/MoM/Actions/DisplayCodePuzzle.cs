@@ -95,8 +95,7 @@ namespace FENVIBEX.MoM.Actions
 				var lookup = MoM_PuzzleManager.GetSavedPuzzle(this);
 				if(lookup is SavedPuzzleCode)
 				{
-					SavedPuzzleCode d = lookup as SavedPuzzleCode;
-					InitializeData(d);
+					InitializeData(lookup as SavedPuzzleCode);
 				}
 				if(_data.PuzzleSolution == null)
 				{
@@ -132,7 +131,7 @@ namespace FENVIBEX.MoM.Actions
 		{
 			// Multi-touch stays off while the puzzle is open. OnPuzzleClosed turns it back on.
 			Input.multiTouchEnabled = false;
-			PuzzleViewController.StartCodePuzzle( _data, new PuzzleViewController.PuzzleClosedDelegate(OnPuzzleClosed) );
+			PuzzleViewController.StartCodePuzzle( _data, OnPuzzleClosed );
 		}
 
 		protected override void OnUnregisterPuzzle()

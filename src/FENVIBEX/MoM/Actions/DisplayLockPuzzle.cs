@@ -66,8 +66,7 @@ namespace FENVIBEX.MoM.Actions
 				var lookup = MoM_PuzzleManager.GetSavedPuzzle(this);
 				if(lookup is SavedPuzzleLock)
 				{
-					SavedPuzzleLock d = lookup as SavedPuzzleLock;
-					InitializeData(d);
+					InitializeData(lookup as SavedPuzzleLock);
 				}
 				else
 				{
@@ -105,7 +104,7 @@ namespace FENVIBEX.MoM.Actions
 
 			// Multi-touch stays off while the puzzle is open. OnPuzzleClosed turns it back on.
 			Input.multiTouchEnabled = false;
-			PuzzleViewController.StartLockPuzzle( _data, new PuzzleViewController.PuzzleClosedDelegate(OnPuzzleClosed) );
+			PuzzleViewController.StartLockPuzzle( _data, OnPuzzleClosed );
 		}
 
 		protected override void OnUnregisterPuzzle()

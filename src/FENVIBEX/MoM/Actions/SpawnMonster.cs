@@ -67,8 +67,7 @@ namespace FENVIBEX.MoM.Actions
 				newMonster.Toughness = ( Health != null ) ? Health.Value : 0;
 			}
 
-			GameObject _garbage;
-			Message.LocalizedValue = Message.ResolveLocalization( out _garbage );
+			Message.LocalizedValue = Message.ResolveLocalization( out _ );
 
 			// Style and placement are read after spawning because both depend on _nodeSource.
 			PopupStyle style = GetStyle();
@@ -134,12 +133,12 @@ namespace FENVIBEX.MoM.Actions
 		{
 			PopupStyle style;
 			Sprite sourceSprite = this._nodeSource != null ? this._nodeSource.NodeSprite : null;
-			MoM_NodeMonster _monsterToken = this._nodeSource as MoM_NodeMonster;
+			MoM_NodeMonster monster = this._nodeSource as MoM_NodeMonster;
 
-			if( _monsterToken != null )
+			if( monster != null )
 			{
 				// Monster tokens get a second sprite chosen by CopyID.
-				style = new PopupStyle( sourceSprite, MoM_NodeMonster.GetSpriteForToken( _monsterToken.CopyID ) );
+				style = new PopupStyle( sourceSprite, MoM_NodeMonster.GetSpriteForToken( monster.CopyID ) );
 			}
 			else
 			{
