@@ -57,8 +57,8 @@ public class DeckGeneric<T> {
 		cards.Clear();
 	}
 
-	public bool Contains( T contains ){
-		return cards.Contains( contains );
+	public bool Contains( T card ){
+		return cards.Contains( card );
 	}
 
 	public void Shuffle(){
