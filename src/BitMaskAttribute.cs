@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-public class BitMask {}
-
 /// <summary>
 /// Stores the enum type as given; nothing here checks it is an enum.
 /// </summary>
