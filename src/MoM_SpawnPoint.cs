@@ -12,7 +12,7 @@ public class MoM_SpawnPoint : MonoBehaviour
 	private MoM_MapTile _hostTile;	// Represents what tile the spawn point will technically be on
 	#endregion
 	
-	#region public properties
+	#region public fields
 	public MoM_SpawnPoint FallbackPoint;	// In case traits such as Flying throw some monsters off this spawn point
 	#endregion
 	
