@@ -293,7 +293,7 @@ public class GameData : SingletonBehaviour<GameData>
 		gameDataModel.Investigators = new List<InvestigatorModel>(investigatorIds.Length);
 		for (int i = 0; i < investigatorIds.Length; i++)
 		{
-			investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel investigator) => { return investigator != null && investigator.Id == int.Parse(investigatorIds[i]); });
+			investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault(investigator => investigator != null && investigator.Id == int.Parse(investigatorIds[i]));
 			if (investigatorModel != null)
 			{
 				gameDataModel.Investigators.Add(investigatorModel);
@@ -565,7 +565,7 @@ public class GameData : SingletonBehaviour<GameData>
 					for (int i = 0; i < nameKeys.Length; i++)
 					{
 						// Old saves stored investigator name keys. They are mapped to ids here.
-						InvestigatorModel investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault((InvestigatorModel inv) => { return inv != null && inv.Name.Key == nameKeys[i]; });
+						InvestigatorModel investigatorModel = MoMDBManager.DB.Investigators.FirstOrDefault(inv => inv != null && inv.Name.Key == nameKeys[i]);
 						if (investigatorModel != null)
 						{
 							investigatorIds = investigatorIds + investigatorModel.Id + ",";
