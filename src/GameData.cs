@@ -378,7 +378,6 @@ public class GameData : SingletonBehaviour<GameData>
 		{
 			Debug.LogError("Unable to find the scenario/variant associated with this scene!");
 		}
-		yield break;
 	}
 
 	/// <summary>
