@@ -120,7 +120,7 @@ public class UICommandLine : MonoBehaviour
 					
 					if(monsterModel != null)
 					{
-						if(FENVIBEX.MoM.MoM_MonsterManager.SpawnMonster(monsterModel, (args.Length < 3 ? null : args[2])) != null)
+						if(MoM_MonsterManager.SpawnMonster(monsterModel, (args.Length < 3 ? null : args[2])) != null)
 						{
 							return "Successfully spawned a " + monsterModel.name;
 						}
@@ -161,7 +161,7 @@ public class UICommandLine : MonoBehaviour
 					int showDebug = -1;
 					if(int.TryParse(args[1], out showDebug))
 					{
-						FENVIBEX.MoM.MoM_GameViewManager.ShowDebugInfo = (showDebug > 0);
+						MoM_GameViewManager.ShowDebugInfo = (showDebug > 0);
 					}
 					else
 					{
