@@ -97,7 +97,7 @@ namespace FENVIBEX.MoM
 			var solutionOrder = new List<int>();
 			// With all six symbols the start index stays 0. Otherwise the run starts at a random
 			// symbol and wraps modulo 6, so 4 symbols starting at 4 give 4,5,0,1.
-			if(initialData.NumberOfSymbols < 6) 
+			if(initialData.NumberOfSymbols < _dialSize) 
 			{
 				// No point in figuring out a start index if we have all the elements of the dial
 				startIndex = Random.Range(0, _dialSize);
@@ -116,8 +116,7 @@ namespace FENVIBEX.MoM
 			switch(solutionOrder.Count)
 			{
 				case 3:
-					// _dialSize is 6
-					for(int i = 0; i < 6; i++)
+					for(int i = 0; i < _dialSize; i++)
 					{
 						// Index 3 falls through to the final else and gets a random symbol, while
 						// index 4 gets a copy of the second or third symbol.
@@ -145,8 +144,7 @@ namespace FENVIBEX.MoM
 				case 4:
 				case 5:
 				case 6:
-					// _dialSize is 6
-					for(int i = 0; i < 6; i++)
+					for(int i = 0; i < _dialSize; i++)
 					{
 						if(i < solutionOrder.Count)
 						{
