@@ -174,7 +174,7 @@ namespace FENVIBEX.MoM
             {
                 // The Random.Range int max is exclusive, so this picks dials 1 to 3 and never the
                 // solution dial.
-                int randomIndex = Random.Range(1, 4);
+                int randomIndex = Random.Range(1, _numDials);
                 symbolsToHide[randomIndex]++;
             }
 
@@ -217,7 +217,7 @@ namespace FENVIBEX.MoM
 
             for(int i = 0; i < initialData.Difficulty % 3; i++)
             {
-                int randomIndex = Random.Range(1, 4);
+                int randomIndex = Random.Range(1, _numDials);
                 maxDialMover[randomIndex]++;
             }
 			// Rotates the dials to a random orientation. The number of clicks is based off the initial data
@@ -268,7 +268,7 @@ namespace FENVIBEX.MoM
 
             // The mismatch is only logged and not stopped. The loop below indexes PuzzleDials by
             // layout length and still runs.
-            if(_puzzleData.PuzzleLayout.Length != 4)
+            if(_puzzleData.PuzzleLayout.Length != _numDials)
             {
                 Debug.LogErrorFormat("Rotate puzzle requires 4 pieces, and found {0}!", _puzzleData.PuzzleLayout.Length);
             }
