@@ -351,7 +351,7 @@ namespace FENVIBEX.MoM
                 case RotatePuzzleData.RotateDialOrientation.Orientation_180:
                     if (isClockwise)
                     {
-                        piece.SetRotation(RotatePuzzleData.RotateDialOrientation.Orientation_240); ;
+                        piece.SetRotation(RotatePuzzleData.RotateDialOrientation.Orientation_240);
                     }
                     else
                     {
