@@ -286,10 +286,8 @@ namespace FENVIBEX.MoM
         /// </summary>
         private bool RecursiveFindPath(PipePuzzlePiece piece)
         {
-            bool isValid = true;
-
             //Base Case - If this piece is the end (on far right)
-            if (piece.Index == _endIndex && piece.ValidConnections[(int)Direction.East] == isValid)
+            if (piece.Index == _endIndex && piece.ValidConnections[(int)Direction.East] == true)
             {
                 _piecesPath.Add(piece);
                 return true;
