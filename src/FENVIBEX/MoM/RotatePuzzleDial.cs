@@ -111,10 +111,10 @@ namespace FENVIBEX.MoM
 
         private void OnPress(bool pressed)
         {
-            var time = Time.timeScale;
+            var timeScale = Time.timeScale;
             // A very small but nonzero time scale blocks input, while a time scale of exactly zero
             // still lets presses through.
-            if (time < 0.01f && time != 0f) return;
+            if (timeScale < 0.01f && timeScale != 0f) return;
             if (enabled && NGUITools.GetActive(gameObject))
             {
                 if (pressed)
