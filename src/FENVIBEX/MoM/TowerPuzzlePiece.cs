@@ -51,8 +51,8 @@ namespace FENVIBEX.MoM
 		{
 			// A near-zero but nonzero time scale ignores presses, while a fully paused game
 			// (exactly 0) still accepts them.
-			float ts = Time.timeScale;
-			if( ts < 0.01f && ts != 0f )
+			float timeScale = Time.timeScale;
+			if( timeScale < 0.01f && timeScale != 0f )
 				return;
 			if( enabled && NGUITools.GetActive( gameObject ) )
 			{
