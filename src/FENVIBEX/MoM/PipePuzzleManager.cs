@@ -92,15 +92,15 @@ namespace FENVIBEX.MoM
             // Exit is the last cell of its row: Middle gives (1 + 1) * 3 - 1 = 5, Bottom gives 8.
             _endIndex = ((int)_puzzleData.Exit_Right + 1) * 3 - 1;
 
-            Vector3 temp = PuzzlePieces[_startIndex].transform.localPosition;
+            Vector3 markerPosition = PuzzlePieces[_startIndex].transform.localPosition;
             // The start and end markers sit 119 units outside the edge pieces, past the grid's
             // left and right sides.
-            temp.x -= 119.0f;
-            SpriteStart.transform.localPosition = temp;
+            markerPosition.x -= 119.0f;
+            SpriteStart.transform.localPosition = markerPosition;
 
-            temp = PuzzlePieces[_endIndex].transform.localPosition;
-            temp.x += 119.0f;
-            SpriteEnd.transform.localPosition = temp;
+            markerPosition = PuzzlePieces[_endIndex].transform.localPosition;
+            markerPosition.x += 119.0f;
+            SpriteEnd.transform.localPosition = markerPosition;
 
             // Orthogonal neighbours on the 3x3 grid. A piece may only be swapped with these; keys
             // and values are grid slots, not list positions.
