@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using AssetBundles;
-using System.Diagnostics;
 
 public class MoM_AssetLoader : SingletonBehaviour<MoM_AssetLoader>
 {
@@ -75,7 +74,7 @@ public class MoM_AssetLoader : SingletonBehaviour<MoM_AssetLoader>
 
 	public static string[] GetAllLocalizationAssetBundleNames()
 	{
-		if (!SingletonBehaviour<MoM_AssetLoader>.s_initialized)
+		if (!s_initialized)
 			return null;
 
 		var bundleNames = AssetBundleManager.GetAllAssetBundleNames();
@@ -143,7 +142,7 @@ public class MoM_AssetLoader : SingletonBehaviour<MoM_AssetLoader>
 				}
 				else
 				{
-  					UnityEngine.Debug.LogError(error);
+  					Debug.LogError(error);
 				}
 			}
 		}
