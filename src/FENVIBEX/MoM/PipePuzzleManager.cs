@@ -92,15 +92,15 @@ namespace FENVIBEX.MoM
             // Exit is the last cell of its row: Middle gives (1 + 1) * 3 - 1 = 5, Bottom gives 8.
             _endIndex = ((int)_puzzleData.Exit_Right + 1) * 3 - 1;
 
-            Vector3 temp = PuzzlePieces[_startIndex].transform.localPosition;
+            Vector3 markerPosition = PuzzlePieces[_startIndex].transform.localPosition;
             // The start and end markers sit 119 units outside the edge pieces, past the grid's
             // left and right sides.
-            temp.x -= 119.0f;
-            SpriteStart.transform.localPosition = temp;
+            markerPosition.x -= 119.0f;
+            SpriteStart.transform.localPosition = markerPosition;
 
-            temp = PuzzlePieces[_endIndex].transform.localPosition;
-            temp.x += 119.0f;
-            SpriteEnd.transform.localPosition = temp;
+            markerPosition = PuzzlePieces[_endIndex].transform.localPosition;
+            markerPosition.x += 119.0f;
+            SpriteEnd.transform.localPosition = markerPosition;
 
             // Orthogonal neighbours on the 3x3 grid. A piece may only be swapped with these; keys
             // and values are grid slots, not list positions.
@@ -286,10 +286,8 @@ namespace FENVIBEX.MoM
         /// </summary>
         private bool RecursiveFindPath(PipePuzzlePiece piece)
         {
-            bool isValid = true;
-
             //Base Case - If this piece is the end (on far right)
-            if (piece.Index == _endIndex && piece.ValidConnections[(int)Direction.East] == isValid)
+            if (piece.Index == _endIndex && piece.ValidConnections[(int)Direction.East] == true)
             {
                 _piecesPath.Add(piece);
                 return true;
@@ -439,18 +437,18 @@ namespace FENVIBEX.MoM
             FENVIBEX.Common.AudioController.PlaySound(SoundID.Puzzles_Click);
             
             // The rest position must be saved before it is overwritten in the swap below.
-            Vector3 tempV3 = puzzlePiece.RestPosition;
+            Vector3 tempPosition = puzzlePiece.RestPosition;
             // Both layout slots and the piece list are swapped, along with Index and RestPosition,
             // so slot i always holds the piece resting in slot i.
             _puzzleData.PuzzleLayout[_curSelectedPiece.Index] = _curHighlightedPiece.GetPieceData();
             _puzzleData.PuzzleLayout[_curHighlightedPiece.Index] = _curSelectedPiece.GetPieceData();
             PuzzlePieces[_curSelectedPiece.Index] = _curHighlightedPiece;
             PuzzlePieces[_curHighlightedPiece.Index] = _curSelectedPiece;
-            int temp = _curSelectedPiece.Index;
+            int tempTileIndex = _curSelectedPiece.Index;
             _curSelectedPiece.Index = _curHighlightedPiece.Index;
-            _curHighlightedPiece.Index = temp;
+            _curHighlightedPiece.Index = tempTileIndex;
             _curSelectedPiece.RestPosition = _curHighlightedPiece.RestPosition;
-            _curHighlightedPiece.RestPosition = tempV3;
+            _curHighlightedPiece.RestPosition = tempPosition;
             _curSelectedPiece.TweenToRestPosition();
             _curHighlightedPiece.TweenToRestPosition();
 
@@ -534,11 +532,11 @@ namespace FENVIBEX.MoM
             toRegister.LetGoPiece += OnLetGoPiece;
         }
 
-        private void UnregisterPuzzlePieceEvents(PipePuzzlePiece toRegister)
+        private void UnregisterPuzzlePieceEvents(PipePuzzlePiece toUnregister)
         {
-            toRegister.HoverPiece -= OnHoverPiece;
-            toRegister.LetGoPiece -= OnLetGoPiece;
-            toRegister.ClickedPiece -= OnClickedPiece;
+            toUnregister.HoverPiece -= OnHoverPiece;
+            toUnregister.LetGoPiece -= OnLetGoPiece;
+            toUnregister.ClickedPiece -= OnClickedPiece;
         }
 
         #endregion

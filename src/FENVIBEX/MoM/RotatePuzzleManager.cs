@@ -97,7 +97,7 @@ namespace FENVIBEX.MoM
 			var solutionOrder = new List<int>();
 			// With all six symbols the start index stays 0. Otherwise the run starts at a random
 			// symbol and wraps modulo 6, so 4 symbols starting at 4 give 4,5,0,1.
-			if(initialData.NumberOfSymbols < 6) 
+			if(initialData.NumberOfSymbols < _dialSize) 
 			{
 				// No point in figuring out a start index if we have all the elements of the dial
 				startIndex = Random.Range(0, _dialSize);
@@ -116,8 +116,7 @@ namespace FENVIBEX.MoM
 			switch(solutionOrder.Count)
 			{
 				case 3:
-					// _dialSize is 6
-					for(int i = 0; i < 6; i++)
+					for(int i = 0; i < _dialSize; i++)
 					{
 						// Index 3 falls through to the final else and gets a random symbol, while
 						// index 4 gets a copy of the second or third symbol.
@@ -145,8 +144,7 @@ namespace FENVIBEX.MoM
 				case 4:
 				case 5:
 				case 6:
-					// _dialSize is 6
-					for(int i = 0; i < 6; i++)
+					for(int i = 0; i < _dialSize; i++)
 					{
 						if(i < solutionOrder.Count)
 						{
@@ -176,7 +174,7 @@ namespace FENVIBEX.MoM
             {
                 // The Random.Range int max is exclusive, so this picks dials 1 to 3 and never the
                 // solution dial.
-                int randomIndex = Random.Range(1, 4);
+                int randomIndex = Random.Range(1, _numDials);
                 symbolsToHide[randomIndex]++;
             }
 
@@ -219,7 +217,7 @@ namespace FENVIBEX.MoM
 
             for(int i = 0; i < initialData.Difficulty % 3; i++)
             {
-                int randomIndex = Random.Range(1, 4);
+                int randomIndex = Random.Range(1, _numDials);
                 maxDialMover[randomIndex]++;
             }
 			// Rotates the dials to a random orientation. The number of clicks is based off the initial data
@@ -270,7 +268,7 @@ namespace FENVIBEX.MoM
 
             // The mismatch is only logged and not stopped. The loop below indexes PuzzleDials by
             // layout length and still runs.
-            if(_puzzleData.PuzzleLayout.Length != 4)
+            if(_puzzleData.PuzzleLayout.Length != _numDials)
             {
                 Debug.LogErrorFormat("Rotate puzzle requires 4 pieces, and found {0}!", _puzzleData.PuzzleLayout.Length);
             }
@@ -353,7 +351,7 @@ namespace FENVIBEX.MoM
                 case RotatePuzzleData.RotateDialOrientation.Orientation_180:
                     if (isClockwise)
                     {
-                        piece.SetRotation(RotatePuzzleData.RotateDialOrientation.Orientation_240); ;
+                        piece.SetRotation(RotatePuzzleData.RotateDialOrientation.Orientation_240);
                     }
                     else
                     {
@@ -462,9 +460,9 @@ namespace FENVIBEX.MoM
             toRegister.ClickedPiece += OnClickedPiece;
         }
 
-        private void UnregisterPuzzlePieceEvents(RotatePuzzleDial toRegister)
+        private void UnregisterPuzzlePieceEvents(RotatePuzzleDial toUnregister)
         {
-            toRegister.ClickedPiece -= OnClickedPiece;
+            toUnregister.ClickedPiece -= OnClickedPiece;
         }
 
         /// <summary>
