@@ -86,7 +86,7 @@ namespace FENVIBEX.MoM
 			UITable listPage = null;
 			bool createNewPage = false;
 
-			int i = 0;
+			int slotsOnPage = 0;
 			// Loop through investigators that should be shown
 			foreach (InvestigatorModel investigator in _availableInvestigators) {
 				// Create a new page if necessary
@@ -105,13 +105,13 @@ namespace FENVIBEX.MoM
 					listPage = newPage;
 					// Reset the local variables for creating new pages
 					createNewPage = false;
-					i = 0;
+					slotsOnPage = 0;
 				}
 				// Check if we should create a new page or not
-				if (i >= 7)
+				if (slotsOnPage >= 7)
 					createNewPage = true;
 				// Increment the local variable to track if we should create a new page
-				i++;
+				slotsOnPage++;
 				// Create a new investigator button on the page.
 				InvestigatorSelectionSlot selectionSlot = SetupInvestigator(investigator);
 				_selectionInvestigators.Add(selectionSlot);
