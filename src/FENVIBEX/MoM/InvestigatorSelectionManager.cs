@@ -240,9 +240,9 @@ namespace FENVIBEX.MoM
 			}
 		}
 
-		public void OnCenter(GameObject obj)
+		public void OnCenter(GameObject centeredPage)
 		{
-			_currentIndex = ScrollViewChildren.IndexOf(obj);
+			_currentIndex = ScrollViewChildren.IndexOf(centeredPage);
 			InvPageIndicator.UpdatePageHighlight(_currentIndex);
 			// Hides the arrows at each end of the page list.
 			ButtonLeft.gameObject.SetActive(!(_currentIndex == 0));
