@@ -153,20 +153,20 @@ namespace FENVIBEX.MoM
 		/// </summary>
 		private static void SetFsmGlobalBool(string varName, bool value)
 		{
-			FsmBool var = PlayMakerGlobals.Instance.Variables.FindFsmBool(varName);
-			if (var == null )
+			FsmBool globalBool = PlayMakerGlobals.Instance.Variables.FindFsmBool(varName);
+			if (globalBool == null )
                 return;
 
-            var.Value = value;
+            globalBool.Value = value;
 		}
 
 		private static void SetFsmGlobalInt(string varName, int value)
 		{
-			FsmInt var = PlayMakerGlobals.Instance.Variables.FindFsmInt(varName);
-			if (var == null )
+			FsmInt globalInt = PlayMakerGlobals.Instance.Variables.FindFsmInt(varName);
+			if (globalInt == null )
                 return;
 
-            var.Value = value;
+            globalInt.Value = value;
 		}
 	}
 }
