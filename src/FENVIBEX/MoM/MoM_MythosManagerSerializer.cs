@@ -59,7 +59,7 @@ namespace FENVIBEX.MoM
                 {
                     foreach (var mythosName in serializedMythosManager.Deck.DrawMythosNames)
                     {
-                        MythosEventModel mythosEvent = MoMDBManager.DB.MythosEvents.FirstOrDefault(mythosEvent1 => mythosEvent1 != null && mythosEvent1.name == mythosName);
+                        MythosEventModel mythosEvent = MoMDBManager.DB.MythosEvents.FirstOrDefault(candidate => candidate != null && candidate.name == mythosName);
                         if (mythosEvent != null)
                             _serializedMythosManager.Deck.DrawIds.Add(mythosEvent.Id);
                         else
@@ -81,7 +81,7 @@ namespace FENVIBEX.MoM
                 {
                     foreach (var mythosName in serializedMythosManager.Deck.DiscardMythosNames)
                     {
-                        MythosEventModel mythosEvent = MoMDBManager.DB.MythosEvents.FirstOrDefault(mythosEvent1 => mythosEvent1 != null && mythosEvent1.name == mythosName);
+                        MythosEventModel mythosEvent = MoMDBManager.DB.MythosEvents.FirstOrDefault(candidate => candidate != null && candidate.name == mythosName);
                         if (mythosEvent != null)
                             _serializedMythosManager.Deck.DiscardIds.Add(mythosEvent.Id);
                         else
