@@ -24,7 +24,7 @@ namespace FENVIBEX.MoM
 			StoryEventList = new List<MoM_MythosEvent>(16);
 		}
 		
-		public static void SetScenario(Scenario s)
+		public static void SetScenario(Scenario scenario)
 		{
 			if(!InstanceExists){
 				return;
@@ -34,7 +34,7 @@ namespace FENVIBEX.MoM
 			
 			if (self != null)
 			{
-				self.scenario = s;
+				self.scenario = scenario;
 				// Every call adds another deck component, and the deck is initialized before the
 				// null scenario check, so a null scenario is logged only afterwards.
 				self.MythosDeck = self.gameObject.AddComponent<MythosEventDeckManager>();
