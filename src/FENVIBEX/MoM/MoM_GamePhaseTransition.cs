@@ -66,7 +66,6 @@ namespace FENVIBEX.MoM
 				cardTexture.mainTexture = image;
 			}
 			this.InvestigatorTable.Reposition();
-			yield break;
 		}
 
 		public void BeginInvestigatorPhase()
@@ -100,7 +99,6 @@ namespace FENVIBEX.MoM
 			phaseTween.tweenFactor = 1f;
 			yield return base.StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(phaseTween));
 			phaseTween.gameObject.SetActive(false);
-			yield break;
 		}
 	}
 }
