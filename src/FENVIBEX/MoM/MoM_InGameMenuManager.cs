@@ -209,7 +209,6 @@ namespace FENVIBEX.MoM
             // visible.
             yield return StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(PanelTween));
             PanelTween.gameObject.SetActive(false);
-            yield break;
         }
 
         public static void ChangeObjective(LocalizationPacket descriptionKey)
