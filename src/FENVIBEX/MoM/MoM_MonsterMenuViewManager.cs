@@ -160,7 +160,6 @@ namespace FENVIBEX.MoM
 			yield return StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(menuTween));
 			menuTween.gameObject.SetActive(false);
 			SignalVisibilityChanged(false);
-			yield break;
 		}
 	}
 }
