@@ -120,7 +120,6 @@ namespace FENVIBEX.MoM
             // The visibility change is signalled only after the fade ends, so the HUD glow turns
             // off when the list is fully gone.
             SignalVisibilityChanged(false);
-            yield break;
         }
         #endregion
     }
