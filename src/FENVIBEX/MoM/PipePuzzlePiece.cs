@@ -277,37 +277,37 @@ namespace FENVIBEX.MoM
 
         public void SetRotation(PipePuzzleManager.PuzzlePipeData.PipeOrientation orientation, bool skipAnim = false)
         {
-            Vector3 newOrientation;
+            Vector3 endingRotation;
             switch (orientation)
             {
                 case PipePuzzleManager.PuzzlePipeData.PipeOrientation.Orientation_0:
                     if (Orientation == PipePuzzleManager.PuzzlePipeData.PipeOrientation.Orientation_270)
                     {
-                        newOrientation = new Vector3(0,0,0);
+                        endingRotation = new Vector3(0,0,0);
                     }
                     else
                     {
-                        newOrientation = new Vector3(0, 0, 360);
+                        endingRotation = new Vector3(0, 0, 360);
                     }
                     break;
                 case PipePuzzleManager.PuzzlePipeData.PipeOrientation.Orientation_90:
                     if (Orientation == PipePuzzleManager.PuzzlePipeData.PipeOrientation.Orientation_180)
                     {
-                        newOrientation = new Vector3(0, 0, 270);
+                        endingRotation = new Vector3(0, 0, 270);
                     }
                     else
                     {
-                        newOrientation = new Vector3(0, 0, -90);
+                        endingRotation = new Vector3(0, 0, -90);
                     }
                     break;
                 case PipePuzzleManager.PuzzlePipeData.PipeOrientation.Orientation_180:
-                    newOrientation = new Vector3(0, 0, 180);
+                    endingRotation = new Vector3(0, 0, 180);
                     break;
                 case PipePuzzleManager.PuzzlePipeData.PipeOrientation.Orientation_270:
-                    newOrientation = new Vector3(0, 0, 90);
+                    endingRotation = new Vector3(0, 0, 90);
                     break;
                 default:
-                    newOrientation = new Vector3(0,0,0);
+                    endingRotation = new Vector3(0,0,0);
                     break;
             }
             // With skipAnim the angle is set at once and IsTweening stays as it was, which suits
@@ -316,12 +316,12 @@ namespace FENVIBEX.MoM
             {
                 IsTweening = true;
                 TweenRot.from = TileSprite.transform.localEulerAngles;
-                TweenRot.to = newOrientation;
+                TweenRot.to = endingRotation;
                 FENVIBEXTools.ResetPlayForward(TweenRot);
             }
             else
             {
-                TileSprite.transform.localEulerAngles = newOrientation;
+                TileSprite.transform.localEulerAngles = endingRotation;
             }
             // Orientation is stored only after the current value has chosen the tween target, and
             // before UpdateDirections reads it.
