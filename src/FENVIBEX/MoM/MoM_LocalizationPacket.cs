@@ -15,7 +15,7 @@ namespace FENVIBEX.MoM
   [Serializable]
   public class MoM_LocalizationPacket : LocalizationPacket
   {
-    public MoM_LocalizationPacket.PacketInsert[] Inserts;
+    public PacketInsert[] Inserts;
     public string LocalizedValue;
     [SerializeField]
     private int _argCount;
@@ -39,10 +39,10 @@ namespace FENVIBEX.MoM
       // case the language has changed.
       this.CalculateArguments();
       // Always five inserts, one per possible placeholder index.
-      this.Inserts = new MoM_LocalizationPacket.PacketInsert[5];
+      this.Inserts = new PacketInsert[5];
       for (int index = 0; index < 5; ++index)
       {
-        this.Inserts[index] = new MoM_LocalizationPacket.PacketInsert();
+        this.Inserts[index] = new PacketInsert();
         this.Inserts[index].Filter = defaultFilterType;
       }
     }
@@ -66,7 +66,7 @@ namespace FENVIBEX.MoM
     /// <summary>
     /// No bounds check; the index must be 0 to 4.
     /// </summary>
-    public MoM_LocalizationPacket.PacketInsert GetInsert(int index)
+    public PacketInsert GetInsert(int index)
     {
       return this.Inserts[index];
     }
@@ -204,9 +204,9 @@ namespace FENVIBEX.MoM
       return true;
     }
 
-    public static string DecompressInsert(MoM_LocalizationPacket.PacketInsert insert)
+    public static string DecompressInsert(PacketInsert insert)
     {
-      return MoM_LocalizationPacket.DecompressInsert((int) insert.Filter, insert.CompressedIntData, insert.CompressedStringData, insert.CompressedExtraData);
+      return DecompressInsert((int) insert.Filter, insert.CompressedIntData, insert.CompressedStringData, insert.CompressedExtraData);
     }
 
     /// <summary>
@@ -268,7 +268,7 @@ namespace FENVIBEX.MoM
       return insertText;
     }
 
-    private string ResolveInsert(MoM_LocalizationPacket.PacketInsert insert, out GameObject altMessageSource)
+    private string ResolveInsert(PacketInsert insert, out GameObject altMessageSource)
     {
       altMessageSource = null;
       if (!insert.IsUsed)
@@ -289,7 +289,7 @@ namespace FENVIBEX.MoM
             insert.CompressedIntData = MoM_InvestigatorManager.Investigators.IndexOf(investigatorModel);
             insert.CompressedExtraData = (int) investigatorModel.Gender;
             insert.Gender = investigatorModel.Gender;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -300,7 +300,7 @@ namespace FENVIBEX.MoM
           if (currentItem != null)
           {
             insert.CompressedStringData = currentItem.ItemName.Key;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -314,7 +314,7 @@ namespace FENVIBEX.MoM
               // spawns twice.
               MoM_ItemManager.SpawnItem(itemModel);
               insert.CompressedStringData = itemModel.Name.Key;
-              result = MoM_LocalizationPacket.DecompressInsert(insert);
+              result = DecompressInsert(insert);
               break;
             }
             else
@@ -327,7 +327,7 @@ namespace FENVIBEX.MoM
           {
             MoM_ItemManager.SpawnItem(itemModel);
             insert.CompressedStringData = itemModel.Name.Key;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -338,7 +338,7 @@ namespace FENVIBEX.MoM
           if (mostRecentMonster != null)
           {
             insert.CompressedStringData = mostRecentMonster.MonsterName.Key;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -353,7 +353,7 @@ namespace FENVIBEX.MoM
             if (insert.MonsterSpawnPoint != null)
               altMessageSource = monster.gameObject;
             insert.CompressedStringData = randomMonster.Name.Key;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -366,7 +366,7 @@ namespace FENVIBEX.MoM
           if (mapTile != null && mapTile.Model != null)
           {
             insert.CompressedStringData = mapTile.Model.Name.Key;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -377,7 +377,7 @@ namespace FENVIBEX.MoM
           if (roomModel != null)
           {
             insert.CompressedStringData = roomModel.Name.Key;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -388,7 +388,7 @@ namespace FENVIBEX.MoM
           {
             insert.CompressedIntData = insert.VariableInt.Value;
             insert.CompressedExtraData = (int) insert.Delta;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -398,29 +398,29 @@ namespace FENVIBEX.MoM
           // A missing variable reads as false.
           bool variableValue = insert.VariableBool != null && insert.VariableBool.Value;
           insert.CompressedIntData = !variableValue ? 0 : 1;
-          result = MoM_LocalizationPacket.DecompressInsert(insert);
+          result = DecompressInsert(insert);
           break;
         case LocalizationFilterType.Variable_String:
           result = "(Variable String)";
           insert.CompressedStringData = insert.VariableString == null ? null : insert.VariableString.Value;
-          result = MoM_LocalizationPacket.DecompressInsert(insert);
+          result = DecompressInsert(insert);
           break;
         case LocalizationFilterType.PlayerCount:
           result = "(Player Count)";
           insert.CompressedIntData = GameData.PlayerCount;
           insert.CompressedExtraData = (int) insert.Delta;
-          result = MoM_LocalizationPacket.DecompressInsert(insert);
+          result = DecompressInsert(insert);
           break;
         case LocalizationFilterType.RandomLocalizationKey:
           result = "(Random Localization Key)";
           // Entries with no key are dropped before weighting, so the weighted index lines up with
           // validOptions. If nothing is left, the placeholder text stays.
-          MoM_LocalizationPacket.WeightedKey[] validOptions = insert.LocalizationOptions.Where(opt => opt != null && !string.IsNullOrEmpty(opt.Key)).ToArray();
+          WeightedKey[] validOptions = insert.LocalizationOptions.Where(opt => opt != null && !string.IsNullOrEmpty(opt.Key)).ToArray();
           int randomWeightedIndex = FENVIBEXTools.GetRandomWeightedIndex(validOptions.Select(opt => opt.Weight));
           if (randomWeightedIndex >= 0 && randomWeightedIndex < validOptions.Length)
           {
             insert.CompressedStringData = validOptions[randomWeightedIndex].Key;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -430,7 +430,7 @@ namespace FENVIBEX.MoM
           if (insert.SpecificLocalizationKey != null && !string.IsNullOrEmpty(insert.SpecificLocalizationKey.Key))
           {
             insert.CompressedStringData = insert.SpecificLocalizationKey.Key;
-            result = MoM_LocalizationPacket.DecompressInsert(insert);
+            result = DecompressInsert(insert);
             break;
           }
           else
@@ -439,7 +439,7 @@ namespace FENVIBEX.MoM
           result = "(Investigator Id)";
           // VariableInt holds an investigator id here. When it is null, -1 is passed on.
           insert.CompressedIntData = insert.VariableInt == null ? -1 : insert.VariableInt.Value;
-          result = MoM_LocalizationPacket.DecompressInsert(insert);
+          result = DecompressInsert(insert);
           break;
       }
       return result;
@@ -477,7 +477,7 @@ namespace FENVIBEX.MoM
       public bool IsRandomItem;
       public bool IsRandomRoom;
       public bool IsRandomMonster;
-      public MoM_LocalizationPacket.WeightedKey[] LocalizationOptions;
+      public WeightedKey[] LocalizationOptions;
       public LocalizationPacket SpecificLocalizationKey;
 
       public PacketInsert()
@@ -485,12 +485,12 @@ namespace FENVIBEX.MoM
         this.IsRandomItem = true;
         this.IsRandomRoom = true;
         this.IsRandomMonster = true;
-        this.LocalizationOptions = new MoM_LocalizationPacket.WeightedKey[4]
+        this.LocalizationOptions = new WeightedKey[4]
         {
-          new MoM_LocalizationPacket.WeightedKey(),
-          new MoM_LocalizationPacket.WeightedKey(),
-          new MoM_LocalizationPacket.WeightedKey(),
-          new MoM_LocalizationPacket.WeightedKey()
+          new WeightedKey(),
+          new WeightedKey(),
+          new WeightedKey(),
+          new WeightedKey()
         };
         this.SpecificLocalizationKey = new LocalizationPacket();
       }
