@@ -224,8 +224,7 @@ namespace FENVIBEX.MoM
 
 		public static string GetPrefabResourcePathForCutscene( Cutscene cutsceneToLoad )
 		{
-			string prefabResourcePath = kPrefabResourcePath + cutsceneToLoad.ToString();
-			return prefabResourcePath;
+			return kPrefabResourcePath + cutsceneToLoad.ToString();
 		}
 		/// <summary>
 		/// Inside the delay window taps are ignored. The first valid tap completes the cutscene,
