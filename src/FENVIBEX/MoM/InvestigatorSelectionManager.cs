@@ -245,8 +245,8 @@ namespace FENVIBEX.MoM
 			_currentIndex = ScrollViewChildren.IndexOf(centeredPage);
 			InvPageIndicator.UpdatePageHighlight(_currentIndex);
 			// Hides the arrows at each end of the page list.
-			ButtonLeft.gameObject.SetActive(!(_currentIndex == 0));
-			ButtonRight.gameObject.SetActive(!(_currentIndex == ScrollViewChildren.Count - 1));
+			ButtonLeft.gameObject.SetActive(_currentIndex != 0);
+			ButtonRight.gameObject.SetActive(_currentIndex != ScrollViewChildren.Count - 1);
 		}
 
 
