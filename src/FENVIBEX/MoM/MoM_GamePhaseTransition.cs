@@ -71,13 +71,13 @@ namespace FENVIBEX.MoM
 		public void BeginInvestigatorPhase()
 		{
 			AudioController.PlaySound(SoundID.Phase_TransitionGeneric);
-			base.StartCoroutine(this.CoroutineStartTransition(this.TweenInvestigator, this.InvestigatorAnimations));
+			StartCoroutine(this.CoroutineStartTransition(this.TweenInvestigator, this.InvestigatorAnimations));
 		}
 
 		public void BeginMythosPhase()
 		{
 			AudioController.PlaySound(SoundID.Phase_TransitionGeneric);
-			base.StartCoroutine(this.CoroutineStartTransition(this.TweenMythos, this.MythosAnimations));
+			StartCoroutine(this.CoroutineStartTransition(this.TweenMythos, this.MythosAnimations));
 		}
 
 		private IEnumerator CoroutineStartTransition(TweenAlpha phaseTween, TweenPosition[] positionTweens)
@@ -90,14 +90,14 @@ namespace FENVIBEX.MoM
 			{
 				FENVIBEXTools.ResetPlayForward(positionTween);
 			}
-			yield return base.StartCoroutine(FENVIBEXTools.CoroutinePlayForward(phaseTween));
+			yield return StartCoroutine(FENVIBEXTools.CoroutinePlayForward(phaseTween));
 			yield return new WaitForSeconds(2f);
 			// The tint is set while the banner is fully shown, and it depends on whether the
 			// current phase is Mythos.
 			MoM_TintManager.SetTint(GameController.CurrentPhase != GamePhase.Mythos);
 			// The factor is set to 1 so the reverse tween fades from full opacity.
 			phaseTween.tweenFactor = 1f;
-			yield return base.StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(phaseTween));
+			yield return StartCoroutine(FENVIBEXTools.CoroutinePlayReverse(phaseTween));
 			phaseTween.gameObject.SetActive(false);
 		}
 	}
