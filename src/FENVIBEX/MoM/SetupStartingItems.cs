@@ -31,7 +31,7 @@ namespace FENVIBEX.MoM
 			MoMDBManager.CollectionManager.Reset();
 
 			_items = scenarioModel.GenerateStartingItems(investigators);
-			if (_items == null || _items.Count() <= 0) {
+			if (_items == null || _items.Count <= 0) {
 				DebugBehaviour.LogError("No starting items for scenario: " + scenarioModel);
 				return;
 			}
