@@ -59,25 +59,22 @@ namespace FENVIBEX.MoM
             if (drawMythosIds != null)
             {
                 List<MythosEventModel> drawEvents = new List<MythosEventModel>();
-                int i = 0;
                 // Ids with no matching database event are dropped without notice, so a restored
                 // pile can come back smaller than the saved list.
-                while (i < drawMythosIds.Count)
+                for (int i = 0; i < drawMythosIds.Count; i++)
                 {
                     mythosEventModel = MoMDBManager.DB.MythosEvents.FirstOrDefault((MythosEventModel mythosEvent) => { return mythosEvent.Id == drawMythosIds[i]; });
                     if (mythosEventModel != null)
                     {
                         drawEvents.Add(mythosEventModel);
                     }
-                    i++;
                 }
                 _mythosEventDeck.AddDrawCards(drawEvents);
             }
             if (discardedMythosIds != null)
             {
                 List<MythosEventModel> discardEvents = new List<MythosEventModel>();
-                int i = 0;
-                while (i < discardedMythosIds.Count)
+                for (int i = 0; i < discardedMythosIds.Count; i++)
                 {
                     mythosEventModel = MoMDBManager.DB.MythosEvents.FirstOrDefault((MythosEventModel mythosEvent) => { return mythosEvent.Id == discardedMythosIds[i]; });
                     if (mythosEventModel != null)
