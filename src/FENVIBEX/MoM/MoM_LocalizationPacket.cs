@@ -177,22 +177,22 @@ namespace FENVIBEX.MoM
         }
         if (this.ArgMatches != null)
         {
-          int result = 0;
+          int placeholderIndex = 0;
           foreach (Match match in this.ArgMatches)
           {
-            if (match.Success && int.TryParse(match.Groups[1].Value, out result))
+            if (match.Success && int.TryParse(match.Groups[1].Value, out placeholderIndex))
             {
-              if (result < 0)
+              if (placeholderIndex < 0)
               {
                 errorMessage = "Invalid Index detected. Index must be greater than 0";
                 return false;
               }
-              if (result >= 5)
+              if (placeholderIndex >= 5)
               {
                 errorMessage = "Invalid Index detected. Index must be less than 5";
                 return false;
               }
-              if (result >= this.UniqueArgCount)
+              if (placeholderIndex >= this.UniqueArgCount)
               {
                 errorMessage = "Invalid Index detected. Argument indexing starts at 0.";
                 return false;
